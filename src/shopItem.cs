@@ -1,0 +1,37 @@
+/// <summary>
+/// Thirty-one members, each equal to its own suffix; keep names and values aligned when adding.
+/// </summary>
+public enum shopItem : int
+{
+    shopItem_0 = 0,
+    shopItem_1,
+    shopItem_2,
+    shopItem_3,
+    shopItem_4,
+    shopItem_5,
+    shopItem_6,
+    shopItem_7,
+    shopItem_8,
+    shopItem_9,
+    shopItem_10,
+    shopItem_11,
+    shopItem_12,
+    shopItem_13,
+    shopItem_14,
+    shopItem_15,
+    shopItem_16,
+    shopItem_17,
+    shopItem_18,
+    shopItem_19,
+    shopItem_20,
+    shopItem_21,
+    shopItem_22,
+    shopItem_23,
+    shopItem_24,
+    shopItem_25,
+    shopItem_26,
+    shopItem_27,
+    shopItem_28,
+    shopItem_29,
+    shopItem_30,
+}
