@@ -1,0 +1,257 @@
+// The start: the Unity player's part and no more. It holds the table of which root scripts each
+// scene holds and the table of which scripts each prefab named in the code holds at its root, loads
+// the Logo scene and runs frames. Typed lines are the player's input:
+//   tap <path>                 clicks the Button at that path of the live objects
+//   call <Type>.<method> [args] runs that handler on the live component
+//   key <KeyCode>              presses a key for one frame (Escape)
+//   wait <seconds>             advances game time
+//   quit                       ends the run
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace GameStart
+{
+    // A root object of a scene (or a child, with a path): its tag and the scripts it holds.
+    public sealed class SceneObject
+    {
+        public readonly string Path;
+        public readonly string Tag;
+        public readonly string[] Scripts;
+
+        public SceneObject(string path, string tag, params string[] scripts)
+        {
+            Path = path;
+            Tag = tag;
+            Scripts = scripts;
+        }
+    }
+
+    public static class Program
+    {
+        // The scenes of the build, in build order, with their objects.
+        public static readonly List<KeyValuePair<string, SceneObject[]>> Scenes = new List<KeyValuePair<string, SceneObject[]>>
+        {
+            Scene("Logo",
+                new SceneObject("Canvas", null, "UnityEngine.Canvas"),
+                new SceneObject("Canvas/Logo", null, "UnityEngine.UI.Image", "LogoView")),
+            Scene("UIScene",
+                new SceneObject("Main Camera", "MainCamera", "UnityEngine.Camera", "UnityEngine.AudioSource", "MianCamera", "ixbeNex.UIManager"),
+                new SceneObject("EventSystem", null, "UnityEngine.EventSystems.EventSystem")),
+        };
+
+        // The scripts at the root of each prefab that the code loads by name; other prefabs are
+        // not here (Resources.Load answers null).
+        public static readonly Dictionary<string, string[]> Prefabs = new Dictionary<string, string[]>
+        {
+        };
+
+        static KeyValuePair<string, SceneObject[]> Scene(string name, params SceneObject[] objects)
+        {
+            return new KeyValuePair<string, SceneObject[]>(name, objects);
+        }
+
+        static Type Script(string name)
+        {
+            return typeof(GameObject).Assembly.GetType(name);
+        }
+
+        static void AddScripts(GameObject go, string[] scripts, string owner)
+        {
+            foreach (string s in scripts)
+            {
+                Type t = Script(s);
+                if (t == null)
+                {
+                    Console.WriteLine("not built yet: " + s + " (" + owner + ")");
+                    continue;
+                }
+                go.AddComponent(t);
+            }
+        }
+
+        static bool BuildScene(string name)
+        {
+            SceneObject[] objects = Scenes.FirstOrDefault(s => s.Key == name).Value;
+            if (objects == null)
+            {
+                return false;
+            }
+            Dictionary<string, GameObject> made = new Dictionary<string, GameObject>();
+            foreach (SceneObject o in objects)
+            {
+                int cut = o.Path.LastIndexOf('/');
+                GameObject go = Placeholders.Blank(o.Path.Substring(cut + 1), false);
+                if (o.Tag != null)
+                {
+                    go.tag = o.Tag;
+                }
+                if (cut >= 0)
+                {
+                    go.transform.SetParent(made[o.Path.Substring(0, cut)].transform, false);
+                }
+                made[o.Path] = go;
+            }
+            // Scripts come in once every object is there, as the objects of a loaded scene do.
+            foreach (SceneObject o in objects)
+            {
+                AddScripts(made[o.Path], o.Scripts, name);
+            }
+            return true;
+        }
+
+        static GameObject BuildPrefab(string path)
+        {
+            string[] scripts;
+            if (!Prefabs.TryGetValue(path, out scripts))
+            {
+                return null;
+            }
+            GameObject go = Placeholders.Blank(System.IO.Path.GetFileName(path), true);
+            AddScripts(go, scripts, path);
+            return go;
+        }
+
+        // A new run in this working folder: the saved files and the level files live there.
+        public static void Boot(string workDir)
+        {
+            Directory.CreateDirectory(workDir);
+            Environment.CurrentDirectory = workDir;
+            foreach (string dir in new[] { "scn", "map" })
+            {
+                string from = System.IO.Path.Combine(UnityEngine.Resources.Root, dir);
+                if (Directory.Exists(from))
+                {
+                    Directory.CreateDirectory(dir);
+                    foreach (string f in Directory.GetFiles(from))
+                    {
+                        File.Copy(f, System.IO.Path.Combine(dir, System.IO.Path.GetFileName(f)), true);
+                    }
+                }
+            }
+            EngineLoop.Reset();
+            EngineLoop.SceneBuilder = BuildScene;
+            UnityEngine.Resources.PrefabBuilder = BuildPrefab;
+            SceneManager.BuildScenes = Scenes.Select(s => s.Key).ToArray();
+            EngineLoop.StartScene(Scenes[0].Key);
+        }
+
+        // The live object at a path of names, its first part a root.
+        public static GameObject Live(string path)
+        {
+            string[] parts = path.Split(new[] { '/' }, 2);
+            foreach (GameObject go in EngineLoop.AllObjects())
+            {
+                if (go.transform.parent == null && go.name == parts[0] && go.activeInHierarchy)
+                {
+                    Transform t = parts.Length > 1 ? go.transform.Find(parts[1]) : go.transform;
+                    if (t != null)
+                    {
+                        return t.gameObject;
+                    }
+                }
+            }
+            return null;
+        }
+
+        // A click on the Button at the path, as the EventSystem sends it.
+        public static bool Tap(string path)
+        {
+            if (EngineLoop.AllObjects().Any(g => g.name == "EventSystem" && !g.activeInHierarchy))
+            {
+                Console.WriteLine("tap ignored: the EventSystem is off");
+                return false;
+            }
+            GameObject go = Live(path);
+            Button b = go == null || !go.activeInHierarchy ? null : go.GetComponent<Button>();
+            if (b == null)
+            {
+                Console.WriteLine("nothing to tap at " + path);
+                return false;
+            }
+            b.OnPointerClick(null);
+            return true;
+        }
+
+        // Runs a handler of the first live component of the type, as a button wired to it does.
+        public static object Call(string typeName, string method, params string[] args)
+        {
+            Type t = Script(typeName);
+            Component target = t == null ? null : EngineLoop.AllObjects().Where(g => g.activeInHierarchy)
+                .Select(g => g.GetComponents<Component>().FirstOrDefault(c => t.IsInstanceOfType(c))).FirstOrDefault(c => c != null);
+            if (target == null)
+            {
+                Console.WriteLine("no live " + typeName);
+                return null;
+            }
+            MethodInfo m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
+            if (m == null)
+            {
+                Console.WriteLine("no method " + typeName + "." + method + " with " + args.Length + " arguments");
+                return null;
+            }
+            object[] values = m.GetParameters().Select((p, i) => p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i])
+                : Convert.ChangeType(args[i], p.ParameterType, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+            try
+            {
+                return m.Invoke(target, values);
+            }
+            catch (TargetInvocationException ex)
+            {
+                Debug.LogException(ex.InnerException);
+                return null;
+            }
+        }
+
+        // One typed line; false when the run should end.
+        public static bool Command(string line)
+        {
+            string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0)
+            {
+                return true;
+            }
+            Console.WriteLine("> " + line.Trim());
+            switch (words[0])
+            {
+                case "quit":
+                    return false;
+                case "wait":
+                    EngineLoop.Run(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture));
+                    break;
+                case "tap":
+                    Tap(line.Trim().Substring(4).Trim());
+                    EngineLoop.Frame();
+                    break;
+                case "key":
+                    UnityEngine.Input.Press((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
+                    EngineLoop.Frame();
+                    break;
+                case "call":
+                    int dot = words[1].LastIndexOf('.');
+                    Call(words[1].Substring(0, dot), words[1].Substring(dot + 1), words.Skip(2).ToArray());
+                    EngineLoop.Frame();
+                    break;
+                default:
+                    Console.WriteLine("unknown command: " + words[0]);
+                    break;
+            }
+            return !UnityEngine.Application.QuitRequested;
+        }
+
+        public static void Main(string[] args)
+        {
+            Boot(args.Length > 0 ? args[0] : System.IO.Path.Combine(AppContext.BaseDirectory, "run"));
+            string line;
+            while ((line = Console.ReadLine()) != null && Command(line))
+            {
+            }
+        }
+    }
+}

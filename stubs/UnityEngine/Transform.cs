@@ -1,0 +1,210 @@
+// Stand-in for the Unity engine (not here; no registry serves it): the Transform hierarchy.
+// Every GameObject gets a RectTransform, so UI casts of transform always hold.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Transform : Component, IEnumerable
+    {
+        internal Transform mParent;
+        internal readonly List<Transform> mChildren = new List<Transform>();
+        [SerializeField]
+        Vector3 mLocalPosition = Vector3.zero;
+        [SerializeField]
+        Quaternion mLocalRotation = Quaternion.identity;
+        [SerializeField]
+        Vector3 mLocalScale = Vector3.one;
+
+        public Vector3 localPosition { get { return mLocalPosition; } set { mLocalPosition = value; } }
+        public Quaternion localRotation { get { return mLocalRotation; } set { mLocalRotation = value; } }
+        public Vector3 localScale { get { return mLocalScale; } set { mLocalScale = value; } }
+        public Vector3 localEulerAngles { get { return mLocalRotation.eulerAngles; } set { mLocalRotation = Quaternion.Euler(value); } }
+
+        public Vector3 position
+        {
+            get { return mParent == null ? mLocalPosition : mParent.TransformPoint(mLocalPosition); }
+            set { mLocalPosition = mParent == null ? value : mParent.InverseTransformPoint(value); }
+        }
+
+        public Quaternion rotation
+        {
+            get { return mParent == null ? mLocalRotation : mParent.rotation * mLocalRotation; }
+            set { mLocalRotation = mParent == null ? value : Quaternion.Inverse(mParent.rotation) * value; }
+        }
+
+        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+        public Vector3 lossyScale { get { return mParent == null ? mLocalScale : Vector3.Scale(mParent.lossyScale, mLocalScale); } }
+        public Vector3 right { get { return rotation * Vector3.right; } }
+        public Vector3 up { get { return rotation * Vector3.up; } }
+
+        public Vector3 TransformPoint(Vector3 p)
+        {
+            Vector3 v = mLocalRotation * Vector3.Scale(mLocalScale, p) + mLocalPosition;
+            return mParent == null ? v : mParent.TransformPoint(v);
+        }
+
+        public Vector3 InverseTransformPoint(Vector3 w)
+        {
+            Vector3 p = (mParent == null ? w : mParent.InverseTransformPoint(w)) - mLocalPosition;
+            p = Quaternion.Inverse(mLocalRotation) * p;
+            return new Vector3(Div(p.x, mLocalScale.x), Div(p.y, mLocalScale.y), Div(p.z, mLocalScale.z));
+        }
+
+        static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
+
+        public void Translate(Vector3 v) { position += rotation * v; }
+        public void Rotate(Vector3 euler) { mLocalRotation = mLocalRotation * Quaternion.Euler(euler); }
+        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
+
+        public Transform parent
+        {
+            get { return mParent; }
+            set { SetParent(value, true); }
+        }
+
+        public Transform root { get { return mParent == null ? this : mParent.root; } }
+        public int childCount { get { return mChildren.Count; } }
+        public Transform GetChild(int index) { return mChildren[index]; }
+
+        public void SetParent(Transform p) { SetParent(p, true); }
+
+        public void SetParent(Transform p, bool worldPositionStays)
+        {
+            if (p == mParent)
+            {
+                return;
+            }
+            Vector3 pos = position;
+            Quaternion rot = rotation;
+            Vector3 scale = lossyScale;
+            bool was = gameObject.activeInHierarchy;
+            if (mParent != null)
+            {
+                mParent.mChildren.Remove(this);
+            }
+            mParent = p;
+            if (p != null)
+            {
+                p.mChildren.Add(this);
+            }
+            if (worldPositionStays)
+            {
+                position = pos;
+                rotation = rot;
+                Vector3 ps = p == null ? Vector3.one : p.lossyScale;
+                mLocalScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+            }
+            if (was != gameObject.activeInHierarchy)
+            {
+                EngineLoop.ActiveChanged(gameObject, !was);
+            }
+        }
+
+        public void SetAsLastSibling()
+        {
+            if (mParent != null)
+            {
+                mParent.mChildren.Remove(this);
+                mParent.mChildren.Add(this);
+            }
+        }
+
+        public void SetAsFirstSibling()
+        {
+            if (mParent != null)
+            {
+                mParent.mChildren.Remove(this);
+                mParent.mChildren.Insert(0, this);
+            }
+        }
+
+        public void SetSiblingIndex(int index)
+        {
+            if (mParent != null)
+            {
+                mParent.mChildren.Remove(this);
+                mParent.mChildren.Insert(Mathf.Clamp(index, 0, mParent.mChildren.Count), this);
+            }
+        }
+
+        public int GetSiblingIndex() { return mParent == null ? 0 : mParent.mChildren.IndexOf(this); }
+
+        public void DetachChildren()
+        {
+            foreach (Transform t in new List<Transform>(mChildren))
+            {
+                t.SetParent(null, true);
+            }
+        }
+
+        public bool IsChildOf(Transform p)
+        {
+            for (Transform t = this; t != null; t = t.mParent)
+            {
+                if (t == p)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        // A path of child names; on a placeholder a missing child is made blank.
+        public Transform Find(string n)
+        {
+            Transform t = this;
+            foreach (string part in n.Split('/'))
+            {
+                Transform next = null;
+                foreach (Transform c in t.mChildren)
+                {
+                    if (c.gameObject.name == part && !c.mDestroyed)
+                    {
+                        next = c;
+                        break;
+                    }
+                }
+                if (next == null)
+                {
+                    if (!t.gameObject.mPlaceholder)
+                    {
+                        return null;
+                    }
+                    next = Placeholders.BlankChild(t, part);
+                }
+                t = next;
+            }
+            return t;
+        }
+
+        public Transform FindChild(string n) { return Find(n); }
+
+        public IEnumerator GetEnumerator() { return new List<Transform>(mChildren).GetEnumerator(); }
+    }
+
+    public class RectTransform : Transform
+    {
+        [SerializeField]
+        Vector2 mSizeDelta = new Vector2(100, 100);
+        [SerializeField]
+        Vector2 mPivot = new Vector2(0.5f, 0.5f);
+        [SerializeField]
+        Vector2 mAnchorMin = new Vector2(0.5f, 0.5f);
+        [SerializeField]
+        Vector2 mAnchorMax = new Vector2(0.5f, 0.5f);
+
+        public Vector2 sizeDelta { get { return mSizeDelta; } set { mSizeDelta = value; } }
+        public Vector2 pivot { get { return mPivot; } set { mPivot = value; } }
+        public Vector2 anchorMin { get { return mAnchorMin; } set { mAnchorMin = value; } }
+        public Vector2 anchorMax { get { return mAnchorMax; } set { mAnchorMax = value; } }
+
+        public Vector2 anchoredPosition
+        {
+            get { return localPosition; }
+            set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
+        }
+
+        public Rect rect { get { return new Rect(-mPivot.x * mSizeDelta.x, -mPivot.y * mSizeDelta.y, mSizeDelta.x, mSizeDelta.y); } }
+    }
+}
