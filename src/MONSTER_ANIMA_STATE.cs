@@ -1,0 +1,13 @@
+/// <summary>
+/// The animation a monster is playing (MonsterAi.mAnimaIdx).
+/// </summary>
+public enum MONSTER_ANIMA_STATE
+{
+    MONSTER_ANIMA_STATE_NONE = 0,
+    MONSTER_ANIMA_STATE_IDLE,
+    MONSTER_ANIMA_STATE_MOVE,
+    MONSTER_ANIMA_STATE_ATTACK,
+    MONSTER_ANIMA_STATE_HURT,
+    MONSTER_ANIMA_STATE_DEATH,
+    MONSTER_ANIMA_STATE_CHANGESTATE,
+}
