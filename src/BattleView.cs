@@ -632,7 +632,7 @@ public class BattleView : MonoBehaviour
     {
         structWeapon mWeapon = Global.mWeapons[gunIdx];
         NetWeaponData.GunDataInNet t_mData = NetWeaponData.s_Instance.getWeaponData(gunIdx);
-        if (mWeapon.mGunType == GunType.Gun_Hand)
+        if (mWeapon.mGunType == GUN_TYPE.GUN_TYPE_HANDGUN)
         {
             this.Invoke("addHnadGunBullet", t_mData.mBuletTime);
         }

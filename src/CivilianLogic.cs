@@ -68,7 +68,7 @@ public class CivilianLogic : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if(Global.mGameState !=Global.E_GAME_STATE.E_GAME_STATE_PLAYING){
+        if(Global.mGameState !=Game_State.Game_State_Runing){
             return;
         }
         if(mFAttacker != null){

@@ -237,7 +237,7 @@ public class DropItem : BaseScript
     void Update()
     {
         base.Update();
-        if (Global.mGameState != GAME_STATE.GAME_STATE_PLAYING)
+        if (Global.mGameState != Game_State.Game_State_Runing)
         {
             return;
         }

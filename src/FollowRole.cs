@@ -46,7 +46,7 @@ public class FollowRole : MonoBehaviour {
 
 
         // Outside the logic state it either shuts itself off at game end or stops and idles.
-        if (Global.mGameState != Game_State.Game_State_logic) {
+        if (Global.mGameState != Game_State.Game_State_Runing) {
             if (Global.mGameState == Game_State.Game_State_end) {
                 gameObject.SetActive(false);
             }

@@ -169,7 +169,7 @@ public class FollowedAttacter : MonoBehaviour {
             return;
         }
 
-        if (Global.mGameState != Game_State.Game_State_logic) {
+        if (Global.mGameState != Game_State.Game_State_Runing) {
             if (Global.mGameState == Game_State.Game_State_end) {
                 // At game end the object is switched off, and Update stops running for it.
                 gameObject.SetActive(false);

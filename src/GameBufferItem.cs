@@ -87,7 +87,7 @@ public class GameBufferItem : MonoBehaviour
     public virtual void bufferUpdate(float Deltatime)
     {
         // The show timer and bullet firing are frozen whenever the game is not running.
-        if (Global.mGameState != Game_State.Game_State_begin)
+        if (Global.mGameState != Game_State.Game_State_Runing)
             return;
 
         if (mActionState == spineActionState.spineActionState_standby)

@@ -8,7 +8,9 @@ public enum MAP_STATE {
 	MAP_STATE_PICEKILLOUT,
 	MAP_STATE_WUJINBEGIN,
 	MAP_STATE_WUJINING,
-	MAP_STATE_KILLMONSTER
+	MAP_STATE_KILLMONSTER,
+	MAP_STATE_CHANGEING,
+	MAP_STATE_CHANGEOVER
 }
 public enum Game_State{
 	Game_State_Init,
@@ -17,7 +19,14 @@ public enum Game_State{
 	Game_State_BattleSuccess,
 	Game_State_DelayMapMonsterReset,
 	Game_State_WaitCleanGarbage,
-	Game_State_none
+	Game_State_none,
+	Game_State_Runing,
+	Game_State_Pause,
+	Game_State_BuyDialog,
+	Game_State_HeroDie,
+	Game_State_success,
+	Game_State_faild,
+	Game_State_end
 }
 
 public enum GAME_MODE{
@@ -26,20 +35,28 @@ public enum GAME_MODE{
 	GAME_MODE_PIECEKILL,//in mishi game
 	GAME_MODE_WUJING,
 	GAME_MODE_WUJING2, // teach
-	GAME_MODE_WUJING_Complicated
+	GAME_MODE_WUJING_Complicated,
+	GAME_MODE_ENDLESS,
+	GAME_MODE_MULITY,
+	GAME_MODE_CHALLENGE,
+	GAME_MODE_TEACH,
+	GAME_MODE_STORY
 }
 public enum Camera_state{
 	Camera_state_normal, //主游戏场景
 	Camera_state_wait_FreeTrial,	//快读使用武器阶段
 	Camera_state_wait_Glance_House,	//远距离侦查房间阶段
 	Camera_state_wait_FreeTrial2,	//近距离使用武器阶段
-	Camera_state_wait_Glance_House2//近距离侦查房间阶段
+	Camera_state_wait_Glance_House2,//近距离侦查房间阶段
+	Camera_state_moveAction
 }
 
+#if RES_LOCATION_IN_GLOBAL // a second, shorter copy of res_Location.cs's enum, left out of the build
 public enum res_Location{
 	res_Location_en,
 	res_Location_ch
 };
+#endif
 public class Global{
     public static MAP_STATE mMapState = MAP_STATE.MAP_STATE_NORMAL;
     public static Game_State mGameState =  Game_State.Game_State_none;

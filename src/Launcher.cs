@@ -104,7 +104,7 @@ public class Launcher : Photon.PunBehaviour
         for (int i = 0; i < Global.mWeapons.Count; i++)
         {
             structWeapon mGun = Global.mWeapons[i]; ;
-            if (mGun.mGunType == eGunType.EGunType_Rifles)
+            if (mGun.mGunType == GUN_TYPE.GUN_TYPE_HANDGUN)
             {//手枪
                 NetWeaponData.GunDataInNet mGunInNet = NetWeaponData.s_Instance.getWeaponData(mGun.mId);
                 if (mGunInNet != null)
@@ -132,7 +132,7 @@ public class Launcher : Photon.PunBehaviour
                     }
                 }
             }
-            else if (mGun.mGunType != eGunType.EGunType_Rifles)
+            else if (mGun.mGunType != GUN_TYPE.GUN_TYPE_HANDGUN)
             {
                 NetWeaponData.GunDataInNet mGunInNet = NetWeaponData.s_Instance.getWeaponData(mGun.mId);
                 if (mGunInNet != null)
@@ -1183,7 +1183,7 @@ public class Launcher : Photon.PunBehaviour
             int mGunId = mWeapons[idx].mId;
             // EGunType_Rifles guns go in the first gun slot, and every other type goes in the
             // other gun slot, matching the split in resetdata.
-            if (mWeapons[idx].mGunType == eGunType.EGunType_Rifles)
+            if (mWeapons[idx].mGunType == GUN_TYPE.GUN_TYPE_HANDGUN)
             {//手枪
                 PlayerData.m_curMulityUsedHandgun = mGunId;
             }

@@ -69,11 +69,11 @@ public class LevelTarget : MonoBehaviour {
 	void Update () {
         if (Global.mGameState == Game_State.Game_State_Pause) return;
         if (Global.mGameState != Game_State.Game_State_end &&
-            Global.mGameState != Game_State.Game_State_begin)
+            Global.mGameState != Game_State.Game_State_Runing)
         {
             return;
         }
-        if(Global.mCameraState != CameraState.CameraState_inBill)
+        if(Global.mCameraState != Camera_state.Camera_state_normal)
         {
             return;
         }
@@ -207,7 +207,7 @@ public class LevelTarget : MonoBehaviour {
                     else if (DoorLogic.mNearestToRole != null)
                     {
                         DoorLogic dlgc = DoorLogic.mNearestToRole.GetComponent<DoorLogic>();
-                        if (dlgc.mType == DoorType.DoorType_special ||
+                        if (dlgc.mType == DOOR_TYPE.DOOR_TYPE_NEEDKEY ||
                             dlgc.info.mAllHp > 0)
                         {
                             tmp = DoorLogic.mNearestToRole;
@@ -407,7 +407,7 @@ public class LevelTarget : MonoBehaviour {
                     }else if (DoorLogic.mNearestToRole != null)
                     {
                         DoorLogic dlgc = DoorLogic.mNearestToRole.GetComponent<DoorLogic>();
-                        if (dlgc.mType == DoorType.DoorType_special ||
+                        if (dlgc.mType == DOOR_TYPE.DOOR_TYPE_NEEDKEY ||
                             dlgc.info.mAllHp > 0)
                         {
                             tmp = DoorLogic.mNearestToRole;

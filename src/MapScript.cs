@@ -409,7 +409,7 @@ public class MapScript : MonoBehaviour {
     {
         
         // Triggers, spawns and map change all pause while the game or camera is not normal.
-        if (Global.mGameState != GAME_STATE.GAME_STATE_NORMAL || Global.mCameraState != CAMERA_STATE.CAMERA_STATE_NORMAL)
+        if (Global.mGameState != Game_State.Game_State_Runing || Global.mCameraState != Camera_state.Camera_state_normal)
         {
             return;
         }
@@ -475,7 +475,7 @@ public class MapScript : MonoBehaviour {
     //逻辑帧
     public void LateUpdate()
     {
-        if (Global.mGameState != GAME_STATE.GAME_STATE_NORMAL || Global.mCameraState != CAMERA_STATE.CAMERA_STATE_NORMAL)
+        if (Global.mGameState != Game_State.Game_State_Runing || Global.mCameraState != Camera_state.Camera_state_normal)
         {
             return;
         }

@@ -722,7 +722,7 @@ public class MonsterAi : BaseScript
             }
         }
         // Outside active play or during camera moves, monsters are held still and skip all logic.
-        if(Global.mGameState != GAME_STATE.GAME_STATE_START || Global.mCameraState != GAME_CAMERA_STATE.GAME_CAMERA_STATE_NONE)
+        if(Global.mGameState != Game_State.Game_State_Runing || Global.mCameraState != Camera_state.Camera_state_normal)
         {
             mRigidbody.velocity = Vector2.zero;
             return;
@@ -1410,7 +1410,7 @@ public class MonsterAi : BaseScript
         {
             monsterDeath();
             mHp = 0;
-            if (mPlayer.CurWeaponData.mGunType == GUN_TYPE.GUN_TYPE_PISTOL)
+            if (mPlayer.CurWeaponData.mGunType == GUN_TYPE.GUN_TYPE_HANDGUN)
             {
                 PlayerData.setAvhiveValue((int)hangup_playerarhiveValue.hangup_playerarhiveValue_1, PlayerData.getAchiveValues((int)hangup_playerarhiveValue.hangup_playerarhiveValue_1) + 1);
             }

@@ -91,7 +91,7 @@ public class MonsterEggs : BaseScript
         // Update is called once per frame
         void Update()
         {
-                if (Global.mGameState != Global.GameState.Gaming || Global.mCameraState != Global.CameraState.battle)
+                if (Global.mGameState != Game_State.Game_State_Runing || Global.mCameraState != Camera_state.Camera_state_normal)
                 {
                         return;
                 }
@@ -179,7 +179,7 @@ public class MonsterEggs : BaseScript
                 {
                         return;
                 }
-                if (Global.mGameState != Global.GameState.Gaming || Global.mCameraState != Global.CameraState.battle)
+                if (Global.mGameState != Game_State.Game_State_Runing || Global.mCameraState != Camera_state.Camera_state_normal)
                 {
                         return;
                 }
@@ -197,7 +197,7 @@ public class MonsterEggs : BaseScript
                 {
                         return;
                 }
-                if (Global.mGameState != Global.GameState.Gaming || Global.mCameraState != Global.CameraState.battle)
+                if (Global.mGameState != Game_State.Game_State_Runing || Global.mCameraState != Camera_state.Camera_state_normal)
                 {
                         return;
                 }

@@ -40,7 +40,7 @@ public class TimeEvent : MonoBehaviour
     {
         // The timer is paused whenever the game is not running or the camera is not in normal map
         // mode.
-        if (Global.mGameState != GAME_STATE.GAME_RUNING || Global.mCameraState != CameraState.CAMERASTATE_NORMALMAP)
+        if (Global.mGameState != Game_State.Game_State_Runing || Global.mCameraState != Camera_state.Camera_state_normal)
         {
             return;
         }

@@ -153,7 +153,7 @@ public class Turret : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
     {
-        if (Global.mGameState != GAME_STATE.GAME_RUNING || Global.mCameraState != CameraState.CAMERASTATE_NORMALMAP)
+        if (Global.mGameState != Game_State.Game_State_Runing || Global.mCameraState != Camera_state.Camera_state_normal)
         {
             return;
         }

@@ -7,4 +7,5 @@ public enum weapon_attr_idx : int
     weapon_attr_idx_bulletTime,
     weapon_attr_idx_rps,
     weapon_attr_idx_bulletNum,
+    weapon_attr_idx_count,
 }

@@ -416,7 +416,7 @@ namespace lormeRel {
                     Global.mLevelData.Add(level.mId, level);
                     // Only normal-type levels are counted, so this total can be smaller than the
                     // number of levels in mLevelData.
-                    if (level.mType == (int)LEVEL_TYPE.NORMAL) {//常规关卡计数
+                    if (level.mType == (int)level_Type.level_normal) {//常规关卡计数
                         PlayerData.mNormalLevelNum++;
                     }
                 }

@@ -88,7 +88,7 @@ namespace lormeRel
                     gb.SetActive(false);
                     // Instances made while the game state is INIT are left scene-bound. Those made
                     // later survive scene loads.
-                    if (Global.mGameState != GameState.INIT)
+                    if (Global.mGameState != Game_State.Game_State_Init)
                     {
                         Object.DontDestroyOnLoad(gb);
                     }

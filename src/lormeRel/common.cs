@@ -120,7 +120,7 @@ namespace lormeRel
         public int getMaxBulletNumInCharge()
         {
             structWeapon _data = getWpData();
-            return _data.BulletNUm + _data.BulletNUmCoe * getLevel((int)weapon_attr_idx.weapon_attr_idx_bullet_num);
+            return _data.BulletNUm + _data.BulletNUmCoe * getLevel((int)weapon_attr_idx.weapon_attr_idx_bulletNum);
         }
         public int getMaxBulletNumInChargeByLevel(int level)
         {
@@ -159,7 +159,7 @@ namespace lormeRel
         public float getBulletTime()
         {
             structWeapon _data = getWpData();
-            return _data.BulletTime + _data.BulletTimeCoe * getLevel((int)weapon_attr_idx.weapon_attr_idx_bullet_time);
+            return _data.BulletTime + _data.BulletTimeCoe * getLevel((int)weapon_attr_idx.weapon_attr_idx_bulletTime);
         }
         public float getBulletTimeByLevel(int level)
         {
@@ -170,7 +170,7 @@ namespace lormeRel
         public float getFireRate()
         {
             structWeapon _data = getWpData();
-            return _data.FireRate + _data.FireRateCoe * getLevel((int)weapon_attr_idx.weapon_attr_idx_fire_rate);
+            return _data.FireRate + _data.FireRateCoe * getLevel((int)weapon_attr_idx.weapon_attr_idx_rps);
         }
         public float getFireRateByLecel(int level)
         {

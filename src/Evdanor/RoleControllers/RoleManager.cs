@@ -1074,7 +1074,7 @@ namespace Evdanor.RoleControllers
 				NetEquipData.EquipDataInNet ee = NetEquipData.s_Instance.getEquipData (this.m_clothes [(int)bb.mEquipTpe]);
 				if (ee == null || NetEquipData.s_Instance.getEquipData(idx).Junjie > ee.Junjie) {
 					this.m_clothes [(int)bb.mEquipTpe] = idx;
-					if (bb.mEquipTpe == EQUIP_TYPE.EQUIP_TYPE_CAP || bb.mEquipTpe == EQUIP_TYPE.EQUIP_TYPE_CLOTH) {
+					if (bb.mEquipTpe == EQUIP_TYPE.EQUIP_TYPE_TOUKUI || bb.mEquipTpe == EQUIP_TYPE.EQUIP_TYPE_CLOTH) {
 						updateClothes ();
 						changeWeaponShow ();
 					}
