@@ -145,7 +145,7 @@ public class EndlessSettlement: BaseUI
             txtNum2.text = "x " + bomb1;
             Image rewardicon2 = mCanvas.transform.Find("rewardicon2").GetComponent<Image>();
             rewardicon2.sprite = Resources.Load<Sprite>("UITexture/achievement/achievevment_gift_3");
-            Tweener ts3 = txtNum2.DOFade(1, 0.5f);
+            ts3 = txtNum2.DOFade(1, 0.5f);
             Tweener ts32 = rewardicon2.DOFade(1, 0.5f);
             ts3.SetDelay(1.2f);
             ts32.SetDelay(1.2f);
@@ -158,7 +158,7 @@ public class EndlessSettlement: BaseUI
             txtNum2.text = "x " + bomb2;
             Image rewardicon2 = mCanvas.transform.Find("rewardicon2").GetComponent<Image>();
             rewardicon2.sprite = Resources.Load<Sprite>("UITexture/achievement/achievevment_gift_4");
-            Tweener ts3 = txtNum2.DOFade(1, 0.5f);
+            ts3 = txtNum2.DOFade(1, 0.5f);
             Tweener ts32 = rewardicon2.DOFade(1, 0.5f);
             ts3.SetDelay(1.2f);
             ts32.SetDelay(1.2f);
@@ -202,7 +202,7 @@ public class EndlessSettlement: BaseUI
             rewardicon2.transform.localScale = Vector3.one * 0.7f;
             mCanvas.transform.Find("rewardnum3").gameObject.SetActive(false);
             mCanvas.transform.Find("rewardicon3").gameObject.SetActive(false);
-            Tweener ts3 = txtNum2.DOFade(1, 0.5f);
+            ts3 = txtNum2.DOFade(1, 0.5f);
             Tweener ts32 = rewardicon2.DOFade(1, 0.5f);
             ts3.SetDelay(1.2f);
             ts32.SetDelay(1.2f);
@@ -481,7 +481,7 @@ public class EndlessSettlement: BaseUI
             dg.num = ad;
             dg.mRewardicom = "UITexture/achievement/achievevment_gift_1";
             var spanel = (RectTransform)dg.transform.Find("Canvas");
-            if (Global.resType == res_Location.res_Location_Us)
+            if (Global.resType == res_Location.res_Location_en)
             {
                 ShowToast(spanel, "Cash X " + ad, Color.white, "UITexture/img_toastbg", 20);
 

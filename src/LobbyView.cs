@@ -6,6 +6,7 @@ using ExitGames.Client.Photon;
 using ixbeNex;
 using lormeRel;
 using DG.Tweening;
+using UnityEngine.UI;
 
 /// <summary>
 /// One seat in the room list; m_idx is the seat number, and m_player is used only for human

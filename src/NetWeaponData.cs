@@ -72,7 +72,7 @@ public class NetWeaponData : MonoBehaviour {
         List<int> handGun = new List<int>();
         for (int i=0;i<mWeapons.Count;i++)
         {
-            if (Global.mWeapons[mWeapons[i].m_WeaponId].mGunType==GUN_TYPE.GUN_TYPE_HANDGUN)
+            if (Global.mWeapons[mWeapons[i].m_WeaponId].mGunType==lormeRel.GUN_TYPE.GUN_TYPE_HANDGUN)
             {
                 handGun.Add(mWeapons[i].m_WeaponId);
             }
@@ -84,7 +84,7 @@ public class NetWeaponData : MonoBehaviour {
         List<int> otherGun = new List<int>();
         for (int i=0;i<mWeapons.Count;i++)
         {
-            if (Global.mWeapons[mWeapons[i].m_WeaponId].mGunType!=GUN_TYPE.GUN_TYPE_HANDGUN)
+            if (Global.mWeapons[mWeapons[i].m_WeaponId].mGunType!=lormeRel.GUN_TYPE.GUN_TYPE_HANDGUN)
             {
                 otherGun.Add(mWeapons[i].m_WeaponId);
             }

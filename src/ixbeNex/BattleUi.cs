@@ -420,7 +420,7 @@ namespace ixbeNex
                 freeGunPic.gameObject.SetActive(true);
                 freeGunHit.gameObject.SetActive(true);
 
-                var Tween1 = freeGunPic.transform.DOLocalRotate(new Vector3(0, 0, 180), 2, RotateMode.Fast).SetLoops(-1).SetEase(Ease.Linear);
+                var Tween1 = freeGunPic.transform.DOLocalRotate(new Vector3(0, 0, 180), 2, DG.Tweening.RotateMode.Fast).SetLoops(-1).SetEase(Ease.Linear);
                 freeGunHit.onClick.AddListener(keyUseFreeGun);
                 mFreeGunTime.text = "Free Trial";
 
@@ -462,7 +462,7 @@ namespace ixbeNex
                         freeGunPic.gameObject.SetActive(true);
                         freeGunHit.gameObject.SetActive(true);
 
-                        var Tween1 = freeGunPic.transform.DOLocalRotate(new Vector3(0, 0, 180), 2, RotateMode.Fast).SetLoops(-1).SetEase(Ease.Linear);
+                        var Tween1 = freeGunPic.transform.DOLocalRotate(new Vector3(0, 0, 180), 2, DG.Tweening.RotateMode.Fast).SetLoops(-1).SetEase(Ease.Linear);
                         freeGunHit.onClick.AddListener(keyUseFreeGun);
                         freeGunHit.GetComponent<Image>().sprite = Resources.Load<Sprite>("UITexture/battle/battle_free_3");
                         mFreeGunTime.text = "Free Trial";
@@ -585,7 +585,7 @@ namespace ixbeNex
             {
                 return;
             }
-            if(Game_State.Game_State_Runing != Global.mCameraState)
+            if(Camera_state.Camera_state_normal != Global.mCameraState)
             {
                 return;
             }
@@ -1205,7 +1205,7 @@ namespace ixbeNex
             }
 
             //放大动画
-            if (!hpImg.rectTransform.IsTweening() && Global.mGameMode == GAME_MODE.GAME_MODE_CHALLENGE)
+            if (!DOTween.IsTweening(hpImg.rectTransform) && Global.mGameMode == GAME_MODE.GAME_MODE_CHALLENGE)
             {
                 var tween = hpImg.rectTransform.DOScale(1.1f, 0.2f);
                 tween = hpImg.rectTransform.DOScale(1f, 0.2f);
@@ -1546,7 +1546,7 @@ namespace ixbeNex
                 return;
             // If the shared pickup text is still animating, a clone takes the new message, so two
             // pickups close together do not cut each other off.
-            if (mGetPropTxt.rectTransform.IsTweening())
+            if (DOTween.IsTweening(mGetPropTxt.rectTransform))
             {
                 showGetPropByCloneObj(msg, anima);
                 return;

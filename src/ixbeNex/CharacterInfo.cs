@@ -48,7 +48,7 @@ public class CharacterInfo : MonoBehaviour
 		// int before comparing; e.g. 120.7, 98 and 130.2 give 130.
 		for (int i = 0; i < 3; i++)
 		{
-			int num2 = (int)PlayerData.mListRole[PlayerData.mCurUsedPlayIdx].getDamage(i, isTotal: true);
+			int num2 = (int)PlayerData.mListRole[PlayerData.mCurUsedPlayIdx].getDamage(i, withequipbuf: true);
 			if ((float)num2 > num)
 			{
 				num = num2;
@@ -56,7 +56,7 @@ public class CharacterInfo : MonoBehaviour
 		}
 		component.text = $"{PlayerData.mListRole[PlayerData.mCurUsedPlayIdx].getDef()}";
 		component2.text = $"{PlayerData.mListRole[PlayerData.mCurUsedPlayIdx].getRoleHp()}";
-		component3.text = $"{PlayerData.mListRole[PlayerData.mCurUsedPlayIdx].getMoveSpeed()}";
+		component3.text = $"{PlayerData.mListRole[PlayerData.mCurUsedPlayIdx].getMoveSpeed(-1)}";
 		component4.text = $"{num}";
 		// This fills the bar by the share of the next level: 30 experience out of 120 gives 0.25.
 		mRoot.Find("role_blood_2").GetComponent<Image>().fillAmount = (float)PlayerData.mListRole[PlayerData.mCurUsedPlayIdx].Experience / (float)PlayerData.mListRole[PlayerData.mCurUsedPlayIdx].nextLevelExp();

@@ -382,12 +382,12 @@ namespace ixbeNex
                     //判断是否存在
                     if (mlistObj.ContainsKey(i))
                     {
-                        var objcell = mlistObj[i];
+                        var poolcell = mlistObj[i];
 
                         // Pooled cells stay as children, so they are moved well outside the panel
                         // to hide them.
-                        objcell.GetComponent<RectTransform>().localPosition = new Vector2(100000, 100000);
-                        unUseItem.Enqueue(objcell);
+                        poolcell.GetComponent<RectTransform>().localPosition = new Vector2(100000, 100000);
+                        unUseItem.Enqueue(poolcell);
                         mlistObj.Remove(i);
                     }
                     continue;

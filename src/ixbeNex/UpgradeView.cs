@@ -207,7 +207,7 @@ namespace ixbeNex
                 mTeachPanel.localPosition = Vector2.zero;
                 mTeachPanel.localScale = Vector3.one;
                 GuidView gv = teachObj.GetComponent<GuidView>();
-                gv.setTargetObject(mCircleList.getCellAtIdx(0), mCanvas.transform, true);
+                gv.setTargetObject(mCircleList.getCellAtIdx(0), (RectTransform)mCanvas.transform, true);
                 gv.mTxtPanel.SetActive(false);
                 androidMethd.onEvent("teach-inupgradeview", "param,1");
              }
@@ -418,7 +418,7 @@ namespace ixbeNex
                 {
                     GuidView gv = mTeachPanel.gameObject.GetComponent<GuidView>();
                     GameObject target = mCanvas.transform.Find("img_upgradebg_1").Find("txt_equipmentdata").Find("bnt_bagupgrade_1").gameObject;
-                    gv.setTargetObject(target, mCanvas.transform);
+                    gv.setTargetObject(target, (RectTransform)mCanvas.transform);
                 }
                 
             }

@@ -98,7 +98,7 @@ namespace UnityEngine
 
         internal static bool Serialized(FieldInfo f)
         {
-            if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized)
+            if (f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false))
             {
                 return false;
             }
@@ -179,7 +179,7 @@ namespace UnityEngine
                 result = nl;
                 return true;
             }
-            if (t.IsSerializable && !(v is IEnumerable))
+            if (t.IsDefined(typeof(SerializableAttribute), false) && !(v is IEnumerable))
             {
                 object n = RuntimeHelpers.GetUninitializedObject(t);
                 CopyFields(v, n, map, depth + 1);
@@ -281,7 +281,7 @@ namespace UnityEngine
             {
                 return Activator.CreateInstance(ft);
             }
-            if (ft.IsClass && ft.IsSerializable && ft.GetConstructor(Type.EmptyTypes) != null)
+            if (ft.IsClass && ft.IsDefined(typeof(SerializableAttribute), false) && ft.GetConstructor(Type.EmptyTypes) != null)
             {
                 return Activator.CreateInstance(ft);
             }
