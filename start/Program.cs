@@ -49,6 +49,7 @@ namespace GameStart
         // not here (Resources.Load answers null).
         public static readonly Dictionary<string, string[]> Prefabs = new Dictionary<string, string[]>
         {
+            { "Prefabs/UI_MianView", new[] { "ixbeNex.MianView" } },
         };
 
         static KeyValuePair<string, SceneObject[]> Scene(string name, params SceneObject[] objects)
@@ -141,16 +142,17 @@ namespace GameStart
             EngineLoop.StartScene(Scenes[0].Key);
         }
 
-        // The live object at a path of names, its first part a root.
+        // The live object at a path of names, its first part any live object of that name (the
+        // newest first, so a dialog on top wins).
         public static GameObject Live(string path)
         {
             string[] parts = path.Split(new[] { '/' }, 2);
-            foreach (GameObject go in EngineLoop.AllObjects())
+            foreach (GameObject go in EngineLoop.AllObjects().Reverse())
             {
-                if (go.transform.parent == null && go.name == parts[0] && go.activeInHierarchy)
+                if (go.name == parts[0] && go.activeInHierarchy)
                 {
                     Transform t = parts.Length > 1 ? go.transform.Find(parts[1]) : go.transform;
-                    if (t != null)
+                    if (t != null && t.gameObject.activeInHierarchy)
                     {
                         return t.gameObject;
                     }
@@ -252,6 +254,14 @@ namespace GameStart
             while ((line = Console.ReadLine()) != null && Command(line))
             {
             }
+            Leave();
+        }
+
+        // The player leaves the game: a phone sends pause as the app goes to the background.
+        public static void Leave()
+        {
+            EngineLoop.Broadcast("OnApplicationPause", true);
+            EngineLoop.Broadcast("OnApplicationQuit", null);
         }
     }
 }

@@ -255,6 +255,11 @@ namespace UnityEngine
             {
                 return BlankChild(owner, name);
             }
+            if (ft == typeof(Canvas))
+            {
+                // The prefab's canvas, which its scripts also find by the name "Canvas".
+                return owner.Find("Canvas").gameObject.GetComponent(ft);
+            }
             if (typeof(Component).IsAssignableFrom(ft))
             {
                 return IsEngineType(ft) && CanAdd(ft) ? BlankChild(owner, name).gameObject.AddComponent(ft) : null;

@@ -120,6 +120,7 @@ namespace UnityEngine
                 string f = File(path);
                 if (f != null)
                 {
+                    Debug.Log("text: " + path);
                     TextAsset t = new TextAsset();
                     t.mBytes = System.IO.File.ReadAllBytes(f);
                     t.mText = System.IO.File.ReadAllText(f);
