@@ -17,7 +17,8 @@ using UnityEngine.UI;
 
 namespace GameStart
 {
-    // A root object of a scene (or a child, with a path): its tag and the scripts it holds.
+    // A root object of a scene (or a child, with a path): its tag and the scripts it holds, each
+    // "[child/path:] Type [field=value ...]".
     public sealed class SceneObject
     {
         public readonly string Path;
@@ -43,13 +44,28 @@ namespace GameStart
             Scene("UIScene",
                 new SceneObject("Main Camera", "MainCamera", "UnityEngine.Camera", "UnityEngine.AudioSource", "MianCamera", "ixbeNex.UIManager"),
                 new SceneObject("EventSystem", null, "UnityEngine.EventSystems.EventSystem")),
+
+            // campaign levels
+
+            // multiplayer
+
         };
 
-        // The scripts at the root of each prefab that the code loads by name; other prefabs are
-        // not here (Resources.Load answers null).
+        // The scripts of each prefab that the code loads by name, each "[child/path:] Type
+        // [field=value ...]"; other prefabs are not here (Resources.Load answers null).
         public static readonly Dictionary<string, string[]> Prefabs = new Dictionary<string, string[]>
         {
+            // main menu
             { "Prefabs/UI_MianView", new[] { "ixbeNex.MianView" } },
+
+            // menu screens and dialogs
+
+            // campaign levels
+
+            // endless mode
+
+            // multiplayer
+
         };
 
         static KeyValuePair<string, SceneObject[]> Scene(string name, params SceneObject[] objects)
@@ -62,18 +78,40 @@ namespace GameStart
             return typeof(GameObject).Assembly.GetType(name);
         }
 
-        static void AddScripts(GameObject go, string[] scripts, string owner)
+        // Each spec is "[child/path:] Type [field=value ...]": a script on the object (or on the
+        // child at that path) with the serialized values the prefab or scene gives it.
+        static void AddScripts(GameObject go, string[] specs, string owner)
         {
-            foreach (string s in scripts)
+            foreach (string spec in specs)
             {
-                Type t = Script(s);
+                string rest = spec;
+                Transform at = go.transform;
+                int colon = rest.IndexOf(':');
+                if (colon >= 0)
+                {
+                    at = go.transform.Find(rest.Substring(0, colon).Trim());
+                    rest = rest.Substring(colon + 1);
+                }
+                string[] words = rest.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                Type t = Script(words[0]);
                 if (t == null)
                 {
-                    Console.WriteLine("not built yet: " + s + " (" + owner + ")");
+                    Console.WriteLine("not built yet: " + words[0] + " (" + owner + ")");
                     continue;
                 }
-                go.AddComponent(t);
+                Component c = at.gameObject.GetComponents<Component>().FirstOrDefault(x => x.GetType() == t) ?? at.gameObject.AddComponent(t);
+                foreach (string setting in words.Skip(1))
+                {
+                    int eq = setting.IndexOf('=');
+                    FieldInfo f = t.GetField(setting.Substring(0, eq), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                    f.SetValue(c, Value(setting.Substring(eq + 1), f.FieldType));
+                }
             }
+        }
+
+        static object Value(string text, Type type)
+        {
+            return type.IsEnum ? Enum.Parse(type, text) : Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
         }
 
         static bool BuildScene(string name)
@@ -96,12 +134,23 @@ namespace GameStart
                 {
                     go.transform.SetParent(made[o.Path.Substring(0, cut)].transform, false);
                 }
+                else
+                {
+                    go.SetActive(false);
+                }
                 made[o.Path] = go;
             }
-            // Scripts come in once every object is there, as the objects of a loaded scene do.
+            // Scripts come in with their values once every object is there; then the scene wakes.
             foreach (SceneObject o in objects)
             {
                 AddScripts(made[o.Path], o.Scripts, name);
+            }
+            foreach (SceneObject o in objects)
+            {
+                if (!o.Path.Contains("/"))
+                {
+                    made[o.Path].SetActive(true);
+                }
             }
             return true;
         }
