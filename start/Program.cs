@@ -58,7 +58,9 @@ namespace GameStart
             // main menu
             { "Prefabs/UI_MianView", new[] { "ixbeNex.MianView" } },
 
-            // menu screens and dialogs
+            // menu screens: city, equip, upgrade, arsenal, shop, boxes, purchases, sell
+
+            // dialogs: cinema, guides, name, video, Facebook, rate, daily reward, gifts, ending, skills, achievements, code, settings, exit
 
             // campaign levels
 
