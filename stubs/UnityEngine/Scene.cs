@@ -70,7 +70,8 @@ namespace UnityEngine
         public static Func<string, GameObject> PrefabBuilder;
         static readonly Dictionary<string, Object> sCache = new Dictionary<string, Object>();
 
-        public static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
+        // The folder of src/Resources as copied beside the build.
+        public static string Root = Path.Combine(AppContext.BaseDirectory, "Resources");
 
         internal static void Reset() { sCache.Clear(); }
 
