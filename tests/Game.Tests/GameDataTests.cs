@@ -129,5 +129,20 @@ namespace Game.Tests
                 UnityEngine.Resources.Root = saved;
             }
         }
+    
+        [Fact]
+        public void StaminaComesBackOneEverySixMinutesUpToTen()
+        {
+            Run.Boot();
+            ToMainMenu();
+            PlayerData.Phy = 8;
+            PlayerData.mPhyTime = 360f;
+            EngineLoop.Run(359f);
+            Assert.Equal(8, PlayerData.Phy);
+            EngineLoop.Run(2f);
+            Assert.Equal(9, PlayerData.Phy);
+            EngineLoop.Run(720f);
+            Assert.Equal(10, PlayerData.Phy);
+        }
     }
 }
