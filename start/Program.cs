@@ -59,6 +59,30 @@ namespace GameStart
             { "Prefabs/UI_MianView", new[] { "ixbeNex.MianView" } },
 
             // menu screens: city, equip, upgrade, arsenal, shop, boxes, purchases, sell
+            // (each screen holds its own EventSystem, which it turns off as it leaves)
+            { "Prefabs/UI_city", new[] { "ixbeNex.CityView m_timePecent=Canvas/timebarbg/box1/bar,Canvas/timebarbg/box2/bar,Canvas/timebarbg/box3/bar,Canvas/timebarbg/box4/bar,Canvas/timebarbg/box5/bar m_boxAnimations=Canvas/timebarbg/box1,Canvas/timebarbg/box2,Canvas/timebarbg/box3,Canvas/timebarbg/box4,Canvas/timebarbg/box5",
+                "Canvas/ListView: UnityEngine.UI.ScrollRect content=Canvas/ListView/Viewport/Content", "Canvas/ListView: ScrollList", "EventSystem: UnityEngine.EventSystems.EventSystem" } },
+            { "Prefabs/UI_equip2", new[] { "ixbeNex.EquipView2", "Canvas/ListView: UnityEngine.UI.ScrollRect content=Canvas/ListView/Viewport/Content", "Canvas/ListView: ScrollList", "EventSystem: UnityEngine.EventSystems.EventSystem",
+                "Canvas/equip_btn_1: UIDragTools mUserData=0", "Canvas/equip_btn_2: UIDragTools mUserData=1", "Canvas/equip_btn_3: UIDragTools mUserData=2", "Canvas/body/cap: UIDragTools mUserData=3",
+                "Canvas/body/vest/Image: UIDragTools mUserData=4", "Canvas/body/gloves/Image: UIDragTools mUserData=5", "Canvas/body/pants/Image: UIDragTools mUserData=6", "Canvas/body/shoes/Image: UIDragTools mUserData=7" } },
+            { "Prefabs/UI_upgrade", new[] { "ixbeNex.UpgradeView", "Canvas/list_bg: ixbeNex.CircleList mRadius=400 mDeltaAngle=15", "EventSystem: UnityEngine.EventSystems.EventSystem" } },
+            { "Prefabs/UI_arsenal", new[] { "ixbeNex.ArsenalView mbuySlider=Canvas/img_arsenalbg_1/suipian/Slider",
+                "Canvas/img_arsenalbg_1/suipian/Slider: UnityEngine.UI.Slider minValue=1 maxValue=100 handleRect=Canvas/img_arsenalbg_1/suipian/Slider/Handle",
+                "Canvas/ListView: UnityEngine.UI.ScrollRect content=Canvas/ListView/Viewport/Content", "Canvas/ListView: ScrollList", "EventSystem: UnityEngine.EventSystems.EventSystem" } },
+            { "Prefabs/UI_shop2_0", new[] { "ixbeNex.ShopView", "Canvas/ListView: UnityEngine.UI.ScrollRect content=Canvas/ListView/Viewport/Content", "Canvas/ListView: ScrollList", "EventSystem: UnityEngine.EventSystems.EventSystem" } },
+            { "Prefabs/UI_shop1", new[] { "ixbeNex.ShopDialog" } },
+            { "Prefabs/UI_shopgift", new[] { "ixbeNex.GiftDialog" } },
+            { "Prefabs/UI_M16gift", new[] { "ixbeNex.GiftDialog" } },
+            { "Prefabs/ui_BuyDialog", new[] { "ixbeNex.BuyDialog" } },
+            { "Prefabs/ui_BuyPhyDialog", new[] { "ixbeNex.BuyPowerDialog" } },
+            { "Prefabs/ui_openBoxDialog", new[] { "ixbeNex.OpenBoxDialog" } },
+            { "Prefabs/UI_equipbox 1", new[] { "ixbeNex.SellDialog" } },
+            { "Prefabs/UI_info", new[] { "ixbeNex.CharacterInfo" } },
+            { "Prefabs/teachPanel", new[] { "GuidView", "ixbeNex.GuideHighlightMask" } },
+            { "Prefabs/buy_ItemSuccess", new[] { "Spine.Unity.SkeletonGraphic" } },
+            { "Prefabs/buy_inShopSuccess", new[] { "Spine.Unity.SkeletonGraphic" } },
+            { "Prefabs/hecheng_ItemSuccess", new[] { "Spine.Unity.SkeletonGraphic" } },
+            { "Prefabs/ui_upgradeSuccess", new[] { "Spine.Unity.SkeletonGraphic" } },
 
             // dialogs: cinema, guides, name, video, Facebook, rate, daily reward, gifts, ending, skills, achievements, code, settings, exit
 
@@ -106,13 +130,30 @@ namespace GameStart
                 {
                     int eq = setting.IndexOf('=');
                     FieldInfo f = t.GetField(setting.Substring(0, eq), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                    f.SetValue(c, Value(setting.Substring(eq + 1), f.FieldType));
+                    f.SetValue(c, Value(setting.Substring(eq + 1), f.FieldType, go.transform));
                 }
             }
         }
 
-        static object Value(string text, Type type)
+        // A value, a reference to the object (or its component) at a path under the root, or a
+        // list of either separated by commas.
+        static object Value(string text, Type type, Transform root)
         {
+            if (type.IsArray)
+            {
+                string[] items = text.Split(',');
+                Array list = Array.CreateInstance(type.GetElementType(), items.Length);
+                for (int i = 0; i < items.Length; i++)
+                {
+                    list.SetValue(Value(items[i], type.GetElementType(), root), i);
+                }
+                return list;
+            }
+            if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            {
+                GameObject go = root.Find(text).gameObject;
+                return type == typeof(GameObject) ? go : go.GetComponent(type);
+            }
             return type.IsEnum ? Enum.Parse(type, text) : Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
         }
 

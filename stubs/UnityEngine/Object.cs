@@ -181,10 +181,12 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 
+        // A placeholder stands for missing art: it answers a blank engine component, but the
+        // game's own scripts are only those its table names or the code adds, as in Unity.
         public Component GetComponent(Type type)
         {
             Component c = Find(type);
-            if (c == null && mPlaceholder && Placeholders.CanAdd(type))
+            if (c == null && mPlaceholder && Placeholders.CanAdd(type) && Placeholders.IsEngineType(type))
             {
                 c = AddComponent(type);
             }
