@@ -43,7 +43,13 @@ namespace GameStart
                 new SceneObject("Canvas/Logo", null, "UnityEngine.UI.Image", "LogoView")),
             Scene("UIScene",
                 new SceneObject("Main Camera", "MainCamera", "UnityEngine.Camera", "UnityEngine.AudioSource", "MianCamera", "ixbeNex.UIManager"),
-                new SceneObject("EventSystem", null, "UnityEngine.EventSystems.EventSystem")),
+                new SceneObject("EventSystem", null, "UnityEngine.EventSystems.EventSystem"),
+                // the chests the box dialog opens (boxes 0-5, one table each, plainest data)
+                new SceneObject("BoxData", null, "BoxData " + string.Join(" ", Enumerable.Range(0, 6).Select(i =>
+                    $"df.{i}.m_DropTypeRdmA=50 df.{i}.m_DropTypeRdmB=50 " +
+                    $"df.{i}.m_DropWeaponIdxA=1,2,3 df.{i}.m_DropWeaponRdmA=40,30,30 df.{i}.m_DropEquipIdxA=0,3,6 df.{i}.m_DropEquipRdmA=40,30,30 " +
+                    $"df.{i}.m_DropWeaponIdxB=5,6,7 df.{i}.m_DropWeaponRdmB=40,30,30 df.{i}.m_DropEquipIdxB=9,12,1 df.{i}.m_DropEquipRdmB=40,30,30 " +
+                    $"df.{i}.m_DropWeaponIdxC=12,13,14 df.{i}.m_DropWeaponRdmC=40,30,30 df.{i}.m_DropEquipIdxC=15,16,17 df.{i}.m_DropEquipRdmC=40,30,30")))),
 
             // campaign levels
 
@@ -65,20 +71,22 @@ namespace GameStart
             { "Prefabs/UI_equip2", new[] { "ixbeNex.EquipView2", "Canvas/ListView: UnityEngine.UI.ScrollRect content=Canvas/ListView/Viewport/Content", "Canvas/ListView: ScrollList", "EventSystem: UnityEngine.EventSystems.EventSystem",
                 "Canvas/equip_btn_1: UIDragTools mUserData=0", "Canvas/equip_btn_2: UIDragTools mUserData=1", "Canvas/equip_btn_3: UIDragTools mUserData=2", "Canvas/body/cap: UIDragTools mUserData=3",
                 "Canvas/body/vest/Image: UIDragTools mUserData=4", "Canvas/body/gloves/Image: UIDragTools mUserData=5", "Canvas/body/pants/Image: UIDragTools mUserData=6", "Canvas/body/shoes/Image: UIDragTools mUserData=7" } },
-            { "Prefabs/UI_upgrade", new[] { "ixbeNex.UpgradeView", "Canvas/list_bg: ixbeNex.CircleList mRadius=400 mDeltaAngle=15", "EventSystem: UnityEngine.EventSystems.EventSystem" } },
+            { "Prefabs/UI_upgrade", new[] { "ixbeNex.UpgradeView", "Canvas/list_bg: ixbeNex.CircleList mRadius=400 mDeltaAngle=15 mObjectItem=Canvas/cellitem", "EventSystem: UnityEngine.EventSystems.EventSystem" } },
             { "Prefabs/UI_arsenal", new[] { "ixbeNex.ArsenalView mbuySlider=Canvas/img_arsenalbg_1/suipian/Slider",
                 "Canvas/img_arsenalbg_1/suipian/Slider: UnityEngine.UI.Slider minValue=1 maxValue=100 handleRect=Canvas/img_arsenalbg_1/suipian/Slider/Handle",
-                "Canvas/ListView: UnityEngine.UI.ScrollRect content=Canvas/ListView/Viewport/Content", "Canvas/ListView: ScrollList", "EventSystem: UnityEngine.EventSystems.EventSystem" } },
+                "Canvas/ListView: UnityEngine.UI.ScrollRect content=Canvas/ListView/Viewport/Content", "Canvas/ListView: ScrollList arrangement=Vertical mCellItemSize=0,100",
+                "EventSystem: UnityEngine.EventSystems.EventSystem" } },
             { "Prefabs/UI_shop2_0", new[] { "ixbeNex.ShopView", "Canvas/ListView: UnityEngine.UI.ScrollRect content=Canvas/ListView/Viewport/Content", "Canvas/ListView: ScrollList", "EventSystem: UnityEngine.EventSystems.EventSystem" } },
             { "Prefabs/UI_shop1", new[] { "ixbeNex.ShopDialog" } },
             { "Prefabs/UI_shopgift", new[] { "ixbeNex.GiftDialog" } },
-            { "Prefabs/UI_M16gift", new[] { "ixbeNex.GiftDialog" } },
+            { "Prefabs/UI_M16gift", new[] { "ixbeNex.GiftDialog m_isM16Gun=True" } },
             { "Prefabs/ui_BuyDialog", new[] { "ixbeNex.BuyDialog" } },
             { "Prefabs/ui_BuyPhyDialog", new[] { "ixbeNex.BuyPowerDialog" } },
             { "Prefabs/ui_openBoxDialog", new[] { "ixbeNex.OpenBoxDialog" } },
             { "Prefabs/UI_equipbox 1", new[] { "ixbeNex.SellDialog" } },
             { "Prefabs/UI_info", new[] { "ixbeNex.CharacterInfo" } },
             { "Prefabs/teachPanel", new[] { "GuidView", "ixbeNex.GuideHighlightMask" } },
+            { "Prefabs/teachArrow", new string[0] },
             { "Prefabs/buy_ItemSuccess", new[] { "Spine.Unity.SkeletonGraphic" } },
             { "Prefabs/buy_inShopSuccess", new[] { "Spine.Unity.SkeletonGraphic" } },
             { "Prefabs/hecheng_ItemSuccess", new[] { "Spine.Unity.SkeletonGraphic" } },
@@ -129,10 +137,46 @@ namespace GameStart
                 foreach (string setting in words.Skip(1))
                 {
                     int eq = setting.IndexOf('=');
-                    FieldInfo f = t.GetField(setting.Substring(0, eq), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                    f.SetValue(c, Value(setting.Substring(eq + 1), f.FieldType, go.transform));
+                    Set(c, setting.Substring(0, eq).Split('.'), 0, setting.Substring(eq + 1), go.transform);
                 }
             }
+        }
+
+        // Sets the field at a path of names (a number picks an array element, as in the
+        // inspector's nested lists, e.g. "df.0.m_DropGroupRdm=30,30,40").
+        static void Set(object target, string[] path, int at, string text, Transform root)
+        {
+            FieldInfo f = target.GetType().GetField(path[at], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            if (at == path.Length - 1)
+            {
+                f.SetValue(target, Value(text, f.FieldType, root));
+                return;
+            }
+            object inner = f.GetValue(target);
+            if (f.FieldType.IsArray)
+            {
+                int i = int.Parse(path[at + 1]);
+                Array list = (Array)inner;
+                if (list == null || list.Length <= i)
+                {
+                    Array longer = Array.CreateInstance(f.FieldType.GetElementType(), i + 1);
+                    if (list != null)
+                    {
+                        Array.Copy(list, longer, list.Length);
+                    }
+                    list = longer;
+                }
+                object item = list.GetValue(i) ?? Activator.CreateInstance(f.FieldType.GetElementType());
+                Set(item, path, at + 2, text, root);
+                list.SetValue(item, i);
+                inner = list;
+            }
+            else
+            {
+                inner = inner ?? Activator.CreateInstance(f.FieldType);
+                Set(inner, path, at + 1, text, root);
+            }
+            f.SetValue(target, inner);
         }
 
         // A value, a reference to the object (or its component) at a path under the root, or a
@@ -154,7 +198,7 @@ namespace GameStart
                 GameObject go = root.Find(text).gameObject;
                 return type == typeof(GameObject) ? go : go.GetComponent(type);
             }
-            return type.IsEnum ? Enum.Parse(type, text) : Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
+            return Argument(text, type);
         }
 
         static bool BuildScene(string name)
@@ -256,9 +300,11 @@ namespace GameStart
         // A click on the Button at the path, as the EventSystem sends it.
         public static bool Tap(string path)
         {
-            if (EngineLoop.AllObjects().Any(g => g.name == "EventSystem" && !g.activeInHierarchy))
+            // As in Unity, input goes on while some EventSystem is on (another takes over when the
+            // current one is turned off).
+            if (!EngineLoop.AllObjects().Any(g => g.activeInHierarchy && g.GetComponents<UnityEngine.EventSystems.EventSystem>().Length > 0))
             {
-                Console.WriteLine("tap ignored: the EventSystem is off");
+                Console.WriteLine("tap ignored: no EventSystem is on");
                 return false;
             }
             GameObject go = Live(path);
@@ -283,15 +329,24 @@ namespace GameStart
                 Console.WriteLine("no live " + typeName);
                 return null;
             }
-            MethodInfo m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
+            // Of the handlers of that name, the first whose parameters the typed words make.
+            MethodInfo m = null;
+            object[] values = null;
+            foreach (MethodInfo x in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                .Where(x => x.Name == method && x.GetParameters().Length == args.Length))
+            {
+                values = x.GetParameters().Select((p, i) => Argument(args[i], p.ParameterType)).ToArray();
+                if (!values.Contains(null))
+                {
+                    m = x;
+                    break;
+                }
+            }
             if (m == null)
             {
-                Console.WriteLine("no method " + typeName + "." + method + " with " + args.Length + " arguments");
+                Console.WriteLine("no method " + typeName + "." + method + " for " + string.Join(" ", args));
                 return null;
             }
-            object[] values = m.GetParameters().Select((p, i) => p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i])
-                : Convert.ChangeType(args[i], p.ParameterType, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
             try
             {
                 return m.Invoke(target, values);
@@ -299,6 +354,29 @@ namespace GameStart
             catch (TargetInvocationException ex)
             {
                 Debug.LogException(ex.InnerException);
+                return null;
+            }
+        }
+
+        // A typed word as a handler's argument: a value, an enum name, "x,y" for a point, or the
+        // path of a live object; null when it makes none.
+        static object Argument(string text, Type type)
+        {
+            try
+            {
+                if (type == typeof(GameObject))
+                {
+                    return Live(text);
+                }
+                if (type == typeof(Vector2))
+                {
+                    string[] xy = text.Split(',');
+                    return new Vector2(float.Parse(xy[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(xy[1], System.Globalization.CultureInfo.InvariantCulture));
+                }
+                return type.IsEnum ? Enum.Parse(type, text) : Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
+            }
+            catch (Exception)
+            {
                 return null;
             }
         }

@@ -1,0 +1,331 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Reflection.Emit;
+using ixbeNex;
+using lormeRel;
+using UnityEngine;
+using Xunit;
+using Program = GameStart.Program;
+
+namespace Game.Tests
+{
+    // The menu screens as the start joins them: main menu, city hub and the screens and dialogs
+    // behind its buttons, driven by the handlers their buttons run.
+    public class MenuTests
+    {
+        // The game's own statics as a new process has them, so each run starts from nothing.
+        static void Fresh()
+        {
+            foreach (Type t in typeof(Global).Assembly.GetTypes().Where(t => t.TypeInitializer != null && !t.ContainsGenericParameters
+                && (t.Namespace == null || t.Namespace == "lormeRel" || t.Namespace == "ixbeNex")))
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                    .Where(f => !f.IsLiteral && !f.IsInitOnly))
+                {
+                    f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+                }
+                DynamicMethod rerun = new DynamicMethod("fresh", null, Type.EmptyTypes, t.Module, true);
+                ILGenerator il = rerun.GetILGenerator();
+                il.Emit(OpCodes.Call, t.TypeInitializer);
+                il.Emit(OpCodes.Ret);
+                rerun.Invoke(null, null);
+            }
+        }
+
+        // A new profile past the tutorials (flags set as the first level, the arsenal, the equip
+        // and the upgrade screens set them), in the main menu.
+        static string Boot(bool tutored = true)
+        {
+            Fresh();
+            string dir = Run.Boot();
+            EngineLoop.Run(6);
+            if (tutored)
+            {
+                PlayerData.mIsTeachGame0 = PlayerData.mIsTeachAddeuip = PlayerData.mIsTeachUpgrade = PlayerData.mIsTeachEquip = true;
+            }
+            return dir;
+        }
+
+        // The same folder started again: the profile comes back from pdata.assets.
+        static void Reload(string dir)
+        {
+            Fresh();
+            Program.Boot(dir);
+            EngineLoop.Run(6);
+        }
+
+        static void Open(string view)
+        {
+            Program.Call("ixbeNex.UIManager", "setNextView", view);
+            Program.Call("ixbeNex.UIManager", "loadView");
+            EngineLoop.Run(1);
+        }
+
+        static void Press(string type, string method, params string[] args)
+        {
+            Program.Call(type, method, args);
+            EngineLoop.Run(1);
+        }
+
+        static T Live<T>() where T : Component
+        {
+            return EngineLoop.AllObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<T>()).FirstOrDefault(c => c != null);
+        }
+
+        static GameObject Cell(int idx)
+        {
+            return Live<ScrollList>().getCellAtIdx(idx);
+        }
+
+        // A list cell dragged up out of the list and dropped at the middle of the screen, where
+        // the slots of the blank layout sit.
+        static void Drag(int idx)
+        {
+            Press("ixbeNex.EquipView2", "ListCellStartTouch", "640,100", "0,0", Path(Cell(idx)), idx.ToString());
+            Press("ixbeNex.EquipView2", "ListCellDrag", "640,200");
+            Press("ixbeNex.EquipView2", "ListCellTouchEnd", "640,360", "0,0", Path(Cell(idx)));
+        }
+
+        static string Path(GameObject go)
+        {
+            return go.transform.parent.name + "/" + go.name;
+        }
+
+        [Fact]
+        public void StartGoesToTheCityWhoseButtonsOpenEachMenuScreen()
+        {
+            Boot();
+            Press("ixbeNex.MianView", "keyStart");
+            Assert.NotNull(Live<CityView>());
+            foreach ((string key, Type screen) in new[] { ("keyEquip", typeof(EquipView2)), ("keyUpgrade", typeof(UpgradeView)),
+                ("keySkillView", typeof(ArsenalView)), ("keyShop", typeof(ShopView)) })
+            {
+                Press("ixbeNex.CityView", key);
+                EngineLoop.Run(2);
+                Assert.NotNull(EngineLoop.AllObjects().FirstOrDefault(g => g.activeInHierarchy && g.GetComponent(screen) != null));
+                Press(screen.FullName, "keyBack");
+                EngineLoop.Run(2);
+                Assert.NotNull(Live<CityView>());
+            }
+            Press("ixbeNex.CityView", "keyInfo");
+            Assert.NotNull(Live<CharacterInfo>());
+        }
+
+        [Fact]
+        public void EquipPutsTheDraggedGunAndVestOnTheRoleAndSavesThem()
+        {
+            string dir = Boot();
+            int gun = PlayerData.addWeapon(4).mId;
+            int vest = PlayerData.addEquip(0).mId;
+            Open("ui_view_equip");
+            Press("ixbeNex.EquipView2", "keyWeapon", "1");
+            Drag(0);
+            Press("ixbeNex.EquipView2", "keyEquip", "1");
+            Drag(0);
+            Reload(dir);
+            PlayerRole role = PlayerData.mListRole[PlayerData.mCurUsedPlayIdx];
+            Assert.Equal(gun, role.mCurUsedWeapon[1]);
+            Assert.Equal(vest, role.mCurUsedVest);
+            Assert.True(PlayerData.getWeaponByGetIdx(gun).mIsUsed && PlayerData.getEquipByGetIdx(vest).mIsUsed);
+        }
+
+        [Fact]
+        public void UpgradeChargesTheLevelPriceInGoldAndSavesTheLevel()
+        {
+            string dir = Boot();
+            Open("ui_view_upgrade");
+            Press("ixbeNex.UpgradeView", "keyUpGrade");
+            Reload(dir);
+            playerWeapon handgun = PlayerData.getWeaponByGetIdx(PlayerData.mListRole[0].mCurUsedWeapon[0]);
+            Assert.Equal(1, handgun.getLevel(0));
+            Assert.Equal(1000 - 112, PlayerData.Gold);
+        }
+
+        [Fact]
+        public void UpgradeNeedsTheFormulaPriceInGoldAndStopsAtLevelTen()
+        {
+            Boot();
+            playerWeapon handgun = PlayerData.getWeaponByGetIdx(PlayerData.mListRole[0].mCurUsedWeapon[0]);
+            for (int i = 0; i < 4; i++)
+            {
+                handgun.setLevel(i, 9);
+            }
+            // (0.12 x 10² + 1) x 100, which the game's float arithmetic makes 1299
+            PlayerData.Gold = 1298;
+            Open("ui_view_upgrade");
+            Press("ixbeNex.UpgradeView", "keyUpGrade");
+            Assert.Equal(9, handgun.getLevel(0));
+            Assert.Equal(1298, PlayerData.Gold);
+            Assert.NotNull(Live<ShopDialog>());
+            PlayerData.Gold = 5000;
+            Press("ixbeNex.UpgradeView", "keyUpGrade");
+            Press("ixbeNex.UpgradeView", "keyUpGrade");
+            Assert.Equal(10, handgun.getLevel(0));
+            Assert.Equal(5000 - 1299, PlayerData.Gold);
+        }
+
+        [Fact]
+        public void BoxesBoughtInTheShopGrantTheirRolledDropsAndSaveThem()
+        {
+            string dir = Boot();
+            Open("ui_view_shop");
+            Press("ixbeNex.ShopView", "keyBuy", "15");
+            Assert.Equal(5, Live<OpenBoxDialog>().m_BoxNum);
+            Press("ixbeNex.OpenBoxDialog", "keyOpenAll");
+            Reload(dir);
+            Assert.Equal(1000 - 300, PlayerData.Gold);
+            Assert.Equal(1 + 5, PlayerData.mListWeapon.Count + PlayerData.mListEquip.Count);
+        }
+
+        [Fact]
+        public void BoxRollPicksFromTheWeightedGroupAndTheLastOfFiveBoxTwoIsFromGroupC()
+        {
+            Boot();
+            BoxData.DataInfo box = BoxData.s_Instance.df[2];
+            box.m_DropGroupRdm = new[] { 99, 0, 0 };
+            OpenBoxDialog dialog = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/ui_openBoxDialog")).GetComponent<OpenBoxDialog>();
+            dialog.m_BoxIdx = 2;
+            dialog.m_BoxNum = 5;
+            EngineLoop.Run(1);
+            int[] got = PlayerData.mListWeapon.Values.Skip(1).Select(w => 100 + w.mWeaponId).Concat(PlayerData.mListEquip.Values.Select(e => e.mEquipId)).ToArray();
+            int[] a = box.m_DropWeaponIdxA.Select(w => 100 + w).Concat(box.m_DropEquipIdxA).ToArray();
+            int[] c = box.m_DropWeaponIdxC.Select(w => 100 + w).Concat(box.m_DropEquipIdxC).ToArray();
+            Assert.Equal(5, got.Length);
+            Assert.Equal(4, got.Count(a.Contains));
+            Assert.Equal(1, got.Count(c.Contains));
+        }
+
+        [Fact]
+        public void RealMoneyBuysGrantNothingUntilTheStoreAnswersPaid()
+        {
+            string dir = Boot();
+            Open("ui_view_city");
+            Press("ixbeNex.CityView", "keyShopDialog");
+            Press("ixbeNex.ShopDialog", "keyBuy", "4");
+            Press("ixbeNex.CityView", "keyPackage");
+            Press("ixbeNex.GiftDialog", "keyBuy");
+            Assert.Equal(0, PlayerData.Diamond);
+            Press("MianCamera", "PauchesComplete", "4,0");
+            Assert.Equal(0, PlayerData.Diamond);
+            Press("MianCamera", "PauchesComplete", "4,1");
+            Assert.False(Global.mupdateBuy);
+            Reload(dir);
+            Assert.Equal(100, PlayerData.Diamond);
+            Assert.Equal(499, Global.m_playerPayNumber);
+            Assert.True(Global.mBuySth);
+        }
+
+        [Fact]
+        public void SellPaysTheSellPriceRemovesTheGunAndSaves()
+        {
+            string dir = Boot();
+            playerWeapon gun = PlayerData.addWeapon(4);
+            gun.setLevel(0, 2);
+            Open("ui_view_equip");
+            Press("ixbeNex.EquipView2", "keyWeapon", "1");
+            Program.Call("ixbeNex.EquipView2", "cellTouched", Path(Cell(0)), "0");
+            Press("ixbeNex.EquipView2", "keySell");
+            Press("ixbeNex.SellDialog", "keySell");
+            Reload(dir);
+            Assert.False(PlayerData.mListWeapon.ContainsKey(gun.mId));
+            Assert.Equal(1000 + 300 + (156 + 207) / 5, PlayerData.Gold);
+        }
+
+        [Fact]
+        public void ArmourSellsForItsPriceAndAFifthOfItsLinearUpgradeSpendButNotWhileWorn()
+        {
+            string dir = Boot();
+            playerEquip cap = PlayerData.addEquip(3);
+            cap.mIsUsed = true;
+            PlayerData.mListRole[0].mCurUsedCap = cap.mId;
+            playerEquip vest = PlayerData.addEquip(0);
+            vest.SetLevel(1, 3);
+            Open("ui_view_upgrade");
+            Press("ixbeNex.UpgradeView", "keyPages", "upgrade_page_equip");
+            Press("ixbeNex.UpgradeView", "keySell");
+            Assert.Null(Live<SellDialog>());
+            Press("ixbeNex.UpgradeView", "CricleCellTouched", Path(Live<CircleList>().getCellAtIdx(1)), "1");
+            Press("ixbeNex.UpgradeView", "keySell");
+            Press("ixbeNex.SellDialog", "keySell");
+            Reload(dir);
+            Assert.False(PlayerData.mListEquip.ContainsKey(vest.mId));
+            Assert.Equal(1000 + 80 + (100 + 200 + 300) / 5, PlayerData.Gold);
+        }
+
+        [Fact]
+        public void ArsenalCraftsTheTutorialGunAndBuysGearAndFragments()
+        {
+            string dir = Boot(false);
+            PlayerData.mIsTeachGame0 = true;
+            Open("ui_view_arsenal");
+            Assert.True(Program.Tap("mCellItem(Clone)/item2"));
+            Press("ixbeNex.ArsenalView", "keyCraft");
+            Press("ixbeNex.ArsenalView", "keyPages", "upgrade_page_equip");
+            Press("ixbeNex.ArsenalView", "keyBuy");
+            Press("ixbeNex.ArsenalView", "keyPages", "upgrade_page_items");
+            Press("ixbeNex.ArsenalView", "keyAddBuySuiPian");
+            Press("ixbeNex.ArsenalView", "keyBuySuipian");
+            Reload(dir);
+            Assert.True(PlayerData.isGetWeapon(4));
+            Assert.Contains(PlayerData.mListEquip.Values, e => e.mEquipId == 0);
+            Assert.Equal(new[] { 2, 0, 0, 0 }, new[] { 0, 4, 5, 6 }.Select(PlayerData.getSuiPianNum));
+            Assert.Equal(1000 - 800 - 2 * 50, PlayerData.Gold);
+        }
+
+        [Fact]
+        public void CraftingTakesEachFragmentOfTheRecipeOrNothingWhenOneIsShort()
+        {
+            Boot();
+            structWeapon recipe = Global.mWeapons[1];
+            PlayerData.setSuiPianNum(1, 5);
+            PlayerData.setSuiPianNum(2, 2);
+            PlayerData.setSuiPianNum(3, 0);
+            Open("ui_view_arsenal");
+            Press("ixbeNex.ArsenalView", "keyCraft");
+            Assert.Equal(new[] { 5, 2, 0 }, new[] { 1, 2, 3 }.Select(PlayerData.getSuiPianNum));
+            Assert.False(PlayerData.isGetWeapon(1));
+            PlayerData.setSuiPianNum(3, 1);
+            Press("ixbeNex.ArsenalView", "keyCraft");
+            Assert.Equal(new[] { 5 - recipe.GetSuiPianeNum(0), 0, 0 }, new[] { 1, 2, 3 }.Select(PlayerData.getSuiPianNum));
+            Assert.True(PlayerData.isGetWeapon(1));
+        }
+
+        [Fact]
+        public void ShopSellsCashForDiamondsAndRefusesWhenTheyAreShort()
+        {
+            string dir = Boot();
+            PlayerData.Diamond = 20;
+            Open("ui_view_shop");
+            Press("ixbeNex.ShopView", "keyBuy", "0");
+            Press("ixbeNex.ShopView", "keyBuy", "9");
+            Reload(dir);
+            Assert.Equal(10, PlayerData.Diamond);
+            Assert.Equal(1000 + 10000, PlayerData.Gold);
+            Assert.Equal(1, PlayerData.HpNum);
+        }
+
+        [Fact]
+        public void StaminaBuysFiveForFiveDiamondsTenForTenAndRegrowsOneEach360sUpToTen()
+        {
+            string dir = Boot();
+            Open("ui_view_city");
+            PlayerData.Phy = 0;
+            PlayerData.Diamond = 15;
+            Press("ixbeNex.CityView", "keyBuyPhy");
+            Press("ixbeNex.BuyPowerDialog", "keyBuy");
+            BuyDialog dialog = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/ui_BuyDialog")).GetComponent<BuyDialog>();
+            dialog.mBuyType = buyType.buyType_phy;
+            EngineLoop.Run(1);
+            Press("ixbeNex.BuyDialog", "keyBuy");
+            Press("ixbeNex.BuyDialog", "keyBuy");
+            Assert.NotNull(Live<ShopDialog>());
+            Reload(dir);
+            Assert.Equal(15, PlayerData.Phy);
+            Assert.Equal(0, PlayerData.Diamond);
+            PlayerData.Phy = 8;
+            EngineLoop.Run(360 * 3);
+            Assert.Equal(10, PlayerData.Phy);
+        }
+    }
+}
