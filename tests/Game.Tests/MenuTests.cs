@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
-using System.Reflection.Emit;
 using ixbeNex;
 using lormeRel;
 using UnityEngine;
@@ -14,30 +12,10 @@ namespace Game.Tests
     // behind its buttons, driven by the handlers their buttons run.
     public class MenuTests
     {
-        // The game's own statics as a new process has them, so each run starts from nothing.
-        static void Fresh()
-        {
-            foreach (Type t in typeof(Global).Assembly.GetTypes().Where(t => t.TypeInitializer != null && !t.ContainsGenericParameters
-                && (t.Namespace == null || t.Namespace == "lormeRel" || t.Namespace == "ixbeNex")))
-            {
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                    .Where(f => !f.IsLiteral && !f.IsInitOnly))
-                {
-                    f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-                }
-                DynamicMethod rerun = new DynamicMethod("fresh", null, Type.EmptyTypes, t.Module, true);
-                ILGenerator il = rerun.GetILGenerator();
-                il.Emit(OpCodes.Call, t.TypeInitializer);
-                il.Emit(OpCodes.Ret);
-                rerun.Invoke(null, null);
-            }
-        }
-
         // A new profile past the tutorials (flags set as the first level, the arsenal, the equip
         // and the upgrade screens set them), in the main menu.
         static string Boot(bool tutored = true)
         {
-            Fresh();
             string dir = Run.Boot();
             EngineLoop.Run(6);
             if (tutored)
@@ -50,8 +28,7 @@ namespace Game.Tests
         // The same folder started again: the profile comes back from pdata.assets.
         static void Reload(string dir)
         {
-            Fresh();
-            Program.Boot(dir);
+            Run.Boot(dir);
             EngineLoop.Run(6);
         }
 
