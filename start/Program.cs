@@ -61,6 +61,25 @@ namespace GameStart
             // menu screens: city, equip, upgrade, arsenal, shop, boxes, purchases, sell
 
             // dialogs: cinema, guides, name, video, Facebook, rate, daily reward, gifts, ending, skills, achievements, code, settings, exit
+            // (UI_city and teachPanel as the menu screens' section has them, for the city's pop-ups and guides)
+            { "Prefabs/UI_city", new[] { "ixbeNex.CityView m_timePecent=Canvas/timebarbg/box1/bar,Canvas/timebarbg/box2/bar,Canvas/timebarbg/box3/bar,Canvas/timebarbg/box4/bar,Canvas/timebarbg/box5/bar m_boxAnimations=Canvas/timebarbg/box1,Canvas/timebarbg/box2,Canvas/timebarbg/box3,Canvas/timebarbg/box4,Canvas/timebarbg/box5",
+                "Canvas/ListView: UnityEngine.UI.ScrollRect content=Canvas/ListView/Viewport/Content", "EventSystem: UnityEngine.EventSystems.EventSystem" } },
+            { "Prefabs/UI_StartCinema", new[] { "StartCinema" } },
+            { "Prefabs/teachPanel", new[] { "GuidView" } },
+            { "Prefabs/SelectedHeadIcon", new[] { "InputName" } },
+            { "Prefabs/UI_watchad", new[] { "DialogGet" } },
+            { "Prefabs/UI_showReward", new[] { "DialogGet2" } },
+            { "Prefabs/UI_msgDialog", new[] { "msgDialog" } },
+            { "Prefabs/UI_contact", new[] { "ixbeNex.FaceBookDialog" } },
+            { "Prefabs/UI_FbDialog", new string[0] },
+            { "Prefabs/UI_appraise", new[] { "RateView" } },
+            { "Prefabs/UI_register", new[] { "ixbeNex.DailyReward" } },
+            { "Prefabs/EndingView", new[] { "EndingView" } },
+            { "Prefabs/UI_skill", new[] { "ixbeNex.SkillView" } },
+            { "Prefabs/UI_Achivement", new string[0] },
+            { "Prefabs/UI_activeCodeView", new[] { "ixbeNex.activeCodeView" } },
+            { "Prefabs/UI_instal", new[] { "SetingView" } },
+            { "Prefabs/ui_exitGame", new[] { "exitGame" } },
 
             // campaign levels
 
@@ -106,13 +125,30 @@ namespace GameStart
                 {
                     int eq = setting.IndexOf('=');
                     FieldInfo f = t.GetField(setting.Substring(0, eq), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                    f.SetValue(c, Value(setting.Substring(eq + 1), f.FieldType));
+                    f.SetValue(c, Value(setting.Substring(eq + 1), f.FieldType, go.transform));
                 }
             }
         }
 
-        static object Value(string text, Type type)
+        // A value, a reference to the object (or its component) at a path under the root, or a
+        // list of either separated by commas.
+        static object Value(string text, Type type, Transform root)
         {
+            if (type.IsArray)
+            {
+                string[] items = text.Split(',');
+                Array list = Array.CreateInstance(type.GetElementType(), items.Length);
+                for (int i = 0; i < items.Length; i++)
+                {
+                    list.SetValue(Value(items[i], type.GetElementType(), root), i);
+                }
+                return list;
+            }
+            if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            {
+                GameObject go = root.Find(text).gameObject;
+                return type == typeof(GameObject) ? go : go.GetComponent(type);
+            }
             return type.IsEnum ? Enum.Parse(type, text) : Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
         }
 
