@@ -169,5 +169,149 @@ namespace Game.Tests
             EngineLoop.Run(1f);
             Assert.False(Shown("UI_msgDialog"));
         }
+
+        [Fact]
+        public void FacebookPagePaysOnceAndACancelledSharePaysNothing()
+        {
+            string dir = Launch();
+            Menu();
+            P.Call("ixbeNex.MianView", "keyFbShare");
+            P.Call("ixbeNex.MianView", "keyInvite");
+            Assert.Equal(0, PlayerData.Diamond);
+            Assert.Equal("True", PlayerPrefs.GetString("fbshre"));
+            P.Call("ixbeNex.MianView", "keyFbWeb");
+            EngineLoop.Run(0.1f);
+            Assert.Equal(2, P.Live("UI_watchad(Clone)").GetComponent<DialogGet>().num);
+            Assert.Equal("False", PlayerPrefs.GetString("fbWeb"));
+            City();
+            P.Call("ixbeNex.CityView", "keyFaceBook");
+            EngineLoop.Run(0.1f);
+            P.Call("ixbeNex.FaceBookDialog", "toFacebookWeb");
+            Assert.Equal(2, PlayerData.Diamond);
+            Launch(dir);
+            Assert.Equal(2, PlayerData.Diamond);
+        }
+
+        // A player past the city guides, on a given level.
+        static void PastGuides(int openedLevel)
+        {
+            PlayerData.mIsTeachGame0 = true;
+            PlayerData.mIsTeachAddeuip = true;
+            PlayerData.mIsTeachUpgrade = true;
+            PlayerData.OpenedLevel = openedLevel;
+        }
+
+        [Fact]
+        public void DailyRewardOpensInTheCityAndIsClaimedOncePerDay()
+        {
+            string dir = Launch();
+            PastGuides(2);
+            Menu();
+            City();
+            Assert.True(Shown("UI_register"));
+            Assert.Equal(2000, PlayerData.Gold);
+            Assert.Equal(1, PlayerData.mRewardDay);
+            Assert.False(PlayerData.mCanGetDailyReward);
+            Launch(dir);
+            Assert.Equal(2000, PlayerData.Gold);
+            Assert.False(PlayerData.mCanGetDailyReward);
+            Menu();
+            City();
+            P.Tap("UI_city(Clone)/Canvas/btnDaily");
+            EngineLoop.Run(1f);
+            Assert.Equal(2000, PlayerData.Gold);
+        }
+
+        [Fact]
+        public void CmpDateGrantsTheDailyRewardOnANewDayOnlyAndResetsTheDailyCounters()
+        {
+            Launch();
+            PlayerData.mCanGetDailyReward = false;
+            Global.m_onLineTimeAllDay = 700;
+            Global.m_curGetGiftIdx = 3;
+            Global.mAdsNum = 2;
+            Global.mFaceBookShareReward = false;
+            PlayerData.mLastYear = 2025;
+            PlayerData.mLastMonth = 0;
+            PlayerData.mLastDay = 31;
+            Global.CmpDate(2025, 0, 31);
+            Global.CmpDate(2025, 0, 30);
+            Assert.False(PlayerData.mCanGetDailyReward);
+            Assert.Equal(700, Global.m_onLineTimeAllDay);
+            Global.CmpDate(2025, 1, 1);
+            Assert.True(PlayerData.mCanGetDailyReward);
+            Assert.Equal(0, Global.m_onLineTimeAllDay);
+            Assert.Equal(0, Global.m_curGetGiftIdx);
+            Assert.Equal(15, Global.mAdsNum);
+            Assert.True(Global.mFaceBookShareReward);
+            Assert.Equal(new[] { 1, 1 }, new[] { PlayerData.mLastMonth, PlayerData.mLastDay });
+            PlayerData.mCanGetDailyReward = false;
+            Global.CmpDate(2025, 1, 2);
+            Assert.True(PlayerData.mCanGetDailyReward);
+            PlayerData.mCanGetDailyReward = false;
+            PlayerData.mLastMonth = 11;
+            PlayerData.mLastDay = 31;
+            Global.CmpDate(2026, 0, 1);
+            Assert.True(PlayerData.mCanGetDailyReward);
+            Assert.Equal(2026, PlayerData.mLastYear);
+        }
+
+        [Theory]
+        [InlineData(7, 1, 1000, 0)]
+        [InlineData(5, 6, 0, 20)]
+        public void DailyRewardDaysCycleOneToSeven(int storedDay, int claimedDay, int gold, int diamond)
+        {
+            Launch();
+            PlayerData.mRewardDay = storedDay;
+            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/UI_register"));
+            EngineLoop.Run(1f);
+            Assert.Equal(claimedDay, PlayerData.mRewardDay);
+            Assert.Equal(1000 + gold, PlayerData.Gold);
+            Assert.Equal(diamond, PlayerData.Diamond);
+        }
+
+        [Fact]
+        public void OnlineTimeGiftOpensAtFiveMinutesAndIsClaimedOnce()
+        {
+            string dir = Launch();
+            PlayerData.mCanGetDailyReward = false;
+            Global.m_onLineTimeAllDay = 290;
+            Menu();
+            City();
+            P.Call("ixbeNex.CityView", "keyGetTimeGift", "0");
+            Assert.Equal(1000, PlayerData.Gold);
+            EngineLoop.Run(10f);
+            P.Call("ixbeNex.CityView", "keyGetTimeGift", "0");
+            P.Call("ixbeNex.CityView", "keyGetTimeGift", "0");
+            EngineLoop.Run(0.1f);
+            Assert.True(Shown("UI_showReward"));
+            Assert.Equal(1500, PlayerData.Gold);
+            Assert.Equal(1, Global.m_curGetGiftIdx);
+            Launch(dir);
+            Assert.Equal(1500, PlayerData.Gold);
+            Assert.Equal(1, Global.m_curGetGiftIdx);
+            Assert.True(Global.m_onLineTimeAllDay >= 300);
+        }
+
+        [Fact]
+        public void TimeGiftBoxesOpenAtFiveTenFifteenThirtyFiveAndSixtyMinutes()
+        {
+            Launch();
+            Menu();
+            Global.m_onLineTimeAllDay = 2098.9f;
+            City();
+            CityView city = P.Live("UI_city(Clone)").GetComponent<CityView>();
+            Assert.Equal(new[] { 1f, 1f, 1f }, new[] { city.m_timePecent[0].fillAmount, city.m_timePecent[1].fillAmount, city.m_timePecent[2].fillAmount });
+            Assert.True(city.m_timePecent[3].fillAmount < 1);
+            P.Call("ixbeNex.CityView", "keyGetTimeGift", "3");
+            Assert.Equal(0, PlayerData.Diamond);
+            EngineLoop.Run(0.1f);
+            Assert.Equal(1f, city.m_timePecent[3].fillAmount);
+            P.Call("ixbeNex.CityView", "keyGetTimeGift", "3");
+            P.Call("ixbeNex.CityView", "keyGetTimeGift", "4");
+            Assert.Equal(4, PlayerData.Diamond);
+            Assert.Equal(new[] { 5, 4 }, new[] { PlayerData.Bomb2, PlayerData.Bomb1 });
+            Assert.True(city.m_timePecent[4].fillAmount < 0.01f);
+        }
     }
 }
