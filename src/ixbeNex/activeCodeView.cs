@@ -25,7 +25,7 @@ namespace ixbeNex
         {
             string code = mCanvas.Find("InputField").GetComponent<InputField>().text;
             Camera.main.SendMessage("playSoundError");
-            ShowToast((RectTransform)mCanvas, code.Trim().Length == 0 ? "please enter a code" : "invalid code", Color.white, 20);
+            ShowToast((RectTransform)mCanvas, code.Trim().Length == 0 ? "please enter a code" : "invalid code", Color.white, "UITexture/img_toastbg", 20);
         }
 
         public void keyExit()

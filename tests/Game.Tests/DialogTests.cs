@@ -313,5 +313,129 @@ namespace Game.Tests
             Assert.Equal(new[] { 5, 4 }, new[] { PlayerData.Bomb2, PlayerData.Bomb1 });
             Assert.True(city.m_timePecent[4].fillAmount < 0.01f);
         }
+
+        [Fact]
+        public void RatePromptAfterTheDailyRewardGivesFiveDiamondsOnce()
+        {
+            string dir = Launch();
+            PastGuides(3);
+            Menu();
+            City();
+            Assert.True(P.Tap("UI_FbDialog(Clone)/Canvas/bg/exit"));
+            EngineLoop.Run(1.5f);
+            Assert.Equal(1, PlayerData.mRewardDay);
+            Assert.True(P.Tap("UI_register(Clone)/Canvas/img_registerbg_1/btn_registerback"));
+            EngineLoop.Run(1f);
+            Assert.False(Shown("UI_register"));
+            P.Call("RateView", "keyToRate");
+            Assert.Equal(5, PlayerData.Diamond);
+            Assert.Equal(1, PlayerPrefs.GetInt("rate"));
+            Launch(dir);
+            Assert.Equal(5, PlayerData.Diamond);
+        }
+
+        [Fact]
+        public void EndingOpensFromTheLastCellOnceLevelSixteenIsOpen()
+        {
+            Launch();
+            Menu();
+            City();
+            CityView city = P.Live("UI_city(Clone)").GetComponent<CityView>();
+            PlayerData.OpenedLevel = 15;
+            city.cellTouched(null, 16);
+            EngineLoop.Run(0.1f);
+            Assert.False(Shown("EndingView"));
+            PlayerData.OpenedLevel = 16;
+            city.cellTouched(null, 16);
+            EngineLoop.Run(30f);
+            Assert.True(Shown("EndingView"));
+            EngineLoop.Run(10f);
+            Assert.False(Shown("EndingView"));
+        }
+
+        [Fact]
+        public void SkillViewOpensWhenAskedForAndGoesBackToTheCity()
+        {
+            Launch();
+            Menu();
+            P.Call("ixbeNex.UIManager", "setNextView", "ui_view_skill");
+            P.Call("ixbeNex.UIManager", "loadView");
+            EngineLoop.Run(1f);
+            Assert.True(Shown("UI_skill"));
+            P.Call("ixbeNex.SkillView", "keyBack");
+            EngineLoop.Run(1f);
+            Assert.False(Shown("UI_skill"));
+            Assert.True(Shown("UI_city"));
+        }
+
+        [Fact]
+        public void AchievementsScreenOpensFromTheCityWithItsRedDot()
+        {
+            Launch();
+            PlayerData.setAvhiveValue(0, Global.mAchives[0].Values);
+            Assert.True(Global.hasAchivement);
+            Menu();
+            City();
+            Assert.True(P.Live("UI_city(Clone)/Canvas/btnachive/Image").activeSelf);
+            Assert.True(P.Tap("UI_city(Clone)/Canvas/btnachive"));
+            EngineLoop.Run(1.5f);
+            Assert.True(Shown("UI_Achivement"));
+            Assert.False(Shown("UI_city"));
+        }
+
+        [Fact]
+        public void ActivationCodeIsRefusedAndTheDialogCloses()
+        {
+            Launch();
+            Menu();
+            City();
+            Assert.True(P.Tap("UI_city(Clone)/Canvas/btn_acode"));
+            EngineLoop.Run(0.1f);
+            P.Live("UI_activeCodeView(Clone)/Canvas/InputField").GetComponent<UnityEngine.UI.InputField>().text = "ABCD-1234";
+            Assert.True(P.Tap("UI_activeCodeView(Clone)/Canvas/btn_ok"));
+            Assert.True(P.Tap("UI_activeCodeView(Clone)/Canvas/btn_close"));
+            EngineLoop.Run(0.1f);
+            Assert.False(Shown("UI_activeCodeView"));
+            Assert.Equal(new[] { 1000, 0 }, new[] { PlayerData.Gold, PlayerData.Diamond });
+        }
+
+        [Fact]
+        public void SettingsToggleSoundMusicAndGoreThenClose()
+        {
+            Launch();
+            Menu();
+            P.Call("ixbeNex.MianView", "keySet");
+            EngineLoop.Run(1f);
+            Assert.True(P.Tap("UI_instal(Clone)/Canvas/btn_paused_sfx"));
+            Assert.True(P.Tap("UI_instal(Clone)/Canvas/btn_paused_music"));
+            Assert.True(P.Tap("UI_instal(Clone)/Canvas/btn_paused_gore"));
+            Assert.Equal(new[] { false, false, false }, new[] { Global.mSoundEnable, Global.mMusicEnable, Global.mBloodEnable });
+            Assert.True(P.Tap("UI_instal(Clone)/Canvas/img_instalbg_1/btn_instal_1"));
+            EngineLoop.Run(1f);
+            Assert.False(Shown("UI_instal"));
+        }
+
+        [Fact]
+        public void EscapeOpensOneExitDialogThatCountsItsViewsAndQuitsSaved()
+        {
+            string dir = Launch();
+            Menu();
+            Input.Press(KeyCode.Escape);
+            EngineLoop.Frame();
+            Input.Press(KeyCode.Escape);
+            EngineLoop.Frame();
+            Assert.Single(EngineLoop.AllObjects(), g => g.name == "ui_exitGame(Clone)");
+            Assert.Equal(1, PlayerPrefs.GetInt("exitviewCount"));
+            P.Call("exitGame", "keyExit");
+            EngineLoop.Run(0.1f);
+            Input.Press(KeyCode.Escape);
+            EngineLoop.Run(0.1f);
+            Assert.Equal(2, PlayerPrefs.GetInt("exitviewCount"));
+            PlayerData.Gold = 1234;
+            P.Call("exitGame", "keyExitGame");
+            Assert.True(Application.QuitRequested);
+            Launch(dir);
+            Assert.Equal(1234, PlayerData.Gold);
+        }
     }
 }
