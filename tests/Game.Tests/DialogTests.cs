@@ -81,6 +81,15 @@ namespace Game.Tests
             EngineLoop.Run(1f);
         }
 
+        // A profile past the city guides, on a given level.
+        static void PastGuides(int openedLevel)
+        {
+            PlayerData.mIsTeachGame0 = true;
+            PlayerData.mIsTeachAddeuip = true;
+            PlayerData.mIsTeachUpgrade = true;
+            PlayerData.OpenedLevel = openedLevel;
+        }
+
         static bool Shown(string prefab)
         {
             return P.Live(prefab + "(Clone)") != null;
@@ -96,10 +105,12 @@ namespace Game.Tests
             Assert.True(Shown("UI_StartCinema"));
             Assert.Equal("1", PlayerPrefs.GetString("teachCinema"));
             PlayerData.mCurFightLevel = 5;
+            PlayerData.Phy = 10;
             P.Tap("UI_StartCinema(Clone)/mSkip");
             EngineLoop.Run(0.1f);
             Assert.Equal("LoadingScene", Run.Scene);
             Assert.Equal(0, PlayerData.mCurFightLevel);
+            Assert.Equal(8, PlayerData.Phy);
         }
 
         [Fact]
@@ -117,9 +128,7 @@ namespace Game.Tests
         public void TimedTaskGuideIsMarkedDoneWhenItsButtonIsUsed()
         {
             Launch();
-            PlayerData.mIsTeachGame0 = true;
-            PlayerData.mIsTeachAddeuip = true;
-            PlayerData.OpenedLevel = 3;
+            PastGuides(3);
             PlayerData.mTaskLevelId1 = 17;
             Menu();
             City();
@@ -132,9 +141,9 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void NameAndHeadIconAreAskedOnceAfterTheFirstLevel()
+        public void NameAndHeadIconAreAskedAfterTheFirstLevelUntilSaved()
         {
-            Launch();
+            string dir = Launch();
             PlayerData.mIsTeachGame0 = true;
             Menu();
             InputName dialog = P.Live("SelectedHeadIcon(Clone)").GetComponent<InputName>();
@@ -151,6 +160,10 @@ namespace Game.Tests
             Assert.False(Shown("SelectedHeadIcon"));
             Assert.Equal(name, PlayerPrefs.GetString("PlayerName"));
             Assert.Equal(2, PlayerPrefs.GetInt("headicon"));
+            Launch(dir);
+            PlayerData.mIsTeachGame0 = true;
+            Menu();
+            Assert.False(Shown("SelectedHeadIcon"));
         }
 
         [Fact]
@@ -190,15 +203,6 @@ namespace Game.Tests
             Assert.Equal(2, PlayerData.Diamond);
             Launch(dir);
             Assert.Equal(2, PlayerData.Diamond);
-        }
-
-        // A player past the city guides, on a given level.
-        static void PastGuides(int openedLevel)
-        {
-            PlayerData.mIsTeachGame0 = true;
-            PlayerData.mIsTeachAddeuip = true;
-            PlayerData.mIsTeachUpgrade = true;
-            PlayerData.OpenedLevel = openedLevel;
         }
 
         [Fact]
