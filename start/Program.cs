@@ -93,6 +93,21 @@ namespace GameStart
             { "Prefabs/ui_upgradeSuccess", new[] { "Spine.Unity.SkeletonGraphic" } },
 
             // dialogs: cinema, guides, name, video, Facebook, rate, daily reward, gifts, ending, skills, achievements, code, settings, exit
+            { "Prefabs/UI_StartCinema", new[] { "StartCinema" } },
+            { "Prefabs/SelectedHeadIcon", new[] { "InputName" } },
+            { "Prefabs/UI_watchad", new[] { "DialogGet" } },
+            { "Prefabs/UI_showReward", new[] { "DialogGet2" } },
+            { "Prefabs/UI_msgDialog", new[] { "msgDialog" } },
+            { "Prefabs/UI_contact", new[] { "ixbeNex.FaceBookDialog" } },
+            { "Prefabs/UI_FbDialog", new string[0] },
+            { "Prefabs/UI_appraise", new[] { "RateView" } },
+            { "Prefabs/UI_register", new[] { "ixbeNex.DailyReward" } },
+            { "Prefabs/EndingView", new[] { "EndingView" } },
+            { "Prefabs/UI_skill", new[] { "ixbeNex.SkillView", "EventSystem: UnityEngine.EventSystems.EventSystem" } },
+            { "Prefabs/UI_Achivement", new[] { "EventSystem: UnityEngine.EventSystems.EventSystem" } },
+            { "Prefabs/UI_activeCodeView", new[] { "ixbeNex.activeCodeView" } },
+            { "Prefabs/UI_instal", new[] { "SetingView" } },
+            { "Prefabs/ui_exitGame", new[] { "exitGame" } },
 
             // campaign levels
 
