@@ -294,11 +294,11 @@ public class MapScript : MonoBehaviour {
         {
             data = FileUtils.GetTxtFileContent(urlPath);
         }
-        else if(Application.platform== RuntimePlatform.IPhonePlayer)
+        else
         {
             data = FileUtils.GetTxtFileContent(urlPath);
         }
-        // Other platforms, or an unreadable file, leave an empty graph.
+        // An unreadable file leaves an empty graph.
         if(string.IsNullOrEmpty(data))
         {
             return;

@@ -46,6 +46,20 @@ namespace GameStart
                 new SceneObject("EventSystem", null, "UnityEngine.EventSystems.EventSystem")),
 
             // campaign levels
+            Scene("LoadingScene",
+                new SceneObject("Main Camera", "MainCamera", "UnityEngine.Camera", "UnityEngine.AudioSource"),
+                new SceneObject("Canvas", null, "UnityEngine.Canvas", "LoadingScene mTips=Loading...")),
+            // The canvas comes before the hero so that BattleUi knows him when he first fills it in.
+            Scene("GameScene",
+                new SceneObject("Main Camera", "MainCamera", "UnityEngine.Camera", "UnityEngine.AudioSource", "MianCamera"),
+                new SceneObject("EventSystem", null, "UnityEngine.EventSystems.EventSystem"),
+                new SceneObject("Canvas", null, "UnityEngine.Canvas", "ixbeNex.BattleUi", "img_battlebg_1: JoyStick", "img_battlebg_2: JoyStick"),
+                new SceneObject("hero", "Player", "UnityEngine.Rigidbody2D gravityScale=0", "UnityEngine.CircleCollider2D radius=0.3",
+                    "UnityEngine.MeshRenderer", "Spine.Unity.SkeletonAnimation", "playerContral")),
+            Scene("Settlement",
+                new SceneObject("Main Camera", "MainCamera", "UnityEngine.Camera", "UnityEngine.AudioSource", "MianCamera"),
+                new SceneObject("EventSystem", null, "UnityEngine.EventSystems.EventSystem"),
+                new SceneObject("Settlement", null, "ixbeNex.SettlementScene")),
 
             // multiplayer
 
@@ -63,6 +77,51 @@ namespace GameStart
             // dialogs: cinema, guides, name, video, Facebook, rate, daily reward, gifts, ending, skills, achievements, code, settings, exit
 
             // campaign levels
+            // (UI_city, UI_StartCinema, teachPanel, UI_equipbox 1, UI_GetSuipian, ui_BuyDialog,
+            // UI_shop1 and UI_shopgift belong to the menus; listed here until the tables are joined.)
+            { "Prefabs/UI_city", new[] { "ixbeNex.CityView" } },
+            { "Prefabs/UI_StartCinema", new[] { "StartCinema" } },
+            { "Prefabs/teachPanel", new[] { "GuidView" } },
+            { "Prefabs/UI_mission", new[] { "ixbeNex.MissionDialog" } },
+            { "Prefabs/map_0", new[] { "UnityEngine.EdgeCollider2D", "MapScript mapfile=map_0.txt scenefile=level0.scn mChangeMapFlag=null",
+                "target: LevelTarget tasks=mType:LevelTarget_killNum/mIntValue:3/mDescrib:Kill_3_zombies,mType:LevelTarget_passLevelTime/mFloatValue:180/mDescrib:Hold_out",
+                "talk: nearToRoleLogic mLogicType=NearToRoleType_addCinema mIntValue=0 mDistance=100 mEventEndDestroy=True",
+                "move: nearToRoleLogic mLogicType=NearToRoleType_enableUi mStrData=img_battlebg_1 mBooleabValue=True mDistance=100 mEventEndDestroy=True",
+                "shoot: nearToRoleLogic mLogicType=NearToRoleType_enableUi mStrData=img_battlebg_2 mBooleabValue=True mDistance=100 mEventEndDestroy=True",
+                "gun: nearToRoleLogic mLogicType=NearToRoleType_enableUi mStrData=img_gunbg_1 mBooleabValue=True mDistance=100 mEventEndDestroy=True" } },
+            { "Prefabs/map_1", new[] { "UnityEngine.EdgeCollider2D", "MapScript mapfile=map_1.txt scenefile=level1.scn mChangeMapFlag=null",
+                "target: LevelTarget tasks=mType:LevelTarget_killNum/mIntValue:5/mDescrib:Kill_5_zombies,mType:LevelTarget_passLevelTime/mFloatValue:300/mDescrib:Hold_out",
+                "turret: UnityEngine.RectTransform mLocalPosition=-3,3,-1", "turret: Spine.Unity.SkeletonAnimation", "turret: UnityEngine.BoxCollider2D",
+                "turret: Turret mAngleSpeed=90 mAtkDistance=5 mDamage=5 mHp=50 mActiveObject=null",
+                "turret/mBulletObject1: BulletLogic mPrefab=Prefabs/sd_bullet", "turret/mBulletObject2: BulletLogic mPrefab=Prefabs/sd_bullet" } },
+            { "Prefabs/monster_animation_1", new[] { "Spine.Unity.SkeletonAnimation", "Spine.Unity.SkeletonUtility", "UnityEngine.Rigidbody2D gravityScale=0",
+                "UnityEngine.CircleCollider2D radius=0.3", "UnityEngine.BoxCollider2D isTrigger=True", "UnityEngine.MeshRenderer",
+                "MonsterData mPrefableName=Prefabs/monster_animation_1 mDrop=mMoneyRdm:30/mMoneyNum:50/mBulletRdm:10", "MonsterAi" } },
+            { "Prefabs/hit_eft", new[] { "Spine.Unity.SkeletonAnimation", "UnityEngine.MeshRenderer" } },
+            { "Prefabs/sd_bullet", new[] { "UnityEngine.SpriteRenderer", "UnityEngine.TrailRenderer", "BulletLogic mPrefab=Prefabs/sd_bullet" } },
+            { "Prefabs/buffer_bullet2", new[] { "UnityEngine.SpriteRenderer", "UnityEngine.TrailRenderer", "BulletLogic mPrefab=Prefabs/buffer_bullet2" } },
+            { "Prefabs/bulet_hiteft2", new[] { "UnityEngine.ParticleSystem" } },
+            { "Prefabs/prop_money", new[] { "Spine.Unity.SkeletonAnimation", "UnityEngine.Rigidbody2D gravityScale=0", "UnityEngine.CircleCollider2D isTrigger=True", "DropItem" } },
+            { "Prefabs/prop_box2", new[] { "Spine.Unity.SkeletonAnimation", "UnityEngine.Rigidbody2D gravityScale=0", "UnityEngine.CircleCollider2D isTrigger=True", "DropItem" } },
+            { "Prefabs/prop_bloodbox", new[] { "Spine.Unity.SkeletonAnimation", "UnityEngine.Rigidbody2D gravityScale=0", "UnityEngine.CircleCollider2D isTrigger=True", "DropItem" } },
+            { "Prefabs/prop_gun", new[] { "UnityEngine.SpriteRenderer", "UnityEngine.Rigidbody2D gravityScale=0", "UnityEngine.CircleCollider2D isTrigger=True", "DropItem" } },
+            { "Prefabs/bomb1", new[] { "UnityEngine.Rigidbody2D gravityScale=0", "UnityEngine.PolygonCollider2D isTrigger=True", "BombLogic mBombType=BOMB_TYPE_NORMAL",
+                "mBomb: Spine.Unity.SkeletonAnimation" } },
+            { "Prefabs/bomb2", new[] { "UnityEngine.Rigidbody2D gravityScale=0", "UnityEngine.PolygonCollider2D isTrigger=True", "BombLogic mBombType=BOMB_TYPE_ICEBOMB",
+                "mBomb: Spine.Unity.SkeletonAnimation" } },
+            { "Prefabs/teachArrow", new[] { "Spine.Unity.SkeletonGraphic" } },
+            { "Prefabs/CinemaView", new[] { "ixbeNex.CinemaView" } },
+            { "Prefabs/UI_relifeDialog", new[] { "ixbeNex.ui_relifeDialog" } },
+            { "Prefabs/UI_paused", new[] { "ixbeNex.PauseView" } },
+            { "Prefabs/TrialDialog", new[] { "ixbeNex.WeaponTrialDialog" } },
+            { "Prefabs/ui_BuyDialog", new[] { "ixbeNex.BuyDialog" } },
+            { "Prefabs/UI_shop1", new[] { "ixbeNex.ShopDialog" } },
+            { "Prefabs/UI_shopgift", new[] { "ixbeNex.GiftDialog" } },
+            { "Prefabs/UI_MissionSuccess", new[] { "UnityEngine.AudioSource", "ixbeNex.SettlementSuccess" } },
+            { "Prefabs/UI_MissionFaild", new[] { "UnityEngine.AudioSource", "ixbeNex.SettlementFaild" } },
+            { "Prefabs/UI_openbox", new[] { "Spine.Unity.SkeletonGraphic" } },
+            { "Prefabs/UI_equipbox 1", new[] { "ixbeNex.SellDialog" } },
+            { "Prefabs/UI_GetSuipian", new[] { "ixbeNex.SuipianDialog" } },
 
             // endless mode
 
@@ -89,7 +148,8 @@ namespace GameStart
                 string rest = spec;
                 Transform at = go.transform;
                 int colon = rest.IndexOf(':');
-                if (colon >= 0)
+                int space = rest.IndexOf(' ');
+                if (colon >= 0 && (space < 0 || colon < space))
                 {
                     at = go.transform.Find(rest.Substring(0, colon).Trim());
                     rest = rest.Substring(colon + 1);
@@ -105,14 +165,63 @@ namespace GameStart
                 foreach (string setting in words.Skip(1))
                 {
                     int eq = setting.IndexOf('=');
-                    FieldInfo f = t.GetField(setting.Substring(0, eq), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                    FieldInfo f = Field(t, setting.Substring(0, eq));
                     f.SetValue(c, Value(setting.Substring(eq + 1), f.FieldType));
                 }
             }
         }
 
+        // A serialized field of the type or of a base type (a Transform's position lives in Transform).
+        static FieldInfo Field(Type t, string name)
+        {
+            FieldInfo f = null;
+            for (; f == null && t != null; t = t.BaseType)
+            {
+                f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            }
+            return f;
+        }
+
+        // An inspector value: "null" for no reference, "x,y[,z]" for a vector, "a,b,..." for a list
+        // or array, "field:value/field:value" for a serializable class; otherwise the plain value.
         static object Value(string text, Type type)
         {
+            if (text == "null" && !type.IsValueType)
+            {
+                return null;
+            }
+            if (type == typeof(Vector2) || type == typeof(Vector3))
+            {
+                float[] v = text.Split(',').Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                return type == typeof(Vector2) ? (object)new Vector2(v[0], v[1]) : new Vector3(v[0], v[1], v.Length > 2 ? v[2] : 0f);
+            }
+            Type item = type.IsArray ? type.GetElementType() : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
+            if (item != null)
+            {
+                System.Collections.IList list = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(item));
+                foreach (string part in text.Split(','))
+                {
+                    list.Add(Value(part, item));
+                }
+                if (!type.IsArray)
+                {
+                    return list;
+                }
+                Array a = Array.CreateInstance(item, list.Count);
+                list.CopyTo(a, 0);
+                return a;
+            }
+            if (type.IsClass && type != typeof(string))
+            {
+                object o = Activator.CreateInstance(type);
+                foreach (string part in text.Split('/'))
+                {
+                    int colon = part.IndexOf(':');
+                    FieldInfo f = Field(type, part.Substring(0, colon));
+                    f.SetValue(o, Value(part.Substring(colon + 1), f.FieldType));
+                }
+                return o;
+            }
             return type.IsEnum ? Enum.Parse(type, text) : Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
         }
 
@@ -249,8 +358,7 @@ namespace GameStart
                 Console.WriteLine("no method " + typeName + "." + method + " with " + args.Length + " arguments");
                 return null;
             }
-            object[] values = m.GetParameters().Select((p, i) => p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i])
-                : Convert.ChangeType(args[i], p.ParameterType, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+            object[] values = m.GetParameters().Select((p, i) => Value(args[i], p.ParameterType)).ToArray();
             try
             {
                 return m.Invoke(target, values);

@@ -222,6 +222,7 @@ namespace UnityEngine
 
         // Null serialized references of a game script on a placeholder get blank objects of their
         // engine type; collections and serializable classes are made empty, as Unity's loader does.
+        // Fields hidden from the inspector stay as the script leaves them: no prefab sets them.
         internal static void Fill(Component c)
         {
             if (IsEngineType(c.GetType()))
@@ -232,7 +233,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!Cloner.Serialized(f) || f.GetValue(c) != null)
+                    if (!Cloner.Serialized(f) || f.IsDefined(typeof(HideInInspector), false) || f.GetValue(c) != null)
                     {
                         continue;
                     }
