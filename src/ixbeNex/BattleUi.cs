@@ -1351,9 +1351,9 @@ namespace ixbeNex
                 this.mPlayer.DisJoyStick();
 				return;
 			}
-			// On a purchase, cash is spent, one sale pack of rounds is added, and the running
-			// total for achievement 16 goes up by the same count.
-			lormeRel.PlayerData.Gold -= Global.getBulletPrice((int)data.mGunType);
+			// On a purchase, cash is spent (none for the tutorial's one), one sale pack of rounds
+			// is added, and the running total for achievement 16 goes up by the same count.
+			lormeRel.PlayerData.Gold -= bulletPrice;
 			wp.BulletNum += Global.getBulletSellNum((int)data.mGunType);
 			PlayerData.setAvhiveValue(16, PlayerData.getAchiveValues(16) + Global.getBulletSellNum((int)data.mGunType));
 			updateBulletNum(mPlayer.UsedGunIdx);

@@ -44,8 +44,19 @@ namespace Game.Tests
             Call("ixbeNex.MianView", "keyStart");
             EngineLoop.Run(0.1f);
             Call("ixbeNex.CityView", "cellTouched", "null", level.ToString());
+            Fight();
+        }
+
+        // Fight on the mission dialog (twice when the level warns of a weaker hero), up to the
+        // running game.
+        static void Fight()
+        {
             EngineLoop.Run(1);
             Call("ixbeNex.MissionDialog", "keyFight");
+            if (!UnityEngine.Object.FindObjectOfType<MissionDialog>().m_normalPanel.gameObject.activeSelf)
+            {
+                Call("ixbeNex.MissionDialog", "keyFight");
+            }
             EngineLoop.Run(6);
             Assert.Equal("GameScene", Run.Scene);
         }
@@ -116,6 +127,250 @@ namespace Game.Tests
             Assert.Equal(new[] { 1, 1, 1 }, PlayerData.mStarNum[0]);
             Assert.Equal(5, PlayerData.mLevelScore[0]);
             Assert.True(PlayerData.Gold >= 1000 + 140);
+        }
+
+        // A profile past the tutorial, with stamina, whose newest level is this.
+        static void Veteran(int openedLevel)
+        {
+            PlayerData.mIsTeachGame0 = true;
+            PlayerData.OpenedLevel = openedLevel;
+            PlayerData.Phy = 10;
+        }
+
+        // Map 1: the nearest zombies and the turret are shot down, then the hero walks east into
+        // the second trigger and shoots its two zombies.
+        static void ClearMap1()
+        {
+            Press("img_battlebg_2", Vector2.right);
+            EngineLoop.Run(6);
+            Press("img_battlebg_1", Vector2.right);
+            EngineLoop.Run(7);
+            Release("img_battlebg_1");
+            EngineLoop.Run(10);
+        }
+
+        [Fact]
+        public void ALevelWhoseTimeRunsOutIsLostAndTheSettlementSavesTheStamina()
+        {
+            string dir = Boot();
+            Veteran(1);
+            FightFromCity(0);
+            Assert.Equal(9, PlayerData.Phy);
+            EngineLoop.Run(178);
+            Assert.Equal("GameScene", Run.Scene);
+            EngineLoop.Run(4);
+            Assert.Equal("Settlement", Run.Scene);
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<SettlementFaild>());
+            Assert.Equal("time over", Global.faildType);
+            Call("ixbeNex.SettlementFaild", "keyBack");
+            EngineLoop.Run(1);
+            Assert.Equal("UIScene", Run.Scene);
+
+            Boot(dir);
+            Assert.Equal(1, PlayerData.OpenedLevel);
+            Assert.Equal(9, PlayerData.Phy);
+        }
+
+        [Fact]
+        public void TheTimedTaskLevelPaysWithoutOpeningALevelAndIsUsedUp()
+        {
+            Boot();
+            Veteran(1);
+            PlayerData.mTaskLevelTime0 = 0.1f;
+            EngineLoop.Run(0.2f);
+            int level = PlayerData.mTaskLevelId0;
+            Assert.Equal(1, Global.mLevelData[level].mType);
+            Call("ixbeNex.MianView", "keyStart");
+            EngineLoop.Run(0.1f);
+            Call("ixbeNex.CityView", "keyTask1");
+            Fight();
+            Assert.Equal(level, PlayerData.mCurFightLevel);
+            Assert.Equal(-1, PlayerData.mTaskLevelId0);
+            int gold = PlayerData.Gold;
+            ClearMap1();
+
+            Assert.Equal("Settlement", Run.Scene);
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<SettlementSuccess>());
+            Assert.Equal(1, PlayerData.OpenedLevel);
+            Assert.True(PlayerData.Gold >= gold + Global.mLevelData[level].Gold);
+        }
+
+        [Fact]
+        public void TheActivityLevelCostsTwoStaminaAndPlaysToItsSettlement()
+        {
+            Boot();
+            Veteran(1);
+            Call("ixbeNex.MianView", "keyStart");
+            EngineLoop.Run(0.1f);
+            Call("ixbeNex.CityView", "keyActivityLevel");
+            Fight();
+            Assert.Equal(27, PlayerData.mCurFightLevel);
+            Assert.Equal(8, PlayerData.Phy);
+            ClearMap1();
+            Assert.Equal("Settlement", Run.Scene);
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<SettlementSuccess>());
+            Assert.Equal(1, PlayerData.OpenedLevel);
+        }
+
+        [Fact]
+        public void AmmoGrenadesAndRemediesAreBoughtInBattle()
+        {
+            Boot();
+            Veteran(1);
+            PlayerData.Diamond = 10;
+            FightFromCity(0);
+            int gold = PlayerData.Gold;
+            int price = Global.getBulletPrice((int)GUN_TYPE.GUN_TYPE_HANDGUN);
+
+            // The tutorial's first box of rounds is free, the next costs the handgun price.
+            Call("ixbeNex.BattleUi", "buyBullet");
+            Assert.Equal(gold, PlayerData.Gold);
+            Call("ixbeNex.BattleUi", "buyBullet");
+            Assert.Equal(gold - price, PlayerData.Gold);
+
+            // Two grenades, thrown; the third press offers three for 10 diamonds.
+            Call("ixbeNex.BattleUi", "ThrowBomb");
+            Call("ixbeNex.BattleUi", "ThrowBomb");
+            Assert.Equal(0, PlayerData.Bomb1);
+            Call("ixbeNex.BattleUi", "ThrowBomb");
+            Assert.Equal(Game_State.Game_State_BuyDialog, Global.mGameState);
+            EngineLoop.Run(1);
+            Call("ixbeNex.BuyDialog", "keyBuy");
+            Assert.Equal(3, PlayerData.Bomb1);
+            Assert.Equal(0, PlayerData.Diamond);
+            Call("ixbeNex.BuyDialog", "keyExit");
+            EngineLoop.Run(1);
+            Assert.Equal(Game_State.Game_State_Runing, Global.mGameState);
+
+            // A remedy is not spent on full health; after a hit of half the health it heals 40%.
+            Call("ixbeNex.BattleUi", "keyAddhp");
+            Assert.Equal(1, PlayerData.HpNum);
+            Hero.excuteDamage(50);
+            Assert.Equal(0.5f, Hero.HpPecent(), 3);
+            Call("ixbeNex.BattleUi", "keyAddhp");
+            Assert.Equal(0, PlayerData.HpNum);
+            Assert.Equal(0.9f, Hero.HpPecent(), 3);
+        }
+
+        [Fact]
+        public void TheDeadHeroIsRevivedForDiamondsUntilThePlayerGivesUp()
+        {
+            Boot();
+            Veteran(1);
+            PlayerData.Diamond = 10;
+            FightFromCity(1);
+            EngineLoop.Run(15);
+            Assert.Equal(0f, Hero.HpPecent());
+            Assert.Equal(Game_State.Game_State_HeroDie, Global.mGameState);
+
+            Call("ixbeNex.ui_relifeDialog", "keyRelife");
+            EngineLoop.Run(0.1f);
+            Assert.Equal(1f, Hero.HpPecent());
+            Assert.Equal(1, Global.mRelifeNum);
+            Assert.Equal(0, PlayerData.Diamond);
+            Assert.Equal(Game_State.Game_State_Runing, Global.mGameState);
+
+            EngineLoop.Run(15);
+            Assert.Equal(Game_State.Game_State_HeroDie, Global.mGameState);
+            Call("ixbeNex.ui_relifeDialog", "keyExit");
+            EngineLoop.Run(2);
+            Assert.Equal("Settlement", Run.Scene);
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<SettlementFaild>());
+            Assert.Equal(1, Global.mRelifeNum);
+        }
+
+        [Fact]
+        public void TheTrialGunIsHeldUntilTheTrialTimeRunsOut()
+        {
+            Boot();
+            Veteran(2);
+            FightFromCity(2);
+            Assert.True(GameObject.Find("Canvas/btnwp").activeSelf);
+            Call("ixbeNex.BattleUi", "keyUseFreeGun");
+            EngineLoop.Run(1);
+            Call("ixbeNex.WeaponTrialDialog", "keyUse");
+            EngineLoop.Run(0.1f);
+            Assert.Equal(31, Hero.CurWeaponData.mId);
+            Assert.Equal(0, Hero.TriedGunIdx);
+            Assert.False(PlayerData.isGetWeapon(31));
+
+            Press("img_battlebg_2", Vector2.right);
+            EngineLoop.Run(8);
+            Release("img_battlebg_2");
+            EngineLoop.Run(225);
+            Assert.Equal(31, Hero.CurWeaponData.mId);
+            EngineLoop.Run(10);
+            Assert.Equal(-1, Hero.TriedGunIdx);
+            Assert.Equal(0, Hero.CurWeaponData.mId);
+        }
+
+        [Fact]
+        public void PauseFreezesTheBattleAndQuitLeavesTheLevelUncleared()
+        {
+            Boot();
+            Veteran(1);
+            FightFromCity(1);
+            Call("ixbeNex.BattleUi", "keyPause");
+            EngineLoop.Run(1);
+            Assert.Equal(Game_State.Game_State_Pause, Global.mGameState);
+            Assert.Equal(0f, Time.timeScale);
+            float hp = Hero.HpPecent();
+            EngineLoop.Run(10);
+            Assert.Equal(hp, Hero.HpPecent());
+
+            Call("ixbeNex.PauseView", "keySetAutoAim", "False");
+            Assert.Equal("False", PlayerPrefs.GetString("contral"));
+            Call("ixbeNex.PauseView", "keyResume");
+            EngineLoop.Run(0.1f);
+            Assert.Equal(Game_State.Game_State_Runing, Global.mGameState);
+            Assert.Equal(1f, Time.timeScale);
+
+            Call("ixbeNex.BattleUi", "keyPause");
+            EngineLoop.Run(1);
+            Call("ixbeNex.PauseView", "keyQuit");
+            EngineLoop.Run(0.1f);
+            Assert.Equal("UIScene", Run.Scene);
+            Assert.Equal("user quit", Global.faildType);
+            Assert.Equal(1, PlayerData.OpenedLevel);
+        }
+
+        // Level 0's stars: passed, 50% health kept, within 150 s; all three within 80% of the
+        // level's 180 s is grade S.
+        [Theory]
+        [InlineData(1f, 100f, 3, 5)]
+        [InlineData(1f, 146f, 3, 4)]
+        [InlineData(0.4f, 100f, 2, 3)]
+        [InlineData(0.4f, 160f, 1, 2)]
+        public void StarsAndGradeFollowTheLevelsTasks(float hp, float time, int stars, int grade)
+        {
+            Boot();
+            Global.mHpPecnet = hp;
+            Global.mGamePassTime = time;
+            Global.mGameState = Game_State.Game_State_success;
+            UnityEngine.SceneManagement.SceneManager.LoadScene("Settlement");
+            EngineLoop.Run(0.1f);
+            Assert.Equal(stars, PlayerData.mStarNum[0].Sum());
+            Assert.Equal(grade, PlayerData.mLevelScore[0]);
+        }
+
+        [Fact]
+        public void EachBulletTakesItsDamageOffTheMonstersHealth()
+        {
+            Boot();
+            Veteran(1);
+            FightFromCity(1);
+            FieldInfo hp = typeof(MonsterAi).GetField("mHp", BindingFlags.Instance | BindingFlags.NonPublic);
+            Press("img_battlebg_2", Vector2.right);
+            EngineLoop.Run(0.1f);
+            Release("img_battlebg_2");
+            MonsterAi[] hit = Global.mcurActivedMap.mMonsters.Where(m => (float)hp.GetValue(m) < 20f).ToArray();
+            Assert.Single(hit);
+            Assert.Equal(20f - Hero.getDamage(), (float)hp.GetValue(hit[0]));
+            EngineLoop.Run(1);
+            Assert.Equal(MONSTER_STATE.MONSTER_STATE_ACTIVE, hit[0].monsterState);
+            Press("img_battlebg_2", Vector2.right);
+            EngineLoop.Run(3);
+            Assert.Equal(MONSTER_STATE.MONSTER_STATE_DETH, hit[0].monsterState);
         }
     }
 
