@@ -61,7 +61,6 @@ public class playerContral : MonoBehaviour
         mRole = PlayerData.mListRole[PlayerData.mCurUsedPlayIdx];
         mAllHp = mRole.getRoleHp();
         mCurHp = mAllHp;
-        Global.mHpPecnet = 1;
 
         UsedGunIdx = 0;
         while (UsedGunIdx < 2 && mRole.mCurUsedWeapon[UsedGunIdx] == -1)

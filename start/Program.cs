@@ -2,7 +2,8 @@
 // scene holds and the table of which scripts each prefab named in the code holds at its root, loads
 // the Logo scene and runs frames. Typed lines are the player's input:
 //   tap <path>                 clicks the Button at that path of the live objects
-//   call <Type>.<method> [args] runs that handler on the live component
+//   call <Type>.<method> [args] runs that handler on the live component (an argument "null"
+//                              for no object)
 //   key <KeyCode>              presses a key for one frame (Escape)
 //   wait <seconds>             advances game time
 //   quit                       ends the run
