@@ -2,7 +2,8 @@
 // scene holds and the table of which scripts each prefab named in the code holds at its root, loads
 // the Logo scene and runs frames. Typed lines are the player's input:
 //   tap <path>                 clicks the Button at that path of the live objects
-//   call <Type>.<method> [args] runs that handler on the live component
+//   call <Type>.<method> [args] runs that handler on the live component (an argument "null"
+//                              for no object)
 //   key <KeyCode>              presses a key for one frame (Escape)
 //   wait <seconds>             advances game time
 //   quit                       ends the run
@@ -52,6 +53,20 @@ namespace GameStart
                     $"df.{i}.m_DropWeaponIdxC=12,13,14 df.{i}.m_DropWeaponRdmC=40,30,30 df.{i}.m_DropEquipIdxC=15,16,17 df.{i}.m_DropEquipRdmC=40,30,30")))),
 
             // campaign levels
+            Scene("LoadingScene",
+                new SceneObject("Main Camera", "MainCamera", "UnityEngine.Camera", "UnityEngine.AudioSource"),
+                new SceneObject("Canvas", null, "UnityEngine.Canvas", "LoadingScene mTips=Loading...")),
+            // The canvas comes before the hero so that BattleUi knows him when he first fills it in.
+            Scene("GameScene",
+                new SceneObject("Main Camera", "MainCamera", "UnityEngine.Camera", "UnityEngine.AudioSource", "MianCamera"),
+                new SceneObject("EventSystem", null, "UnityEngine.EventSystems.EventSystem"),
+                new SceneObject("Canvas", null, "UnityEngine.Canvas", "ixbeNex.BattleUi", "img_battlebg_1: JoyStick", "img_battlebg_2: JoyStick"),
+                new SceneObject("hero", "Player", "UnityEngine.Rigidbody2D gravityScale=0", "UnityEngine.CircleCollider2D radius=0.3",
+                    "UnityEngine.MeshRenderer", "Spine.Unity.SkeletonAnimation", "playerContral")),
+            Scene("Settlement",
+                new SceneObject("Main Camera", "MainCamera", "UnityEngine.Camera", "UnityEngine.AudioSource", "MianCamera"),
+                new SceneObject("EventSystem", null, "UnityEngine.EventSystems.EventSystem"),
+                new SceneObject("Settlement", null, "ixbeNex.SettlementScene")),
 
             // multiplayer
 
@@ -83,7 +98,6 @@ namespace GameStart
             { "Prefabs/ui_BuyDialog", new[] { "ixbeNex.BuyDialog" } },
             { "Prefabs/ui_BuyPhyDialog", new[] { "ixbeNex.BuyPowerDialog" } },
             { "Prefabs/ui_openBoxDialog", new[] { "ixbeNex.OpenBoxDialog" } },
-            { "Prefabs/UI_equipbox 1", new[] { "ixbeNex.SellDialog" } },
             { "Prefabs/UI_info", new[] { "ixbeNex.CharacterInfo" } },
             { "Prefabs/teachPanel", new[] { "GuidView", "ixbeNex.GuideHighlightMask" } },
             { "Prefabs/teachArrow", new string[0] },
@@ -110,6 +124,42 @@ namespace GameStart
             { "Prefabs/ui_exitGame", new[] { "exitGame" } },
 
             // campaign levels
+            { "Prefabs/UI_mission", new[] { "ixbeNex.MissionDialog" } },
+            { "Prefabs/map_0", new[] { "UnityEngine.EdgeCollider2D", "MapScript mapfile=map_0.txt scenefile=level0.scn mChangeMapFlag=null",
+                "target: LevelTarget tasks=mType:LevelTarget_killNum/mIntValue:3/mDescrib:Kill_3_zombies,mType:LevelTarget_passLevelTime/mFloatValue:180/mDescrib:Hold_out",
+                "talk: nearToRoleLogic mLogicType=NearToRoleType_addCinema mIntValue=0 mDistance=100 mEventEndDestroy=True",
+                "move: nearToRoleLogic mLogicType=NearToRoleType_enableUi mStrData=img_battlebg_1 mBooleabValue=True mDistance=100 mEventEndDestroy=True",
+                "shoot: nearToRoleLogic mLogicType=NearToRoleType_enableUi mStrData=img_battlebg_2 mBooleabValue=True mDistance=100 mEventEndDestroy=True",
+                "gun: nearToRoleLogic mLogicType=NearToRoleType_enableUi mStrData=img_gunbg_1 mBooleabValue=True mDistance=100 mEventEndDestroy=True" } },
+            { "Prefabs/map_1", new[] { "UnityEngine.EdgeCollider2D", "MapScript mapfile=map_1.txt scenefile=level1.scn mChangeMapFlag=null",
+                "target: LevelTarget tasks=mType:LevelTarget_killNum/mIntValue:5/mDescrib:Kill_5_zombies,mType:LevelTarget_passLevelTime/mFloatValue:300/mDescrib:Hold_out",
+                "turret: UnityEngine.RectTransform mLocalPosition=-3,3,-1", "turret: Spine.Unity.SkeletonAnimation", "turret: UnityEngine.BoxCollider2D",
+                "turret: Turret mAngleSpeed=90 mAtkDistance=5 mDamage=5 mHp=50 mActiveObject=null",
+                "turret/mBulletObject1: BulletLogic mPrefab=Prefabs/sd_bullet", "turret/mBulletObject2: BulletLogic mPrefab=Prefabs/sd_bullet" } },
+            { "Prefabs/monster_animation_1", new[] { "Spine.Unity.SkeletonAnimation", "Spine.Unity.SkeletonUtility", "UnityEngine.Rigidbody2D gravityScale=0",
+                "UnityEngine.CircleCollider2D radius=0.3", "UnityEngine.BoxCollider2D isTrigger=True", "UnityEngine.MeshRenderer",
+                "MonsterData mPrefableName=Prefabs/monster_animation_1 mDrop=mMoneyRdm:30/mMoneyNum:50/mBulletRdm:10", "MonsterAi" } },
+            { "Prefabs/hit_eft", new[] { "Spine.Unity.SkeletonAnimation", "UnityEngine.MeshRenderer" } },
+            { "Prefabs/sd_bullet", new[] { "UnityEngine.SpriteRenderer", "UnityEngine.TrailRenderer", "BulletLogic mPrefab=Prefabs/sd_bullet" } },
+            { "Prefabs/buffer_bullet2", new[] { "UnityEngine.SpriteRenderer", "UnityEngine.TrailRenderer", "BulletLogic mPrefab=Prefabs/buffer_bullet2" } },
+            { "Prefabs/bulet_hiteft2", new[] { "UnityEngine.ParticleSystem" } },
+            { "Prefabs/prop_money", new[] { "Spine.Unity.SkeletonAnimation", "UnityEngine.Rigidbody2D gravityScale=0", "UnityEngine.CircleCollider2D isTrigger=True", "DropItem" } },
+            { "Prefabs/prop_box2", new[] { "Spine.Unity.SkeletonAnimation", "UnityEngine.Rigidbody2D gravityScale=0", "UnityEngine.CircleCollider2D isTrigger=True", "DropItem" } },
+            { "Prefabs/prop_bloodbox", new[] { "Spine.Unity.SkeletonAnimation", "UnityEngine.Rigidbody2D gravityScale=0", "UnityEngine.CircleCollider2D isTrigger=True", "DropItem" } },
+            { "Prefabs/prop_gun", new[] { "UnityEngine.SpriteRenderer", "UnityEngine.Rigidbody2D gravityScale=0", "UnityEngine.CircleCollider2D isTrigger=True", "DropItem" } },
+            { "Prefabs/bomb1", new[] { "UnityEngine.Rigidbody2D gravityScale=0", "UnityEngine.PolygonCollider2D isTrigger=True", "BombLogic mBombType=BOMB_TYPE_NORMAL",
+                "mBomb: Spine.Unity.SkeletonAnimation" } },
+            { "Prefabs/bomb2", new[] { "UnityEngine.Rigidbody2D gravityScale=0", "UnityEngine.PolygonCollider2D isTrigger=True", "BombLogic mBombType=BOMB_TYPE_ICEBOMB",
+                "mBomb: Spine.Unity.SkeletonAnimation" } },
+            { "Prefabs/CinemaView", new[] { "ixbeNex.CinemaView" } },
+            { "Prefabs/UI_relifeDialog", new[] { "ixbeNex.ui_relifeDialog" } },
+            { "Prefabs/UI_paused", new[] { "ixbeNex.PauseView" } },
+            { "Prefabs/TrialDialog", new[] { "ixbeNex.WeaponTrialDialog" } },
+            { "Prefabs/UI_MissionSuccess", new[] { "UnityEngine.AudioSource", "ixbeNex.SettlementSuccess" } },
+            { "Prefabs/UI_MissionFaild", new[] { "UnityEngine.AudioSource", "ixbeNex.SettlementFaild" } },
+            { "Prefabs/UI_openbox", new[] { "Spine.Unity.SkeletonGraphic" } },
+            { "Prefabs/UI_equipbox 1", new[] { "ixbeNex.SellDialog" } },
+            { "Prefabs/UI_GetSuipian", new[] { "ixbeNex.SuipianDialog" } },
 
             // endless mode
 
@@ -136,7 +186,8 @@ namespace GameStart
                 string rest = spec;
                 Transform at = go.transform;
                 int colon = rest.IndexOf(':');
-                if (colon >= 0)
+                int space = rest.IndexOf(' ');
+                if (colon >= 0 && (space < 0 || colon < space))
                 {
                     at = go.transform.Find(rest.Substring(0, colon).Trim());
                     rest = rest.Substring(colon + 1);
@@ -161,7 +212,7 @@ namespace GameStart
         // inspector's nested lists, e.g. "df.0.m_DropGroupRdm=30,30,40").
         static void Set(object target, string[] path, int at, string text, Transform root)
         {
-            FieldInfo f = target.GetType().GetField(path[at], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            FieldInfo f = Field(target.GetType(), path[at]);
             if (at == path.Length - 1)
             {
                 f.SetValue(target, Value(text, f.FieldType, root));
@@ -194,26 +245,69 @@ namespace GameStart
             f.SetValue(target, inner);
         }
 
-        // A value, a reference to the object (or its component) at a path under the root, or a
-        // list of either separated by commas.
+        // A serialized field of the type or of a base type (a Transform's position lives in Transform).
+        static FieldInfo Field(Type t, string name)
+        {
+            FieldInfo f = null;
+            for (; f == null && t != null; t = t.BaseType)
+            {
+                f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            }
+            return f;
+        }
+
+        // An inspector value: "null" for no reference, "x,y[,z]" for a vector, "a,b,..." for a list
+        // or array, a path under the root for an object (or its component), "field:value/field:value"
+        // for a serializable class; otherwise the plain value.
         static object Value(string text, Type type, Transform root)
         {
-            if (type.IsArray)
+            if (text == "null" && !type.IsValueType)
             {
-                string[] items = text.Split(',');
-                Array list = Array.CreateInstance(type.GetElementType(), items.Length);
-                for (int i = 0; i < items.Length; i++)
+                return null;
+            }
+            if (type == typeof(Vector2) || type == typeof(Vector3))
+            {
+                float[] v = text.Split(',').Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                return type == typeof(Vector2) ? (object)new Vector2(v[0], v[1]) : new Vector3(v[0], v[1], v.Length > 2 ? v[2] : 0f);
+            }
+            Type item = type.IsArray ? type.GetElementType() : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
+            if (item != null)
+            {
+                System.Collections.IList list = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(item));
+                foreach (string part in text.Split(','))
                 {
-                    list.SetValue(Value(items[i], type.GetElementType(), root), i);
+                    list.Add(Value(part, item, root));
                 }
-                return list;
+                if (!type.IsArray)
+                {
+                    return list;
+                }
+                Array a = Array.CreateInstance(item, list.Count);
+                list.CopyTo(a, 0);
+                return a;
             }
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
                 GameObject go = root.Find(text).gameObject;
                 return type == typeof(GameObject) ? go : go.GetComponent(type);
             }
-            return Argument(text, type);
+            if (type.IsClass && type != typeof(string))
+            {
+                object o = Activator.CreateInstance(type);
+                foreach (string part in text.Split('/'))
+                {
+                    int colon = part.IndexOf(':');
+                    FieldInfo f = Field(type, part.Substring(0, colon));
+                    f.SetValue(o, Value(part.Substring(colon + 1), f.FieldType, root));
+                }
+                return o;
+            }
+            object value = Argument(text, type);
+            if (value == NoValue)
+            {
+                throw new FormatException(text + " is no " + type.Name);
+            }
+            return value;
         }
 
         static bool BuildScene(string name)
@@ -351,7 +445,7 @@ namespace GameStart
                 .Where(x => x.Name == method && x.GetParameters().Length == args.Length))
             {
                 values = x.GetParameters().Select((p, i) => Argument(args[i], p.ParameterType)).ToArray();
-                if (!values.Contains(null))
+                if (!values.Contains(NoValue))
                 {
                     m = x;
                     break;
@@ -373,15 +467,21 @@ namespace GameStart
             }
         }
 
-        // A typed word as a handler's argument: a value, an enum name, "x,y" for a point, or the
-        // path of a live object; null when it makes none.
+        static readonly object NoValue = new object();
+
+        // A typed word as a handler's argument: a value, an enum name, "x,y" for a point, the
+        // path of a live object or "null"; NoValue when it makes none.
         static object Argument(string text, Type type)
         {
             try
             {
+                if (text == "null" && !type.IsValueType)
+                {
+                    return null;
+                }
                 if (type == typeof(GameObject))
                 {
-                    return Live(text);
+                    return (object)Live(text) ?? NoValue;
                 }
                 if (type == typeof(Vector2))
                 {
@@ -392,7 +492,7 @@ namespace GameStart
             }
             catch (Exception)
             {
-                return null;
+                return NoValue;
             }
         }
 
