@@ -88,7 +88,8 @@ namespace UnityEngine
         internal bool mDontDestroy;
         // A prefab asset (from Resources) or a part of one: kept out of the scene, sent no messages.
         internal bool mIsAsset;
-        // Stands for art that is not here: Find answers blank children, GetComponent adds blank components.
+        // Stands for art that is not here: Find answers blank children, GetComponent adds blank engine
+        // components (the game's own scripts are only those the start's tables put there).
         internal bool mPlaceholder;
 
         public string tag = "Untagged";
@@ -184,7 +185,7 @@ namespace UnityEngine
         public Component GetComponent(Type type)
         {
             Component c = Find(type);
-            if (c == null && mPlaceholder && Placeholders.CanAdd(type))
+            if (c == null && mPlaceholder && Placeholders.IsEngineType(type) && Placeholders.CanAdd(type))
             {
                 c = AddComponent(type);
             }
