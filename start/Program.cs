@@ -7,6 +7,7 @@
 //   wait <seconds>             advances game time
 //   quit                       ends the run
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -81,7 +82,12 @@ namespace GameStart
         }
 
         // Each spec is "[child/path:] Type [field=value ...]": a script on the object (or on the
-        // child at that path) with the serialized values the prefab or scene gives it.
+        // child at that path) with the serialized values the prefab or scene gives it. The type
+        // UnityEngine.GameObject stands for the object itself (tag, mActiveSelf). A value is text, a
+        // number or an enum name; for a reference, the path of an object from the spec's root ("."
+        // the root itself: the object, its transform or its script of the field's type, put there
+        // if missing) or "@Name" for the prefab of that name; "[a,b]" is a list or array, "{name=value,...}" a
+        // serializable class or struct.
         static void AddScripts(GameObject go, string[] specs, string owner)
         {
             foreach (string spec in specs)
@@ -101,19 +107,91 @@ namespace GameStart
                     Console.WriteLine("not built yet: " + words[0] + " (" + owner + ")");
                     continue;
                 }
-                Component c = at.gameObject.GetComponents<Component>().FirstOrDefault(x => x.GetType() == t) ?? at.gameObject.AddComponent(t);
+                object c = t == typeof(GameObject) ? at.gameObject
+                    : at.gameObject.GetComponents<Component>().FirstOrDefault(x => x.GetType() == t) ?? at.gameObject.AddComponent(t);
                 foreach (string setting in words.Skip(1))
                 {
-                    int eq = setting.IndexOf('=');
-                    FieldInfo f = t.GetField(setting.Substring(0, eq), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                    f.SetValue(c, Value(setting.Substring(eq + 1), f.FieldType));
+                    Set(c, setting, go);
                 }
             }
         }
 
-        static object Value(string text, Type type)
+        // "name=value" on a field or property of the target.
+        static void Set(object target, string setting, GameObject root)
         {
+            int eq = setting.IndexOf('=');
+            string name = setting.Substring(0, eq);
+            BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            FieldInfo f = target.GetType().GetField(name, all);
+            if (f != null)
+            {
+                f.SetValue(target, Value(setting.Substring(eq + 1), f.FieldType, root));
+                return;
+            }
+            PropertyInfo p = target.GetType().GetProperty(name, all);
+            p.SetValue(target, Value(setting.Substring(eq + 1), p.PropertyType, root));
+        }
+
+        static object Value(string text, Type type, GameObject root)
+        {
+            if (text.StartsWith("["))
+            {
+                Type e = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+                IList list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(e));
+                foreach (string item in Items(text))
+                {
+                    list.Add(Value(item, e, root));
+                }
+                if (!type.IsArray)
+                {
+                    return list;
+                }
+                Array a = Array.CreateInstance(e, list.Count);
+                list.CopyTo(a, 0);
+                return a;
+            }
+            if (text.StartsWith("{"))
+            {
+                object o = Activator.CreateInstance(type);
+                foreach (string item in Items(text))
+                {
+                    Set(o, item, root);
+                }
+                return o;
+            }
+            if (typeof(UnityEngine.Object).IsAssignableFrom(type))
+            {
+                if (text.StartsWith("@"))
+                {
+                    return UnityEngine.Resources.Load(text.Substring(1));
+                }
+                Transform at = text == "." ? root.transform : root.transform.Find(text);
+                return type == typeof(GameObject) ? at.gameObject : typeof(Transform).IsAssignableFrom(type) ? (object)at
+                    : at.GetComponent(type) ?? at.gameObject.AddComponent(type);
+            }
             return type.IsEnum ? Enum.Parse(type, text) : Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        // The items of "[a,b]" or "{a,b}": split at the commas outside inner brackets.
+        static List<string> Items(string text)
+        {
+            List<string> items = new List<string>();
+            int depth = 0, from = 1;
+            for (int i = 1; i < text.Length - 1; i++)
+            {
+                char ch = text[i];
+                depth += ch == '[' || ch == '{' ? 1 : ch == ']' || ch == '}' ? -1 : 0;
+                if (ch == ',' && depth == 0)
+                {
+                    items.Add(text.Substring(from, i - from));
+                    from = i + 1;
+                }
+            }
+            if (text.Length > 2)
+            {
+                items.Add(text.Substring(from, text.Length - 1 - from));
+            }
+            return items;
         }
 
         static bool BuildScene(string name)
