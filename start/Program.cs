@@ -49,7 +49,43 @@ namespace GameStart
             // campaign levels
 
             // multiplayer
-
+            Scene("MulitLoading",
+                new SceneObject("Main Camera", "MainCamera", "UnityEngine.Camera", "UnityEngine.AudioSource", "MianCamera"),
+                new SceneObject("Canvas", null, "UnityEngine.Canvas", "PhotonView", "MulitiLoading")),
+            Scene("MultiModeGame",
+                new SceneObject("Main Camera", "MainCamera", "UnityEngine.Camera", "UnityEngine.AudioSource", "MianCamera"),
+                new SceneObject("EventSystem", null, "UnityEngine.EventSystems.EventSystem"),
+                new SceneObject("GameManager", null, "PhotonView", "GameManager playerPrefab=@NetPlayer mPlayersPostion=[p1,p2,p3,p4,p5,p6,p7,p8]",
+                    "p1: UnityEngine.RectTransform localPosition={x=-6,y=3.5}", "p2: UnityEngine.RectTransform localPosition={x=0,y=3.5}",
+                    "p3: UnityEngine.RectTransform localPosition={x=6,y=3.5}", "p4: UnityEngine.RectTransform localPosition={x=-6,y=0}",
+                    "p5: UnityEngine.RectTransform localPosition={x=6,y=0}", "p6: UnityEngine.RectTransform localPosition={x=-6,y=-3.5}",
+                    "p7: UnityEngine.RectTransform localPosition={x=0,y=-3.5}", "p8: UnityEngine.RectTransform localPosition={x=6,y=-3.5}"),
+                new SceneObject("Canvas", null, "UnityEngine.Canvas",
+                    "BattleView m_moveStick=moveStick m_shootStick=shootStick m_throwBombStick=bombStick m_mission=mission m_GameEndEft=endEft"
+                        + " m_killCombo=combo m_GetItemEft=getEft mSettlePanel=settle",
+                    "moveStick: JoyStick", "shootStick: JoyStick", "bombStick: JoyStick",
+                    "mission: UnityEngine.GameObject mActiveSelf=False", "endEft: UnityEngine.GameObject mActiveSelf=False",
+                    "combo: UnityEngine.GameObject mActiveSelf=False", "getEft: UnityEngine.GameObject mActiveSelf=False",
+                    "settle: UnityEngine.GameObject mActiveSelf=False"),
+                new SceneObject("map", null),
+                // Thick walls: bodies are not pushed apart, so a role that walks in is still inside when OnCollisionStay2D turns it.
+                new SceneObject("map/wallN", "map", "UnityEngine.BoxCollider2D size={x=24,y=4}", "UnityEngine.RectTransform localPosition={y=7}"),
+                new SceneObject("map/wallS", "map", "UnityEngine.BoxCollider2D size={x=24,y=4}", "UnityEngine.RectTransform localPosition={y=-7}"),
+                new SceneObject("map/wallW", "map", "UnityEngine.BoxCollider2D size={x=4,y=18}", "UnityEngine.RectTransform localPosition={x=-10}"),
+                new SceneObject("map/wallE", "map", "UnityEngine.BoxCollider2D size={x=4,y=18}", "UnityEngine.RectTransform localPosition={x=10}"),
+                new SceneObject("map/monster", "monster", "UnityEngine.RectTransform localPosition={x=3,y=-1.5}", "PhotonView", "UnityEngine.Rigidbody2D",
+                    "UnityEngine.BoxCollider2D", "UnityEngine.CircleCollider2D", "Spine.Unity.SkeletonAnimation",
+                    "NetMonsterAi m_AllHp=300 m_MoveSpeed=1 m_damage=20 m_attackRange=0.8 m_activeRange=4 mDropScore=100 m_atkBox=atk m_hpProgress=hp"
+                        + " mDropData={mBulletRdm=40,mHpRdm=30,mBomb1Rdm=20,mDropGunIdx=[],mDropEquipIdx=[]}",
+                    "atk: UnityEngine.CircleCollider2D isTrigger=True radius=0.8", "atk: NetMonsterAtkBox", "hp: HPProgress m_tagTrans=."),
+                new SceneObject("map/box", null, "UnityEngine.RectTransform localPosition={x=-3,y=1.5}", "PhotonView", "Spine.Unity.SkeletonAnimation",
+                    "NetBox m_spineAnimation=. mDropData={mBulletRdm=40,mHpRdm=30,mGunRdm=20,mDropGunIdx=[5,6],mEquipRdm=10,mDropEquipIdx=[5,13]}"),
+                new SceneObject("map/barrel", "explosive", "UnityEngine.RectTransform localPosition={x=0,y=1}", "UnityEngine.BoxCollider2D",
+                    "Spine.Unity.SkeletonAnimation",
+                    "MapNetObject mDamage=300 mFireAtkDelta=1 mFireDamage=10 m_AttackBox=atk mFire=fire"
+                        + " info={mAllHp=60,states=[{curHp=30,curAnimaName=hurt},{curHp=0,curAnimaName=bomb}]}",
+                    "atk: UnityEngine.CircleCollider2D isTrigger=True radius=1.5", "atk: MapNetExplosivesAttackBox",
+                    "fire: UnityEngine.GameObject mActiveSelf=False")),
         };
 
         // The scripts of each prefab that the code loads by name, each "[child/path:] Type
@@ -68,7 +104,48 @@ namespace GameStart
             // endless mode
 
             // multiplayer
-
+            { "Prefabs/UI_MulityLaucher", new[] {
+                "Launcher controlPanel=control progressLabel=lobby lobbyPanel=lobby m_List=list m_teachObject=teach",
+                "LobbyView mProgress=lobby/progress mRoomPanel=lobby/room",
+                "list: UnityEngine.UI.ScrollRect content=list/content", "list: ScrollList",
+                "teach: UnityEngine.GameObject mActiveSelf=False", "teach: teachInMulitiMode m_mask=teach/mask",
+                // The rental prices and the ranks (junjie) that open each weapon and armour piece.
+                "netdata: NetWeaponData mWeapons=["
+                    + "{m_WeaponId=0,mDamage=10,mFireRate=3,mBulletNum=12,mBuletTime=1.5,mMoveSpdMole=0,mRange=5,mJunJie=0,m_price=0},"
+                    + "{m_WeaponId=5,mDamage=14,mFireRate=3,mBulletNum=15,mBuletTime=1.5,mMoveSpdMole=0,mRange=5.5,mJunJie=0,m_price=300},"
+                    + "{m_WeaponId=21,mDamage=12,mFireRate=3.5,mBulletNum=15,mBuletTime=1.5,mMoveSpdMole=0,mRange=5,mJunJie=0,m_price=0},"
+                    + "{m_WeaponId=4,mDamage=8,mFireRate=8,mBulletNum=60,mBuletTime=3,mMoveSpdMole=-0.1,mRange=6,mJunJie=0,m_price=0},"
+                    + "{m_WeaponId=20,mDamage=12,mFireRate=1.5,mBulletNum=8,mBuletTime=2.5,mMoveSpdMole=-0.05,mRange=4,mJunJie=0,m_price=0},"
+                    + "{m_WeaponId=6,mDamage=9,mFireRate=8,mBulletNum=30,mBuletTime=2,mMoveSpdMole=0,mRange=6,mJunJie=0,m_price=500},"
+                    + "{m_WeaponId=1,mDamage=11,mFireRate=9,mBulletNum=35,mBuletTime=2,mMoveSpdMole=0,mRange=6,mJunJie=2,m_price=900}]",
+                "netdata: NetEquipData m_Equips=["
+                    + "{m_EquipId=3,m_Defense=2,m_Hp=10,m_MoveSpdMole=0,mJunJie=0,m_price=0},{m_EquipId=4,m_Defense=3,m_Hp=15,m_MoveSpdMole=0,mJunJie=0,m_price=0},"
+                    + "{m_EquipId=5,m_Defense=4,m_Hp=20,m_MoveSpdMole=0,mJunJie=0,m_price=200},{m_EquipId=0,m_Defense=3,m_Hp=15,m_MoveSpdMole=0,mJunJie=0,m_price=0},"
+                    + "{m_EquipId=1,m_Defense=4,m_Hp=20,m_MoveSpdMole=0,mJunJie=0,m_price=0},{m_EquipId=2,m_Defense=6,m_Hp=30,m_MoveSpdMole=-0.05,mJunJie=0,m_price=300},"
+                    + "{m_EquipId=6,m_Defense=1,m_Hp=5,m_MoveSpdMole=0,mJunJie=0,m_price=0},{m_EquipId=7,m_Defense=2,m_Hp=8,m_MoveSpdMole=0,mJunJie=0,m_price=0},"
+                    + "{m_EquipId=22,m_Defense=2,m_Hp=8,m_MoveSpdMole=0,mJunJie=0,m_price=0},{m_EquipId=9,m_Defense=2,m_Hp=10,m_MoveSpdMole=0,mJunJie=0,m_price=0},"
+                    + "{m_EquipId=11,m_Defense=3,m_Hp=12,m_MoveSpdMole=0,mJunJie=0,m_price=0},{m_EquipId=12,m_Defense=1,m_Hp=5,m_MoveSpdMole=0.05,mJunJie=0,m_price=0},"
+                    + "{m_EquipId=13,m_Defense=2,m_Hp=8,m_MoveSpdMole=0.1,mJunJie=0,m_price=200}]" } },
+            { "Prefabs/UI_MulityEquip", new[] { "ixbeNex.MulityEquip", "Canvas/ListView: UnityEngine.UI.ScrollRect content=Canvas/ListView/content", "Canvas/ListView: ScrollList" } },
+            { "Prefabs/ContralModeDialog", new[] { "ContralSelectedDialog" } },
+            // The name and rate dialogs that the launcher, the tutorial and the settlement open (the
+            // menus list them too: one entry each stays when the branches meet).
+            { "Prefabs/SelectedHeadIcon", new[] { "InputName" } },
+            { "Prefabs/UI_appraise", new[] { "RateView" } },
+            { "PlayerStateInRoom", new[] { "PhotonView", "PlayerRoomState" } },
+            { "NetPlayer", new[] { "UnityEngine.GameObject tag=Player", "PhotonView", "UnityEngine.Rigidbody2D", "UnityEngine.CircleCollider2D radius=0.3",
+                "Spine.Unity.SkeletonAnimation", "Evdanor.RoleControllers.NetRoleMovement m_Speed=1.5",
+                "Evdanor.RoleControllers.RoleManager mHpPecent=hp m_BulletPrefab=@NetBullet", "hp: HPProgress m_tagTrans=." } },
+            { "NetBullet", new[] { "PhotonView", "UnityEngine.Rigidbody2D", "UnityEngine.CircleCollider2D isTrigger=True radius=0.1", "NetBullet" } },
+            { "Prefabs/bulet_hiteft2", new string[0] },
+            { "Prefabs/net_bomb1", new[] { "UnityEngine.Rigidbody2D", "netBombLogic" } },
+            { "net_prop_box2", new[] { "PhotonView", "UnityEngine.Rigidbody2D", "Spine.Unity.SkeletonAnimation", "NetDropItem" } },
+            { "net_prop_bloodbox", new[] { "PhotonView", "UnityEngine.Rigidbody2D", "Spine.Unity.SkeletonAnimation", "NetDropItem mPropType=PROP_ITEM_HP" } },
+            { "net_prop_money", new[] { "PhotonView", "UnityEngine.Rigidbody2D", "Spine.Unity.SkeletonAnimation", "NetDropItem mPropType=PROP_ITEM_MONEY" } },
+            { "net_prop_gun", new[] { "PhotonView", "UnityEngine.Rigidbody2D", "UnityEngine.SpriteRenderer", "NetDropItem mPropType=PROP_ITEM_GUN" } },
+            { "net_prop_equip", new[] { "PhotonView", "UnityEngine.Rigidbody2D", "UnityEngine.SpriteRenderer", "NetDropItem mPropType=PROP_ITEM_EQUIP" } },
+            { "Prefabs/netPlayerCell", new[] { "UnityEngine.UI.Image" } },
+            { "junjie/junjie0", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie1", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie2", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie3", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie4", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie5", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie6", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie7", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie8", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie9", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie10", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie11", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie12", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie13", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie14", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie15", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie16", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie17", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie18", new[] { "UnityEngine.SpriteRenderer" } },
         };
 
         static KeyValuePair<string, SceneObject[]> Scene(string name, params SceneObject[] objects)
