@@ -145,7 +145,14 @@ namespace GameStart
             { "net_prop_gun", new[] { "PhotonView", "UnityEngine.Rigidbody2D", "UnityEngine.SpriteRenderer", "NetDropItem mPropType=PROP_ITEM_GUN" } },
             { "net_prop_equip", new[] { "PhotonView", "UnityEngine.Rigidbody2D", "UnityEngine.SpriteRenderer", "NetDropItem mPropType=PROP_ITEM_EQUIP" } },
             { "Prefabs/netPlayerCell", new[] { "UnityEngine.UI.Image" } },
-            { "junjie/junjie0", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie1", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie2", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie3", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie4", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie5", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie6", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie7", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie8", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie9", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie10", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie11", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie12", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie13", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie14", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie15", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie16", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie17", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie18", new[] { "UnityEngine.SpriteRenderer" } },
+            // The rank (junjie) badges: a sprite each.
+            { "junjie/junjie0", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie1", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie2", new[] { "UnityEngine.SpriteRenderer" } },
+            { "junjie/junjie3", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie4", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie5", new[] { "UnityEngine.SpriteRenderer" } },
+            { "junjie/junjie6", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie7", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie8", new[] { "UnityEngine.SpriteRenderer" } },
+            { "junjie/junjie9", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie10", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie11", new[] { "UnityEngine.SpriteRenderer" } },
+            { "junjie/junjie12", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie13", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie14", new[] { "UnityEngine.SpriteRenderer" } },
+            { "junjie/junjie15", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie16", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie17", new[] { "UnityEngine.SpriteRenderer" } },
+            { "junjie/junjie18", new[] { "UnityEngine.SpriteRenderer" } },
         };
 
         static KeyValuePair<string, SceneObject[]> Scene(string name, params SceneObject[] objects)

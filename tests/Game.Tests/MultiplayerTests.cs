@@ -70,7 +70,7 @@ namespace Game.Tests
         [Fact]
         public void J15_ARoomFillsWithComputerPlayersAndItsMatchPaysByRank()
         {
-            ToLauncher();
+            string dir = ToLauncher();
             GameStart.Program.Call("Launcher", "Connect");
             EngineLoop.Run(1f);
             Assert.True(PhotonNetwork.inRoom);
@@ -86,6 +86,13 @@ namespace Game.Tests
             Assert.NotNull(UnityEngine.Object.FindObjectOfType<Launcher>());
             Assert.False(PhotonNetwork.connected);
             Assert.Empty(EngineLoop.Errors);
+            // The player leaves the game: the profile with the reward is saved.
+            int gold = PlayerData.Gold;
+            GameStart.Program.Leave();
+            Run.Boot(dir);
+            EngineLoop.Run(6f);
+            Assert.Equal(gold, PlayerData.Gold);
+            Assert.Equal(1, PlayerData.m_MulityPlayNum);
         }
 
         [Fact]
