@@ -68,7 +68,8 @@ namespace GameStart
                     "combo: UnityEngine.GameObject mActiveSelf=False", "getEft: UnityEngine.GameObject mActiveSelf=False",
                     "settle: UnityEngine.GameObject mActiveSelf=False"),
                 new SceneObject("map", null),
-                // Thick walls: bodies are not pushed apart, so a role that walks in is still inside when OnCollisionStay2D turns it.
+                // Thick walls: bodies are not pushed apart, so a role that walks in is still inside
+                // when OnCollisionStay2D turns it round.
                 new SceneObject("map/wallN", "map", "UnityEngine.BoxCollider2D size={x=24,y=4}", "UnityEngine.RectTransform localPosition={y=7}"),
                 new SceneObject("map/wallS", "map", "UnityEngine.BoxCollider2D size={x=24,y=4}", "UnityEngine.RectTransform localPosition={y=-7}"),
                 new SceneObject("map/wallW", "map", "UnityEngine.BoxCollider2D size={x=4,y=18}", "UnityEngine.RectTransform localPosition={x=-10}"),
@@ -170,8 +171,8 @@ namespace GameStart
         // UnityEngine.GameObject stands for the object itself (tag, mActiveSelf). A value is text, a
         // number or an enum name; for a reference, the path of an object from the spec's root ("."
         // the root itself: the object, its transform or its script of the field's type, put there
-        // if missing) or "@Name" for the prefab of that name; "[a,b]" is a list or array, "{name=value,...}" a
-        // serializable class or struct.
+        // if missing) or "@Name" for the prefab of that name; "[a,b]" is a list or array and
+        // "{name=value,...}" a serializable class or struct.
         static void AddScripts(GameObject go, string[] specs, string owner)
         {
             foreach (string spec in specs)
