@@ -8,6 +8,7 @@
 //   wait <seconds>             advances game time
 //   quit                       ends the run
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -69,7 +70,44 @@ namespace GameStart
                 new SceneObject("Settlement", null, "ixbeNex.SettlementScene")),
 
             // multiplayer
-
+            Scene("MulitLoading",
+                new SceneObject("Main Camera", "MainCamera", "UnityEngine.Camera", "UnityEngine.AudioSource", "MianCamera"),
+                new SceneObject("Canvas", null, "UnityEngine.Canvas", "PhotonView", "MulitiLoading")),
+            Scene("MultiModeGame",
+                new SceneObject("Main Camera", "MainCamera", "UnityEngine.Camera", "UnityEngine.AudioSource", "MianCamera"),
+                new SceneObject("EventSystem", null, "UnityEngine.EventSystems.EventSystem"),
+                new SceneObject("GameManager", null, "PhotonView", "GameManager playerPrefab=@NetPlayer mPlayersPostion=[p1,p2,p3,p4,p5,p6,p7,p8]",
+                    "p1: UnityEngine.RectTransform localPosition={x=-6,y=3.5}", "p2: UnityEngine.RectTransform localPosition={x=0,y=3.5}",
+                    "p3: UnityEngine.RectTransform localPosition={x=6,y=3.5}", "p4: UnityEngine.RectTransform localPosition={x=-6,y=0}",
+                    "p5: UnityEngine.RectTransform localPosition={x=6,y=0}", "p6: UnityEngine.RectTransform localPosition={x=-6,y=-3.5}",
+                    "p7: UnityEngine.RectTransform localPosition={x=0,y=-3.5}", "p8: UnityEngine.RectTransform localPosition={x=6,y=-3.5}"),
+                new SceneObject("Canvas", null, "UnityEngine.Canvas",
+                    "BattleView m_moveStick=moveStick m_shootStick=shootStick m_throwBombStick=bombStick m_mission=mission m_GameEndEft=endEft"
+                        + " m_killCombo=combo m_GetItemEft=getEft mSettlePanel=settle",
+                    "moveStick: JoyStick", "shootStick: JoyStick", "bombStick: JoyStick",
+                    "mission: UnityEngine.GameObject mActiveSelf=False", "endEft: UnityEngine.GameObject mActiveSelf=False",
+                    "combo: UnityEngine.GameObject mActiveSelf=False", "getEft: UnityEngine.GameObject mActiveSelf=False",
+                    "settle: UnityEngine.GameObject mActiveSelf=False"),
+                new SceneObject("map", null),
+                // Thick walls: bodies are not pushed apart, so a role that walks in is still inside
+                // when OnCollisionStay2D turns it round.
+                new SceneObject("map/wallN", "map", "UnityEngine.BoxCollider2D size={x=24,y=4}", "UnityEngine.RectTransform localPosition={y=7}"),
+                new SceneObject("map/wallS", "map", "UnityEngine.BoxCollider2D size={x=24,y=4}", "UnityEngine.RectTransform localPosition={y=-7}"),
+                new SceneObject("map/wallW", "map", "UnityEngine.BoxCollider2D size={x=4,y=18}", "UnityEngine.RectTransform localPosition={x=-10}"),
+                new SceneObject("map/wallE", "map", "UnityEngine.BoxCollider2D size={x=4,y=18}", "UnityEngine.RectTransform localPosition={x=10}"),
+                new SceneObject("map/monster", "monster", "UnityEngine.RectTransform localPosition={x=3,y=-1.5}", "PhotonView", "UnityEngine.Rigidbody2D",
+                    "UnityEngine.BoxCollider2D", "UnityEngine.CircleCollider2D", "Spine.Unity.SkeletonAnimation",
+                    "NetMonsterAi m_AllHp=300 m_MoveSpeed=1 m_damage=20 m_attackRange=0.8 m_activeRange=4 mDropScore=100 m_atkBox=atk m_hpProgress=hp"
+                        + " mDropData={mBulletRdm=40,mHpRdm=30,mBomb1Rdm=20,mDropGunIdx=[],mDropEquipIdx=[]}",
+                    "atk: UnityEngine.CircleCollider2D isTrigger=True radius=0.8", "atk: NetMonsterAtkBox", "hp: HPProgress m_tagTrans=."),
+                new SceneObject("map/box", null, "UnityEngine.RectTransform localPosition={x=-3,y=1.5}", "PhotonView", "Spine.Unity.SkeletonAnimation",
+                    "NetBox m_spineAnimation=. mDropData={mBulletRdm=40,mHpRdm=30,mGunRdm=20,mDropGunIdx=[5,6],mEquipRdm=10,mDropEquipIdx=[5,13]}"),
+                new SceneObject("map/barrel", "explosive", "UnityEngine.RectTransform localPosition={x=0,y=1}", "UnityEngine.BoxCollider2D",
+                    "Spine.Unity.SkeletonAnimation",
+                    "MapNetObject mDamage=300 mFireAtkDelta=1 mFireDamage=10 m_AttackBox=atk mFire=fire"
+                        + " info={mAllHp=60,states=[{curHp=30,curAnimaName=hurt},{curHp=0,curAnimaName=bomb}]}",
+                    "atk: UnityEngine.CircleCollider2D isTrigger=True radius=1.5", "atk: MapNetExplosivesAttackBox",
+                    "fire: UnityEngine.GameObject mActiveSelf=False")),
         };
 
         // The scripts of each prefab that the code loads by name, each "[child/path:] Type
@@ -126,19 +164,20 @@ namespace GameStart
             // campaign levels
             { "Prefabs/UI_mission", new[] { "ixbeNex.MissionDialog" } },
             { "Prefabs/map_0", new[] { "UnityEngine.EdgeCollider2D", "MapScript mapfile=map_0.txt scenefile=level0.scn mChangeMapFlag=null",
-                "target: LevelTarget tasks=mType:LevelTarget_killNum/mIntValue:3/mDescrib:Kill_3_zombies,mType:LevelTarget_passLevelTime/mFloatValue:180/mDescrib:Hold_out",
+                "target: LevelTarget tasks=[{mType=LevelTarget_killNum,mIntValue=3,mDescrib=Kill_3_zombies},{mType=LevelTarget_passLevelTime,mFloatValue=180,mDescrib=Hold_out}]",
                 "talk: nearToRoleLogic mLogicType=NearToRoleType_addCinema mIntValue=0 mDistance=100 mEventEndDestroy=True",
                 "move: nearToRoleLogic mLogicType=NearToRoleType_enableUi mStrData=img_battlebg_1 mBooleabValue=True mDistance=100 mEventEndDestroy=True",
                 "shoot: nearToRoleLogic mLogicType=NearToRoleType_enableUi mStrData=img_battlebg_2 mBooleabValue=True mDistance=100 mEventEndDestroy=True",
                 "gun: nearToRoleLogic mLogicType=NearToRoleType_enableUi mStrData=img_gunbg_1 mBooleabValue=True mDistance=100 mEventEndDestroy=True" } },
             { "Prefabs/map_1", new[] { "UnityEngine.EdgeCollider2D", "MapScript mapfile=map_1.txt scenefile=level1.scn mChangeMapFlag=null",
-                "target: LevelTarget tasks=mType:LevelTarget_killNum/mIntValue:5/mDescrib:Kill_5_zombies,mType:LevelTarget_passLevelTime/mFloatValue:300/mDescrib:Hold_out",
+                "target: LevelTarget tasks=[{mType=LevelTarget_killNum,mIntValue=5,mDescrib=Kill_5_zombies},{mType=LevelTarget_passLevelTime,mFloatValue=300,mDescrib=Hold_out}]",
                 "turret: UnityEngine.RectTransform mLocalPosition=-3,3,-1", "turret: Spine.Unity.SkeletonAnimation", "turret: UnityEngine.BoxCollider2D",
                 "turret: Turret mAngleSpeed=90 mAtkDistance=5 mDamage=5 mHp=50 mActiveObject=null",
                 "turret/mBulletObject1: BulletLogic mPrefab=Prefabs/sd_bullet", "turret/mBulletObject2: BulletLogic mPrefab=Prefabs/sd_bullet" } },
-            { "Prefabs/monster_animation_1", new[] { "Spine.Unity.SkeletonAnimation", "Spine.Unity.SkeletonUtility", "UnityEngine.Rigidbody2D gravityScale=0",
+            { "Prefabs/monster_animation_1", new[] { "Spine.Unity.SkeletonAnimation skeletonDataAsset={skeletonJSON=@spine/zombie}",
+                "mAtkBox: monsterAtkBox", "mAtkBox: UnityEngine.BoxCollider2D isTrigger=True size=1.2,1.2", "Spine.Unity.SkeletonUtility", "UnityEngine.Rigidbody2D gravityScale=0",
                 "UnityEngine.CircleCollider2D radius=0.3", "UnityEngine.BoxCollider2D isTrigger=True", "UnityEngine.MeshRenderer",
-                "MonsterData mPrefableName=Prefabs/monster_animation_1 mDrop=mMoneyRdm:30/mMoneyNum:50/mBulletRdm:10", "MonsterAi" } },
+                "MonsterData mPrefableName=Prefabs/monster_animation_1 mDrop={mMoneyRdm=30,mMoneyNum=50,mBulletRdm=10}", "MonsterAi" } },
             { "Prefabs/hit_eft", new[] { "Spine.Unity.SkeletonAnimation", "UnityEngine.MeshRenderer" } },
             { "Prefabs/sd_bullet", new[] { "UnityEngine.SpriteRenderer", "UnityEngine.TrailRenderer", "BulletLogic mPrefab=Prefabs/sd_bullet" } },
             { "Prefabs/buffer_bullet2", new[] { "UnityEngine.SpriteRenderer", "UnityEngine.TrailRenderer", "BulletLogic mPrefab=Prefabs/buffer_bullet2" } },
@@ -148,9 +187,9 @@ namespace GameStart
             { "Prefabs/prop_bloodbox", new[] { "Spine.Unity.SkeletonAnimation", "UnityEngine.Rigidbody2D gravityScale=0", "UnityEngine.CircleCollider2D isTrigger=True", "DropItem" } },
             { "Prefabs/prop_gun", new[] { "UnityEngine.SpriteRenderer", "UnityEngine.Rigidbody2D gravityScale=0", "UnityEngine.CircleCollider2D isTrigger=True", "DropItem" } },
             { "Prefabs/bomb1", new[] { "UnityEngine.Rigidbody2D gravityScale=0", "UnityEngine.PolygonCollider2D isTrigger=True", "BombLogic mBombType=BOMB_TYPE_NORMAL",
-                "mBomb: Spine.Unity.SkeletonAnimation" } },
+                "mBomb: Spine.Unity.SkeletonAnimation skeletonDataAsset={skeletonJSON=@spine/bomb}" } },
             { "Prefabs/bomb2", new[] { "UnityEngine.Rigidbody2D gravityScale=0", "UnityEngine.PolygonCollider2D isTrigger=True", "BombLogic mBombType=BOMB_TYPE_ICEBOMB",
-                "mBomb: Spine.Unity.SkeletonAnimation" } },
+                "mBomb: Spine.Unity.SkeletonAnimation skeletonDataAsset={skeletonJSON=@spine/bomb}" } },
             { "Prefabs/CinemaView", new[] { "ixbeNex.CinemaView" } },
             { "Prefabs/UI_relifeDialog", new[] { "ixbeNex.ui_relifeDialog" } },
             { "Prefabs/UI_paused", new[] { "ixbeNex.PauseView" } },
@@ -164,7 +203,50 @@ namespace GameStart
             // endless mode
 
             // multiplayer
-
+            { "Prefabs/UI_MulityLaucher", new[] {
+                "Launcher controlPanel=control progressLabel=lobby lobbyPanel=lobby m_List=list m_teachObject=teach",
+                "LobbyView mProgress=lobby/progress mRoomPanel=lobby/room",
+                "list: UnityEngine.UI.ScrollRect content=list/content", "list: ScrollList",
+                "teach: UnityEngine.GameObject mActiveSelf=False", "teach: teachInMulitiMode m_mask=teach/mask",
+                // The rental prices and the ranks (junjie) that open each weapon and armour piece.
+                "netdata: NetWeaponData mWeapons=["
+                    + "{m_WeaponId=0,mDamage=10,mFireRate=3,mBulletNum=12,mBuletTime=1.5,mMoveSpdMole=0,mRange=5,mJunJie=0,m_price=0},"
+                    + "{m_WeaponId=5,mDamage=14,mFireRate=3,mBulletNum=15,mBuletTime=1.5,mMoveSpdMole=0,mRange=5.5,mJunJie=0,m_price=300},"
+                    + "{m_WeaponId=21,mDamage=12,mFireRate=3.5,mBulletNum=15,mBuletTime=1.5,mMoveSpdMole=0,mRange=5,mJunJie=0,m_price=0},"
+                    + "{m_WeaponId=4,mDamage=8,mFireRate=8,mBulletNum=60,mBuletTime=3,mMoveSpdMole=-0.1,mRange=6,mJunJie=0,m_price=0},"
+                    + "{m_WeaponId=20,mDamage=12,mFireRate=1.5,mBulletNum=8,mBuletTime=2.5,mMoveSpdMole=-0.05,mRange=4,mJunJie=0,m_price=0},"
+                    + "{m_WeaponId=6,mDamage=9,mFireRate=8,mBulletNum=30,mBuletTime=2,mMoveSpdMole=0,mRange=6,mJunJie=0,m_price=500},"
+                    + "{m_WeaponId=1,mDamage=11,mFireRate=9,mBulletNum=35,mBuletTime=2,mMoveSpdMole=0,mRange=6,mJunJie=2,m_price=900}]",
+                "netdata: NetEquipData m_Equips=["
+                    + "{m_EquipId=3,m_Defense=2,m_Hp=10,m_MoveSpdMole=0,mJunJie=0,m_price=0},{m_EquipId=4,m_Defense=3,m_Hp=15,m_MoveSpdMole=0,mJunJie=0,m_price=0},"
+                    + "{m_EquipId=5,m_Defense=4,m_Hp=20,m_MoveSpdMole=0,mJunJie=0,m_price=200},{m_EquipId=0,m_Defense=3,m_Hp=15,m_MoveSpdMole=0,mJunJie=0,m_price=0},"
+                    + "{m_EquipId=1,m_Defense=4,m_Hp=20,m_MoveSpdMole=0,mJunJie=0,m_price=0},{m_EquipId=2,m_Defense=6,m_Hp=30,m_MoveSpdMole=-0.05,mJunJie=0,m_price=300},"
+                    + "{m_EquipId=6,m_Defense=1,m_Hp=5,m_MoveSpdMole=0,mJunJie=0,m_price=0},{m_EquipId=7,m_Defense=2,m_Hp=8,m_MoveSpdMole=0,mJunJie=0,m_price=0},"
+                    + "{m_EquipId=22,m_Defense=2,m_Hp=8,m_MoveSpdMole=0,mJunJie=0,m_price=0},{m_EquipId=9,m_Defense=2,m_Hp=10,m_MoveSpdMole=0,mJunJie=0,m_price=0},"
+                    + "{m_EquipId=11,m_Defense=3,m_Hp=12,m_MoveSpdMole=0,mJunJie=0,m_price=0},{m_EquipId=12,m_Defense=1,m_Hp=5,m_MoveSpdMole=0.05,mJunJie=0,m_price=0},"
+                    + "{m_EquipId=13,m_Defense=2,m_Hp=8,m_MoveSpdMole=0.1,mJunJie=0,m_price=200}]" } },
+            { "Prefabs/UI_MulityEquip", new[] { "ixbeNex.MulityEquip", "Canvas/ListView: UnityEngine.UI.ScrollRect content=Canvas/ListView/content", "Canvas/ListView: ScrollList" } },
+            { "Prefabs/ContralModeDialog", new[] { "ContralSelectedDialog" } },
+            { "PlayerStateInRoom", new[] { "PhotonView", "PlayerRoomState" } },
+            { "NetPlayer", new[] { "UnityEngine.GameObject tag=Player", "PhotonView", "UnityEngine.Rigidbody2D", "UnityEngine.CircleCollider2D radius=0.3",
+                "Spine.Unity.SkeletonAnimation", "Evdanor.RoleControllers.NetRoleMovement m_Speed=1.5",
+                "Evdanor.RoleControllers.RoleManager mHpPecent=hp m_BulletPrefab=@NetBullet", "hp: HPProgress m_tagTrans=." } },
+            { "NetBullet", new[] { "PhotonView", "UnityEngine.Rigidbody2D", "UnityEngine.CircleCollider2D isTrigger=True radius=0.1", "NetBullet" } },
+            { "Prefabs/net_bomb1", new[] { "UnityEngine.Rigidbody2D", "netBombLogic" } },
+            { "net_prop_box2", new[] { "PhotonView", "UnityEngine.Rigidbody2D", "Spine.Unity.SkeletonAnimation", "NetDropItem" } },
+            { "net_prop_bloodbox", new[] { "PhotonView", "UnityEngine.Rigidbody2D", "Spine.Unity.SkeletonAnimation", "NetDropItem mPropType=PROP_ITEM_HP" } },
+            { "net_prop_money", new[] { "PhotonView", "UnityEngine.Rigidbody2D", "Spine.Unity.SkeletonAnimation", "NetDropItem mPropType=PROP_ITEM_MONEY" } },
+            { "net_prop_gun", new[] { "PhotonView", "UnityEngine.Rigidbody2D", "UnityEngine.SpriteRenderer", "NetDropItem mPropType=PROP_ITEM_GUN" } },
+            { "net_prop_equip", new[] { "PhotonView", "UnityEngine.Rigidbody2D", "UnityEngine.SpriteRenderer", "NetDropItem mPropType=PROP_ITEM_EQUIP" } },
+            { "Prefabs/netPlayerCell", new[] { "UnityEngine.UI.Image" } },
+            // The rank (junjie) badges: a sprite each.
+            { "junjie/junjie0", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie1", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie2", new[] { "UnityEngine.SpriteRenderer" } },
+            { "junjie/junjie3", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie4", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie5", new[] { "UnityEngine.SpriteRenderer" } },
+            { "junjie/junjie6", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie7", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie8", new[] { "UnityEngine.SpriteRenderer" } },
+            { "junjie/junjie9", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie10", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie11", new[] { "UnityEngine.SpriteRenderer" } },
+            { "junjie/junjie12", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie13", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie14", new[] { "UnityEngine.SpriteRenderer" } },
+            { "junjie/junjie15", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie16", new[] { "UnityEngine.SpriteRenderer" } }, { "junjie/junjie17", new[] { "UnityEngine.SpriteRenderer" } },
+            { "junjie/junjie18", new[] { "UnityEngine.SpriteRenderer" } },
         };
 
         static KeyValuePair<string, SceneObject[]> Scene(string name, params SceneObject[] objects)
@@ -178,7 +260,12 @@ namespace GameStart
         }
 
         // Each spec is "[child/path:] Type [field=value ...]": a script on the object (or on the
-        // child at that path) with the serialized values the prefab or scene gives it.
+        // child at that path) with the serialized values the prefab or scene gives it. The type
+        // UnityEngine.GameObject stands for the object itself (tag, mActiveSelf). A value is text, a
+        // number or an enum name; for a reference, the path of an object from the spec's root ("."
+        // the root itself: the object, its transform or its script of the field's type, put there
+        // if missing) or "@Name" for the prefab of that name; "[a,b]" is a list or array and
+        // "{name=value,...}" a serializable class or struct.
         static void AddScripts(GameObject go, string[] specs, string owner)
         {
             foreach (string spec in specs)
@@ -199,20 +286,33 @@ namespace GameStart
                     Console.WriteLine("not built yet: " + words[0] + " (" + owner + ")");
                     continue;
                 }
-                Component c = at.gameObject.GetComponents<Component>().FirstOrDefault(x => x.GetType() == t) ?? at.gameObject.AddComponent(t);
+                object c = t == typeof(GameObject) ? at.gameObject
+                    : at.gameObject.GetComponents<Component>().FirstOrDefault(x => x.GetType() == t) ?? at.gameObject.AddComponent(t);
                 foreach (string setting in words.Skip(1))
                 {
-                    int eq = setting.IndexOf('=');
-                    Set(c, setting.Substring(0, eq).Split('.'), 0, setting.Substring(eq + 1), go.transform);
+                    Set(c, setting, go.transform);
                 }
             }
         }
 
-        // Sets the field at a path of names (a number picks an array element, as in the
-        // inspector's nested lists, e.g. "df.0.m_DropGroupRdm=30,30,40").
+        // "name=value" on a field or property of the target; a dotted name reaches into nested
+        // values, a number picking an array element, as in the inspector's nested lists (e.g.
+        // "df.0.m_DropGroupRdm=30,30,40").
+        static void Set(object target, string setting, Transform root)
+        {
+            int eq = setting.IndexOf('=');
+            Set(target, setting.Substring(0, eq).Split('.'), 0, setting.Substring(eq + 1), root);
+        }
+
         static void Set(object target, string[] path, int at, string text, Transform root)
         {
             FieldInfo f = Field(target.GetType(), path[at]);
+            if (f == null)
+            {
+                PropertyInfo p = target.GetType().GetProperty(path[at], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                p.SetValue(target, Value(text, p.PropertyType, root));
+                return;
+            }
             if (at == path.Length - 1)
             {
                 f.SetValue(target, Value(text, f.FieldType, root));
@@ -256,51 +356,56 @@ namespace GameStart
             return f;
         }
 
-        // An inspector value: "null" for no reference, "x,y[,z]" for a vector, "a,b,..." for a list
-        // or array, a path under the root for an object (or its component), "field:value/field:value"
-        // for a serializable class; otherwise the plain value.
+        // An inspector value: "null" for no reference; "x,y[,z]" for a vector; "[a,b]" (or plain
+        // "a,b") for a list or array; "{name=value,...}" for a serializable class, struct or an
+        // asset made here; "@Path" for an asset from Resources; for an object, the path of one under
+        // the root ("." the root itself: the object, its transform or its component of the field's
+        // type, put there if missing); otherwise text, a number or an enum name.
         static object Value(string text, Type type, Transform root)
         {
             if (text == "null" && !type.IsValueType)
             {
                 return null;
             }
-            if (type == typeof(Vector2) || type == typeof(Vector3))
+            if ((type == typeof(Vector2) || type == typeof(Vector3)) && !text.StartsWith("{"))
             {
                 float[] v = text.Split(',').Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
                 return type == typeof(Vector2) ? (object)new Vector2(v[0], v[1]) : new Vector3(v[0], v[1], v.Length > 2 ? v[2] : 0f);
             }
-            Type item = type.IsArray ? type.GetElementType() : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
-            if (item != null)
+            Type e = type.IsArray ? type.GetElementType() : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
+            if (e != null)
             {
-                System.Collections.IList list = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(item));
-                foreach (string part in text.Split(','))
+                IList list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(e));
+                foreach (string item in text.StartsWith("[") ? Items(text) : text.Split(',').ToList())
                 {
-                    list.Add(Value(part, item, root));
+                    list.Add(Value(item, e, root));
                 }
                 if (!type.IsArray)
                 {
                     return list;
                 }
-                Array a = Array.CreateInstance(item, list.Count);
+                Array a = Array.CreateInstance(e, list.Count);
                 list.CopyTo(a, 0);
                 return a;
             }
-            if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            if (text.StartsWith("{"))
             {
-                GameObject go = root.Find(text).gameObject;
-                return type == typeof(GameObject) ? go : go.GetComponent(type);
-            }
-            if (type.IsClass && type != typeof(string))
-            {
-                object o = Activator.CreateInstance(type);
-                foreach (string part in text.Split('/'))
+                object o = Activator.CreateInstance(type, true);
+                foreach (string item in Items(text))
                 {
-                    int colon = part.IndexOf(':');
-                    FieldInfo f = Field(type, part.Substring(0, colon));
-                    f.SetValue(o, Value(part.Substring(colon + 1), f.FieldType, root));
+                    Set(o, item, root);
                 }
                 return o;
+            }
+            if (typeof(UnityEngine.Object).IsAssignableFrom(type))
+            {
+                if (text.StartsWith("@"))
+                {
+                    return UnityEngine.Resources.Load(text.Substring(1), type == typeof(GameObject) ? typeof(UnityEngine.Object) : type);
+                }
+                Transform at = text == "." ? root : root.Find(text);
+                return type == typeof(GameObject) ? at.gameObject : typeof(Transform).IsAssignableFrom(type) ? (object)at
+                    : at.GetComponent(type) ?? at.gameObject.AddComponent(type);
             }
             object value = Argument(text, type);
             if (value == NoValue)
@@ -308,6 +413,28 @@ namespace GameStart
                 throw new FormatException(text + " is no " + type.Name);
             }
             return value;
+        }
+
+        // The items of "[a,b]" or "{a,b}": split at the commas outside inner brackets.
+        static List<string> Items(string text)
+        {
+            List<string> items = new List<string>();
+            int depth = 0, from = 1;
+            for (int i = 1; i < text.Length - 1; i++)
+            {
+                char ch = text[i];
+                depth += ch == '[' || ch == '{' ? 1 : ch == ']' || ch == '}' ? -1 : 0;
+                if (ch == ',' && depth == 0)
+                {
+                    items.Add(text.Substring(from, i - from));
+                    from = i + 1;
+                }
+            }
+            if (text.Length > 2)
+            {
+                items.Add(text.Substring(from, text.Length - 1 - from));
+            }
+            return items;
         }
 
         static bool BuildScene(string name)

@@ -1,6 +1,7 @@
 // Stand-in for Spine (a skeletal-animation renderer plug-in; not here, no registry serves it): the
-// animation state, its track entries, animations and events. There is no skeleton data, so every
-// animation lasts a fixed short time; entries complete after it and fire Complete. Events never fire.
+// animation state, its track entries, animations and events. An animation lasts what the skeleton
+// data says (a fixed short time where there is none); entries complete after it and fire Complete,
+// and the events the data keys on an animation fire at their times.
 using System;
 using System.Collections.Generic;
 
@@ -10,6 +11,8 @@ namespace Spine
     {
         public string name;
         public float duration;
+        // The events keyed on this animation, by time.
+        internal readonly List<KeyValuePair<float, Event>> mEvents = new List<KeyValuePair<float, Event>>();
 
         public Animation(string name, float duration)
         {
@@ -27,7 +30,7 @@ namespace Spine
         public string Name { get { return name; } }
     }
 
-    // A keyed event of an animation; only skeleton data holds them, so none is ever raised here.
+    // A keyed event of an animation, from the skeleton data.
     public class Event
     {
         public EventData data;
@@ -160,8 +163,9 @@ namespace Spine
                     d = -entry.mDelay;
                     entry.mDelay = 0f;
                 }
+                float before = entry.mTime;
                 entry.mTime += d;
-                if (!Completions(i, entry))
+                if (!Events(i, entry, before) || !Completions(i, entry))
                 {
                     continue;
                 }
@@ -173,6 +177,37 @@ namespace Spine
                     mTracks[i] = next;
                 }
             }
+        }
+
+        // Fires the events keyed between the entry's two times (each loop's for a looping entry);
+        // false when a handler took the entry off its track.
+        bool Events(int track, TrackEntry entry, float before)
+        {
+            float duration = entry.animation.duration;
+            if (entry.animation.mEvents.Count == 0 || duration <= 0f)
+            {
+                return true;
+            }
+            int last = entry.mLoop ? (int)(entry.mTime / duration) : 0;
+            for (int loop = (int)(before / duration); loop <= last; loop++)
+            {
+                foreach (KeyValuePair<float, Event> e in entry.animation.mEvents)
+                {
+                    float at = loop * duration + e.Key;
+                    if (at > before && at <= entry.mTime && (entry.mLoop || at <= duration))
+                    {
+                        if (Event != null)
+                        {
+                            Event(entry, e.Value);
+                        }
+                        if (GetCurrent(track) != entry)
+                        {
+                            return false;
+                        }
+                    }
+                }
+            }
+            return true;
         }
 
         // Fires the entry's completions now due; false when a handler took the entry off its track.

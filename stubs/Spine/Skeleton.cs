@@ -1,6 +1,7 @@
 // Stand-in for Spine (a skeletal-animation renderer plug-in; not here, no registry serves it): the
-// skeleton, its data, skins, bones and attachments. No skeleton data is here: every animation name
-// is known and lasts a fixed short time, and every bone stands at the skeleton's origin.
+// skeleton, its data, skins, bones and attachments. Skeleton data, where a prefab has it, is plain
+// text (src/Resources/spine): a line per animation, "name seconds [event@time[=string] ...]";
+// any other animation name is known and lasts a fixed short time. Every bone stands at the origin.
 using System;
 using System.Collections.Generic;
 
@@ -88,7 +89,28 @@ namespace Spine
         public Skin DefaultSkin { get; set; }
         public ExposedList<Skin> Skins { get { return skins; } set { skins = value; } }
 
-        // Any name answers an animation (the same one each time) of the fixed duration.
+        // Reads the animations of plain skeleton data.
+        internal void Load(string text)
+        {
+            foreach (string line in text.Split('\n'))
+            {
+                string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                if (words.Length < 2 || words[0].StartsWith("#"))
+                {
+                    continue;
+                }
+                Animation animation = new Animation(words[0], float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture));
+                for (int i = 2; i < words.Length; i++)
+                {
+                    string[] e = words[i].Split('@', '=');
+                    Event ev = new Event { data = new EventData { name = e[0] }, stringValue = e.Length > 2 ? e[2] : "" };
+                    animation.mEvents.Add(new KeyValuePair<float, Event>(float.Parse(e[1], System.Globalization.CultureInfo.InvariantCulture), ev));
+                }
+                mAnimations[animation.name] = animation;
+            }
+        }
+
+        // Any other name answers an animation (the same one each time) of the fixed duration.
         public Animation FindAnimation(string animationName)
         {
             if (animationName == null)

@@ -52,17 +52,29 @@ namespace Spine.Unity
         }
     }
 
+    // The skeleton data of a prefab, as plain text (see SkeletonData.Load).
     public class SkeletonDataAsset : ScriptableObject
     {
+        public TextAsset skeletonJSON;
     }
 
     public class SkeletonRenderer : MonoBehaviour
     {
         public string initialSkinName;
+        public SkeletonDataAsset skeletonDataAsset;
         [NonSerialized] public bool valid = true;
         [NonSerialized] public Skeleton skeleton = new Skeleton(new SkeletonData());
 
         public Skeleton Skeleton { get { return skeleton; } }
+
+        // The prefab's skeleton data, read before the game's scripts wake.
+        protected void LoadData()
+        {
+            if (skeletonDataAsset != null && skeletonDataAsset.skeletonJSON != null)
+            {
+                skeleton.data.Load(skeletonDataAsset.skeletonJSON.text);
+            }
+        }
     }
 
     public class SkeletonAnimation : SkeletonRenderer, IAnimated
@@ -79,6 +91,7 @@ namespace Spine.Unity
 
         void Awake()
         {
+            LoadData();
             SkeletonClock.Add(this);
         }
 

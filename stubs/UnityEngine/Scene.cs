@@ -93,7 +93,7 @@ namespace UnityEngine
             return null;
         }
 
-        static Object Load(string path, Type type)
+        public static Object Load(string path, Type type)
         {
             string key = type.FullName + ":" + path;
             Object o;
