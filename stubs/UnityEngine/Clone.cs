@@ -248,13 +248,14 @@ namespace UnityEngine
 
         static object BlankValue(Type ft, string name, Transform owner)
         {
+            // The prefab's child of the field's name (made blank where there is none).
             if (ft == typeof(GameObject))
             {
-                return BlankChild(owner, name).gameObject;
+                return owner.Find(name).gameObject;
             }
             if (typeof(Transform).IsAssignableFrom(ft))
             {
-                return BlankChild(owner, name);
+                return owner.Find(name);
             }
             if (ft == typeof(Canvas))
             {
@@ -263,7 +264,7 @@ namespace UnityEngine
             }
             if (typeof(Component).IsAssignableFrom(ft))
             {
-                return IsEngineType(ft) && CanAdd(ft) ? BlankChild(owner, name).gameObject.AddComponent(ft) : null;
+                return IsEngineType(ft) && CanAdd(ft) ? owner.Find(name).gameObject.GetComponent(ft) : null;
             }
             if (typeof(Object).IsAssignableFrom(ft))
             {

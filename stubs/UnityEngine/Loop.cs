@@ -74,6 +74,7 @@ namespace UnityEngine
             Physics2D.Reset();
             SceneManager.Reset();
             Application.QuitRequested = false;
+            Random.InitState(1);
         }
 
         public static IEnumerable<GameObject> AllObjects() { return sAll.ToArray(); }

@@ -132,6 +132,7 @@ namespace Game.Tests
         // the second trigger and shoots its two zombies.
         static void ClearMap1()
         {
+            Hero.AvoidInjureTime = 1000;
             Press("img_battlebg_2", Vector2.right);
             EngineLoop.Run(6);
             Press("img_battlebg_1", Vector2.right);
@@ -147,6 +148,8 @@ namespace Game.Tests
             Veteran(1);
             FightFromCity(0);
             Assert.Equal(9, PlayerData.Phy);
+            // Out of the zombies' harm, as a cleared level leaves him, so only the time can end it.
+            Hero.AvoidInjureTime = 1000;
             EngineLoop.Run(178);
             Assert.Equal("GameScene", Run.Scene);
             EngineLoop.Run(4);
@@ -210,6 +213,7 @@ namespace Game.Tests
             Veteran(1);
             PlayerData.Diamond = 10;
             FightFromCity(0);
+            Hero.AvoidInjureTime = 1000;
             int gold = PlayerData.Gold;
             int price = Global.getBulletPrice((int)GUN_TYPE.GUN_TYPE_HANDGUN);
 
@@ -236,6 +240,7 @@ namespace Game.Tests
             // A remedy is not spent on full health; after a hit of half the health it heals 40%.
             Call("ixbeNex.BattleUi", "keyAddhp");
             Assert.Equal(1, PlayerData.HpNum);
+            Hero.AvoidInjureTime = 0;
             Hero.excuteDamage(50);
             Assert.Equal(0.5f, Hero.HpPecent(), 3);
             Call("ixbeNex.BattleUi", "keyAddhp");
@@ -345,11 +350,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheZombiesAttacksWearTheIdleHeroDown()
+        {
+            Boot();
+            Veteran(1);
+            FightFromCity(0);
+            EngineLoop.Run(2);
+            Assert.InRange(Hero.HpPecent(), 0.01f, 0.99f);
+            EngineLoop.Run(20);
+            Assert.Equal(Game_State.Game_State_HeroDie, Global.mGameState);
+            Assert.Equal("killed by monster", Global.faildType);
+        }
+
+        [Fact]
         public void EachBulletTakesItsDamageOffTheMonstersHealth()
         {
             Boot();
             Veteran(1);
             FightFromCity(1);
+            Hero.AvoidInjureTime = 1000;
             FieldInfo hp = typeof(MonsterAi).GetField("mHp", BindingFlags.Instance | BindingFlags.NonPublic);
             Press("img_battlebg_2", Vector2.right);
             EngineLoop.Run(0.1f);
