@@ -339,6 +339,39 @@ namespace lormeRel {
                 }
             }
             UnityEngine.Resources.UnloadAsset(equip_xml);
+            //加载技能
+            TextAsset skill_xml = UnityEngine.Resources.Load<TextAsset>("xmlData/" + Global.mResRoottPath + "skill");
+            XmlDocument skill_xml_doc = new XmlDocument();
+            skill_xml_doc.LoadXml(skill_xml.text);
+            if (skill_xml_doc.HasChildNodes) {
+                XmlNode skills = skill_xml_doc.SelectSingleNode("Skills");
+                XmlNodeList xmlNodeList = skills.SelectNodes("Item");
+                foreach (XmlNode node in xmlNodeList) {
+                    structSkill skill = new structSkill();
+                    skill.mId = Convert.ToInt32(node.Attributes["id"].Value);
+                    skill.mDescrib = node.Attributes["describ"].Value;
+                    skill.mDescrib2 = node.Attributes["describ2"].Value;
+                    skill.Values1 = (float)Convert.ToDouble(node.Attributes["values1"].Value);
+                    skill.Values1coe = (float)Convert.ToDouble(node.Attributes["values1coe"].Value);
+                    skill.Values2 = (float)Convert.ToDouble(node.Attributes["values2"].Value);
+                    skill.Values2coe = (float)Convert.ToDouble(node.Attributes["values2coe"].Value);
+                    skill.Values3 = (float)Convert.ToDouble(node.Attributes["values3"].Value);
+                    skill.Values3coe = (float)Convert.ToDouble(node.Attributes["values3coe"].Value);
+                    skill.mMaxLevel = Convert.ToInt32(node.Attributes["maxLevel"].Value);
+                    // lockList and lockListLevel pair up: skill lockList[i] must reach level
+                    // lockListLevel[i] first; -1 locks nothing.
+                    skill.mlockList = new List<int>();
+                    skill.mlockListLevel = new List<int>();
+                    foreach (string id in node.Attributes["lockList"].Value.Split(',')) {
+                        skill.mlockList.Add(Convert.ToInt32(id));
+                    }
+                    foreach (string level in node.Attributes["lockListLevel"].Value.Split(',')) {
+                        skill.mlockListLevel.Add(Convert.ToInt32(level));
+                    }
+                    Global.mSkills.Add(skill.mId, skill);
+                }
+            }
+            UnityEngine.Resources.UnloadAsset(skill_xml);
             //加载角色
             TextAsset role_xml = UnityEngine.Resources.Load<TextAsset>("xmlData/role");
             XmlDocument role_xml_doc = new XmlDocument();

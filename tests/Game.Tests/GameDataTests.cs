@@ -62,6 +62,7 @@ namespace Game.Tests
             Assert.Equal(payType.payType_money, Global.mShopDatas[4].mPayType);
             Assert.Equal("Hero", Global.mCiname[0].mFrames[1].mName);
             Assert.Equal(22, Global.mAchives.Count);
+            Assert.Equal(5, Global.mSkills[6].mlockList[0]);
         }
 
         [Fact]
