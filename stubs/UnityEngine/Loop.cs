@@ -82,12 +82,13 @@ namespace UnityEngine
 
         internal static GameObject FindObject(string name)
         {
+            // A path starts at a root object when it begins with '/', else at any object, as in Unity.
             if (name.Contains("/"))
             {
                 string[] parts = name.TrimStart('/').Split(new[] { '/' }, 2);
                 foreach (GameObject go in sAll)
                 {
-                    if (go.transform.parent == null && go.name == parts[0] && go.activeInHierarchy)
+                    if ((go.transform.parent == null || name[0] != '/') && go.name == parts[0] && go.activeInHierarchy)
                     {
                         Transform t = go.transform.Find(parts[1]);
                         if (t != null && t.gameObject.activeInHierarchy)

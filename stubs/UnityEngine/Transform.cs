@@ -150,10 +150,15 @@ namespace UnityEngine
             return false;
         }
 
-        // A path of child names; on a placeholder a missing child is made blank.
+        // A path of child names; on a placeholder a missing child is made blank. An empty path is
+        // the transform itself, as in Unity.
         public Transform Find(string n)
         {
             Transform t = this;
+            if (n.Length == 0)
+            {
+                return t;
+            }
             foreach (string part in n.Split('/'))
             {
                 Transform next = null;
