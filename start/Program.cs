@@ -208,27 +208,31 @@ namespace GameStart
             // (the normal one each wave, past its last wave the second again; the boss one joins
             // every third wave); the map caps each wave's monsters and starts the next when they
             // are all dead. The map's script comes first for the controllers to name it (an empty
-            // path is the map itself); their monster sits at the Resources root, as a '/' in a
-            // wave's value would part its fields.
+            // path is the map itself).
             { "Prefabs/mapendless", new[] { "UnityEngine.EdgeCollider2D", "MapScript mapfile= scenefile= mChangeMapFlag=null",
                 "EndlessMap mWaveContralNum=1 mMonsterNumLimitInWaves=4,6,8,10 mMonsterNumLimitLoopIdx=1",
                 "gate: UnityEngine.RectTransform mLocalPosition=5,0,-2", "boss: UnityEngine.RectTransform mLocalPosition=0,5,-2",
-                "gate: EndLessWaveContral mEndlessMap= mLoopWaveIdx=1 waves=mWaveDelta:4/mMinMonserNum:2/mMaxMonserNum:3/mMonsterDelta:1/mLoopNum:2/mDrop:mBoxId:-1/enabledMonster:monster_endless," +
-                    "mWaveDelta:3/mMinMonserNum:3/mMaxMonserNum:4/mMonsterDelta:0.8/mLoopNum:3/mDrop:mHpRdm:10/enabledMonster:monster_endless," +
-                    "mWaveDelta:3/mMinMonserNum:3/mMaxMonserNum:5/mMonsterDelta:0.6/mLoopNum:3/mDrop:mHpRdm:10/enabledMonster:monster_endless",
-                "boss: EndLessWaveContral mEndlessMap= mIsBossWave=True waves=mWaveDelta:5/mMinMonserNum:3/mMaxMonserNum:4/mMonsterDelta:0.5/mLoopNum:1/mDrop:mHpRdm:50/enabledMonster:monster_endless",
+                "gate: EndLessWaveContral mEndlessMap= mLoopWaveIdx=1 waves=["
+                    + "{mWaveDelta=4,mMinMonserNum=2,mMaxMonserNum=3,mMonsterDelta=1,mLoopNum=2,mDrop={mBoxId=-1},enabledMonster=[Prefabs/monster_endless]},"
+                    + "{mWaveDelta=3,mMinMonserNum=3,mMaxMonserNum=4,mMonsterDelta=0.8,mLoopNum=3,mDrop={mHpRdm=10},enabledMonster=[Prefabs/monster_endless]},"
+                    + "{mWaveDelta=3,mMinMonserNum=3,mMaxMonserNum=5,mMonsterDelta=0.6,mLoopNum=3,mDrop={mHpRdm=10},enabledMonster=[Prefabs/monster_endless]}]",
+                "boss: EndLessWaveContral mEndlessMap= mIsBossWave=True waves=["
+                    + "{mWaveDelta=5,mMinMonserNum=3,mMaxMonserNum=4,mMonsterDelta=0.5,mLoopNum=1,mDrop={mHpRdm=50},enabledMonster=[Prefabs/monster_endless]}]",
                 "EndlessMap mWaveContrals=gate,boss" } },
-            { "monster_endless", new[] { "Spine.Unity.SkeletonAnimation", "Spine.Unity.SkeletonUtility", "UnityEngine.Rigidbody2D gravityScale=0",
+            { "Prefabs/monster_endless", new[] { "Spine.Unity.SkeletonAnimation skeletonDataAsset={skeletonJSON=@spine/zombie}",
+                "mAtkBox: monsterAtkBox", "mAtkBox: UnityEngine.BoxCollider2D isTrigger=True size=1.2,1.2",
+                "Spine.Unity.SkeletonUtility", "UnityEngine.Rigidbody2D gravityScale=0",
                 "UnityEngine.CircleCollider2D radius=0.3", "UnityEngine.BoxCollider2D isTrigger=True", "UnityEngine.MeshRenderer",
-                "MonsterData mPrefableName=monster_endless mHp=20 mHpCoe=0.2 mAtk=10 mAtkCoe=0.1 mMoveSpeed=100 mDropScore=100 mDrop=mBoxId:-1", "MonsterAi" } },
+                "MonsterData mPrefableName=Prefabs/monster_endless mHp=20 mHpCoe=0.2 mAtk=10 mAtkCoe=0.1 mMoveSpeed=100 mDropScore=100 mDrop={mBoxId=-1}", "MonsterAi" } },
             // the monster's dot on the minimap, put back when a pooled monster wakes again
             { "Prefabs/minmap", new[] { "UnityEngine.SpriteRenderer" } },
             { "Prefabs/endlessAimTeach", new[] { "EndlessAimTeach" } },
             { "Prefabs/endless_Settlement", new[] { "UnityEngine.AudioSource", "EndlessSettlement" } },
             // The reward tiers by kills: cash, grenades, slowing grenades, grade, boxes.
-            { "Prefabs/endlessReward", new[] { "EndlessReward mRewadData=mMinKillNum:1/mMaxKillNum:9/mCashNum:100/pj:E,mMinKillNum:10/mMaxKillNum:29/mCashNum:300/mBomb1:1/pj:D," +
-                "mMinKillNum:30/mMaxKillNum:59/mCashNum:600/mBomb1:2/mBomb2:1/pj:C,mMinKillNum:60/mMaxKillNum:99/mCashNum:1000/mBomb1:2/mBomb2:2/pj:B/suipianNum:1/suipian:0," +
-                "mMinKillNum:100/mMaxKillNum:199/mCashNum:2000/mBomb1:3/mBomb2:3/pj:A/suipianNum:1/suipian:1,mMinKillNum:200/mMaxKillNum:100000/mCashNum:5000/mBomb1:5/mBomb2:5/pj:S/suipianNum:2/suipian:2" } },
+            { "Prefabs/endlessReward", new[] { "EndlessReward mRewadData=["
+                + "{mMinKillNum=1,mMaxKillNum=9,mCashNum=100,pj=E},{mMinKillNum=10,mMaxKillNum=29,mCashNum=300,mBomb1=1,pj=D},"
+                + "{mMinKillNum=30,mMaxKillNum=59,mCashNum=600,mBomb1=2,mBomb2=1,pj=C},{mMinKillNum=60,mMaxKillNum=99,mCashNum=1000,mBomb1=2,mBomb2=2,pj=B,suipianNum=1,suipian=0},"
+                + "{mMinKillNum=100,mMaxKillNum=199,mCashNum=2000,mBomb1=3,mBomb2=3,pj=A,suipianNum=1,suipian=1},{mMinKillNum=200,mMaxKillNum=100000,mCashNum=5000,mBomb1=5,mBomb2=5,pj=S,suipianNum=2,suipian=2}]" } },
 
             // multiplayer
             { "Prefabs/UI_MulityLaucher", new[] {

@@ -81,6 +81,8 @@ namespace Game.Tests
             EngineLoop.Run(1);
             Call("EndlessAimTeach", "keyExit");
             Assert.Equal(Game_State.Game_State_Runing, Global.mGameState);
+            // Out of the monsters' harm while the waves are counted; the run ends later.
+            Hero.AvoidInjureTime = 1000;
             EngineLoop.Run(14);
             Assert.Equal(4, Global.mcurActivedMap.mMonsters.Count);
 
@@ -101,6 +103,7 @@ namespace Game.Tests
             EngineLoop.Run(1);
             Assert.Equal(10, Global.mKillNum);
 
+            Hero.AvoidInjureTime = 0;
             Hero.excuteDamage(100000);
             EngineLoop.Run(0.1f);
             Call("ixbeNex.ui_relifeDialog", "keyExit");
