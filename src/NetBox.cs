@@ -101,7 +101,7 @@ public class NetBox : Photon.MonoBehaviour, IPunObservable
             // slightly biased; an all-zero vector normalizes to zero.
             dir.x = UnityEngine.Random.Range(0, 1000) - 500;
             dir.y = UnityEngine.Random.Range(0, 1000) - 500;
-            rm.photonView.RPC("DropItem", PhotonTargets.All, transform.position, dir.normalized,(byte)PROP_ITEM.PROP_ITEM_BOMB1,(byte)0);
+            rm.photonView.RPC("DropItem", PhotonTargets.All, transform.position, dir.normalized,(byte)3,(byte)0);
 			tag = false;
         }
         if (UnityEngine.Random.Range(1, 100) <= mDropData.mBulletRdm)
@@ -109,7 +109,7 @@ public class NetBox : Photon.MonoBehaviour, IPunObservable
 			Vector2 dir = Vector2.zero;
 			dir.x = UnityEngine.Random.Range(0, 1000) - 500;
 			dir.y = UnityEngine.Random.Range(0, 1000) - 500;
-            rm.photonView.RPC("DropItem", PhotonTargets.All, transform.position, dir.normalized,(byte)PROP_ITEM.PROP_ITEM_BULLET,(byte)0);
+            rm.photonView.RPC("DropItem", PhotonTargets.All, transform.position, dir.normalized,(byte)1,(byte)0);
 			tag = false;
         }
         if (UnityEngine.Random.Range(1, 100) <= mDropData.mHpRdm)
@@ -117,7 +117,7 @@ public class NetBox : Photon.MonoBehaviour, IPunObservable
 			Vector2 dir = Vector2.zero;
 			dir.x = UnityEngine.Random.Range(0, 1000) - 500;
 			dir.y = UnityEngine.Random.Range(0, 1000) - 500;
-			rm.photonView.RPC("DropItem", PhotonTargets.All, transform.position, dir.normalized,(byte)PROP_ITEM.PROP_ITEM_HP,(byte)0);
+			rm.photonView.RPC("DropItem", PhotonTargets.All, transform.position, dir.normalized,(byte)5,(byte)0);
             tag = false;
         }
         // The length check keeps Random.Range(0, 0) from producing index 0 on an empty array.
@@ -128,7 +128,7 @@ public class NetBox : Photon.MonoBehaviour, IPunObservable
 			dir.x = UnityEngine.Random.Range(0, 1000) - 500;
 			dir.y = UnityEngine.Random.Range(0, 1000) - 500;
 			// Index is cast to byte, so values above 255 wrap.
-			rm.photonView.RPC("DropItem", PhotonTargets.All, transform.position, dir.normalized,(byte)PROP_ITEM.PROP_ITEM_GUN,(byte)mDropData.mDropGunIdx[i]);
+			rm.photonView.RPC("DropItem", PhotonTargets.All, transform.position, dir.normalized,(byte)6,(byte)mDropData.mDropGunIdx[i]);
             tag = false;
         }
         if (UnityEngine.Random.Range(1, 100) <= mDropData.mEquipRdm && mDropData.mDropEquipIdx.Length > 0)
@@ -137,7 +137,7 @@ public class NetBox : Photon.MonoBehaviour, IPunObservable
 			Vector2 dir = Vector2.zero;
 			dir.x = UnityEngine.Random.Range(0, 1000) - 500;
 			dir.y = UnityEngine.Random.Range(0, 1000) - 500;
-			rm.photonView.RPC("DropItem", PhotonTargets.All, transform.position, dir.normalized,(byte)PROP_ITEM.PROP_ITEM_EQUIP,(byte)mDropData.mDropEquipIdx[i]);
+			rm.photonView.RPC("DropItem", PhotonTargets.All, transform.position, dir.normalized,(byte)7,(byte)mDropData.mDropEquipIdx[i]);
             tag = false;
         }
         if (tag == true)
@@ -146,7 +146,7 @@ public class NetBox : Photon.MonoBehaviour, IPunObservable
 			dir.x = UnityEngine.Random.Range(0, 1000) - 500;
 			dir.y = UnityEngine.Random.Range(0, 1000) - 500;
 			// Fallback drop uses the same type code as the bullet drop.
-			rm.photonView.RPC("DropItem", PhotonTargets.All, transform.position, dir.normalized,(byte)PROP_ITEM.PROP_ITEM_BULLET,(byte)0);
+			rm.photonView.RPC("DropItem", PhotonTargets.All, transform.position, dir.normalized,(byte)1,(byte)0);
         }
     }
     public void OnPhotonSerializeView(PhotonStream stream, PhotonMessageInfo info)

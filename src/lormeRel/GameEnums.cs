@@ -25,19 +25,20 @@ namespace lormeRel {
     }
 
     /// <summary>
-    /// What a drop or a box gives; box.xml dropType and the network send it as a number.
+    /// What a drop or a box gives; box.xml dropType and the network send it as a number (NetBox
+    /// sends bullets as 1, grenades 3, remedies 5, guns 6 and armour 7).
     /// </summary>
     public enum PROP_ITEM {
         PROP_ITEM_NONE = 0,
-        PROP_ITEM_BOX,
         PROP_ITEM_BULLET,
         PROP_ITEM_MONEY,
         PROP_ITEM_BOMB1,
         PROP_ITEM_BOMB2,
         PROP_ITEM_HP,
         PROP_ITEM_GUN,
-        PROP_ITEM_SUIPIAN,
         PROP_ITEM_EQUIP,
+        PROP_ITEM_SUIPIAN,
+        PROP_ITEM_BOX,
         PROP_ITEM_ACTIVITYITEM,
     }
 
