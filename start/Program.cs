@@ -4,6 +4,7 @@
 //   tap <path>                 clicks the Button at that path of the live objects
 //   call <Type>.<method> [args] runs that handler on the live component (an argument "null"
 //                              for no object)
+//   down|drag|up <path> [x,y]  a finger on the object at the path (a joystick), at a screen point
 //   key <KeyCode>              presses a key for one frame (Escape)
 //   wait <seconds>             advances game time
 //   quit                       ends the run
@@ -586,6 +587,36 @@ namespace GameStart
             return true;
         }
 
+        // A finger on the object at the path (a joystick): down at a screen point, dragged to
+        // another, up; sent to its pointer handlers as the EventSystem sends them.
+        public static bool Touch(string phase, string path, string at)
+        {
+            GameObject go = Live(path);
+            if (go == null)
+            {
+                Console.WriteLine("nothing to touch at " + path);
+                return false;
+            }
+            UnityEngine.EventSystems.PointerEventData e = new UnityEngine.EventSystems.PointerEventData(null);
+            e.position = e.pressPosition = at == null ? Vector2.zero : (Vector2)Value(at, typeof(Vector2), go.transform);
+            foreach (Component c in go.GetComponents<Component>())
+            {
+                if (phase == "down" && c is UnityEngine.EventSystems.IPointerDownHandler)
+                {
+                    ((UnityEngine.EventSystems.IPointerDownHandler)c).OnPointerDown(e);
+                }
+                else if (phase == "drag" && c is UnityEngine.EventSystems.IDragHandler)
+                {
+                    ((UnityEngine.EventSystems.IDragHandler)c).OnDrag(e);
+                }
+                else if (phase == "up" && c is UnityEngine.EventSystems.IPointerUpHandler)
+                {
+                    ((UnityEngine.EventSystems.IPointerUpHandler)c).OnPointerUp(e);
+                }
+            }
+            return true;
+        }
+
         // Runs a handler of the first live component of the type, as a button wired to it does.
         public static object Call(string typeName, string method, params string[] args)
         {
@@ -673,6 +704,12 @@ namespace GameStart
                     break;
                 case "tap":
                     Tap(line.Trim().Substring(4).Trim());
+                    EngineLoop.Frame();
+                    break;
+                case "down":
+                case "drag":
+                case "up":
+                    Touch(words[0], words[1], words.Length > 2 ? words[2] : null);
                     EngineLoop.Frame();
                     break;
                 case "key":

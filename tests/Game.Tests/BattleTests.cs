@@ -54,22 +54,15 @@ namespace Game.Tests
 
         static playerContral Hero { get { return GameObject.Find("hero").GetComponent<playerContral>(); } }
 
-        static JoyStick Stick(string name)
-        {
-            return GameObject.Find("Canvas").GetComponent<BattleUi>().findUiByName(GameObject.Find("Canvas"), name).GetComponent<JoyStick>();
-        }
-
-        // A finger on the stick, off its centre in this direction.
+        // A finger on the stick, off its centre in this direction, as the start's `down` puts it.
         static void Press(string stick, Vector2 dir)
         {
-            PointerEventData e = new PointerEventData(null);
-            e.pressPosition = new Vector2(Screen.width / 2f, Screen.height / 2f) + dir * 50;
-            Stick(stick).OnPointerDown(e);
+            GameStart.Program.Touch("down", "Canvas/" + stick, (Screen.width / 2f + dir.x * 50) + "," + (Screen.height / 2f + dir.y * 50));
         }
 
         static void Release(string stick)
         {
-            Stick(stick).OnPointerUp(new PointerEventData(null));
+            GameStart.Program.Touch("up", "Canvas/" + stick, null);
         }
 
         // The settlement's box: a gun or armour is kept, fragments are taken.
