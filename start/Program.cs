@@ -599,19 +599,27 @@ namespace GameStart
             }
             UnityEngine.EventSystems.PointerEventData e = new UnityEngine.EventSystems.PointerEventData(null);
             e.position = e.pressPosition = at == null ? Vector2.zero : (Vector2)Value(at, typeof(Vector2), go.transform);
-            foreach (Component c in go.GetComponents<Component>())
+            // As the EventSystem does: only to scripts that are on, an exception logged.
+            foreach (Component c in go.GetComponents<Component>().Where(x => !(x is Behaviour) || ((Behaviour)x).isActiveAndEnabled))
             {
-                if (phase == "down" && c is UnityEngine.EventSystems.IPointerDownHandler)
+                try
                 {
-                    ((UnityEngine.EventSystems.IPointerDownHandler)c).OnPointerDown(e);
+                    if (phase == "down" && c is UnityEngine.EventSystems.IPointerDownHandler)
+                    {
+                        ((UnityEngine.EventSystems.IPointerDownHandler)c).OnPointerDown(e);
+                    }
+                    else if (phase == "drag" && c is UnityEngine.EventSystems.IDragHandler)
+                    {
+                        ((UnityEngine.EventSystems.IDragHandler)c).OnDrag(e);
+                    }
+                    else if (phase == "up" && c is UnityEngine.EventSystems.IPointerUpHandler)
+                    {
+                        ((UnityEngine.EventSystems.IPointerUpHandler)c).OnPointerUp(e);
+                    }
                 }
-                else if (phase == "drag" && c is UnityEngine.EventSystems.IDragHandler)
+                catch (Exception ex)
                 {
-                    ((UnityEngine.EventSystems.IDragHandler)c).OnDrag(e);
-                }
-                else if (phase == "up" && c is UnityEngine.EventSystems.IPointerUpHandler)
-                {
-                    ((UnityEngine.EventSystems.IPointerUpHandler)c).OnPointerUp(e);
+                    Debug.LogException(ex);
                 }
             }
             return true;
@@ -690,7 +698,7 @@ namespace GameStart
         public static bool Command(string line)
         {
             string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-            if (words.Length == 0)
+            if (words.Length == 0 || words[0].StartsWith("#"))
             {
                 return true;
             }
