@@ -163,7 +163,7 @@ public class MianCamera : MonoBehaviour {
 			{
 				PlayerData.mTaskLevelTime0 = Global.TaskLevelDis_Delta;
 				PlayerData.getEnableTaskLevel(level_Type.level_reward1);
-				if(PlayerData.mTaskLevelTime0 < 0)
+				if(PlayerData.mTaskLevelId0 < 0)
 					PlayerData.mTaskLevelTime0 = Global.TaskLevel_Delta0;
 			}
 		}
@@ -179,7 +179,7 @@ public class MianCamera : MonoBehaviour {
 			{
 				PlayerData.mTaskLevelTime1 = Global.TaskLevelDis_Delta;
 				PlayerData.getEnableTaskLevel(level_Type.level_reward2);
-				if(PlayerData.mTaskLevelTime1 < 0)
+				if(PlayerData.mTaskLevelId1 < 0)
 					PlayerData.mTaskLevelTime1 = Global.TaskLevel_Delta1;
 			}
 		}

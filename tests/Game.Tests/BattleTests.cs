@@ -183,6 +183,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ATaskLevelIsOfferedForTheGapTimeAndNoneBeforeOneIsOpen()
+        {
+            Boot();
+            PlayerData.mTaskLevelTime0 = 0.1f;
+            EngineLoop.Run(0.2f);
+            Assert.Equal(-1, PlayerData.mTaskLevelId0);
+            Assert.InRange(PlayerData.mTaskLevelTime0, Global.TaskLevel_Delta0 - 1, Global.TaskLevel_Delta0);
+
+            Veteran(1);
+            PlayerData.mTaskLevelTime0 = 0.1f;
+            EngineLoop.Run(0.2f);
+            Assert.Equal(16, PlayerData.mTaskLevelId0);
+            Assert.InRange(PlayerData.mTaskLevelTime0, Global.TaskLevelDis_Delta - 1, Global.TaskLevelDis_Delta);
+            EngineLoop.Run(Global.TaskLevelDis_Delta);
+            Assert.Equal(-1, PlayerData.mTaskLevelId0);
+        }
+
+        [Fact]
         public void TheActivityLevelCostsTwoStaminaAndPlaysToItsSettlement()
         {
             Boot();
