@@ -1,6 +1,6 @@
 // Stand-in for DOTween (a Unity plug-in; not here, no registry serves it). Tweens really
 // interpolate their target over the engine stand-in's simulated time, with delays, eases, loops,
-// sequences and OnComplete/OnUpdate callbacks. Only the members that the game calls.
+// sequences and OnComplete callbacks. Only the members that the game calls.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -49,11 +49,9 @@ namespace DG.Tweening
         internal int mCompletedLoops;
         internal Ease mEase = Ease.OutQuad;
         internal TweenCallback mOnComplete;
-        internal TweenCallback mOnUpdate;
         internal bool mKilled;
         internal bool mCompleted;
         internal bool mStarted;
-        internal bool mPlaying = true;
         internal Sequence mParent;
         internal float mElapsed;
 
@@ -85,10 +83,6 @@ namespace DG.Tweening
             }
             mCompletedLoops = loop;
             Render(mDuration <= 0f ? 1f : Mathf.Clamp01(local / mDuration));
-            if (mOnUpdate != null)
-            {
-                mOnUpdate();
-            }
             if (end && !mCompleted)
             {
                 mCompleted = true;
@@ -244,10 +238,6 @@ namespace DG.Tweening
                     sTweens.Remove(t);
                     continue;
                 }
-                if (!t.mPlaying)
-                {
-                    continue;
-                }
                 t.mElapsed += dt;
                 if (t.mElapsed < t.mDelay)
                 {
@@ -276,7 +266,7 @@ namespace DG.Tweening
 
         public static bool IsTweening(object targetOrId, bool alsoCheckIfIsPlaying = false)
         {
-            return sTweens.Exists(t => !t.mKilled && Has(t, targetOrId) && (!alsoCheckIfIsPlaying || t.mPlaying));
+            return sTweens.Exists(t => !t.mKilled && Has(t, targetOrId));
         }
 
         public static int Kill(object targetOrId, bool complete = false)
@@ -350,12 +340,6 @@ namespace DG.Tweening
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
         {
             t.mOnComplete = action;
-            return t;
-        }
-
-        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween
-        {
-            t.mOnUpdate = action;
             return t;
         }
 

@@ -44,7 +44,6 @@ namespace UnityEngine
             public MonoBehaviour mOwner;
             public string mName;
             public float mTime;
-            public float mRepeat;
         }
 
         // Clears every object and all state, for a new run (the start and each test).
@@ -407,24 +406,6 @@ namespace UnityEngine
             return r.mHandle;
         }
 
-        internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Routine r in sRoutines.FindAll(x => x.mOwner == owner && x.mHandle.mRoutine == routine))
-            {
-                r.mHandle.mDone = true;
-                sRoutines.Remove(r);
-            }
-        }
-
-        internal static void StopCoroutines(MonoBehaviour owner, string name)
-        {
-            foreach (Routine r in sRoutines.FindAll(x => x.mOwner == owner && (name == null || x.mHandle.mRoutine.GetType().Name.Contains("<" + name + ">"))))
-            {
-                r.mHandle.mDone = true;
-                sRoutines.Remove(r);
-            }
-        }
-
         // Runs the routine until it waits; false when it has ended.
         static bool Advance(Routine r)
         {
@@ -496,19 +477,9 @@ namespace UnityEngine
             return false;
         }
 
-        internal static void Invoke(MonoBehaviour owner, string name, float time, float repeat)
+        internal static void Invoke(MonoBehaviour owner, string name, float time)
         {
-            sInvokes.Add(new Invocation { mOwner = owner, mName = name, mTime = Time.time + time, mRepeat = repeat });
-        }
-
-        internal static void CancelInvoke(MonoBehaviour owner, string name)
-        {
-            sInvokes.RemoveAll(i => i.mOwner == owner && (name == null || i.mName == name));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string name)
-        {
-            return sInvokes.Exists(i => i.mOwner == owner && i.mName == name);
+            sInvokes.Add(new Invocation { mOwner = owner, mName = name, mTime = Time.time + time });
         }
 
         // ---------------------------------------------------------------- scenes
@@ -583,16 +554,8 @@ namespace UnityEngine
             Each("Update", true);
             foreach (Invocation i in sInvokes.ToArray())
             {
-                if (Time.time >= i.mTime && sInvokes.Contains(i))
+                if (Time.time >= i.mTime && sInvokes.Remove(i))
                 {
-                    if (i.mRepeat >= 0f)
-                    {
-                        i.mTime += Math.Max(i.mRepeat, Step);
-                    }
-                    else
-                    {
-                        sInvokes.Remove(i);
-                    }
                     if (!i.mOwner.mDestroyed)
                     {
                         Call(i.mOwner, i.mName, null);

@@ -18,9 +18,7 @@ namespace UnityEngine
         public static void LogWarning(object message) { Sink("Warning: " + message); }
         public static void LogError(object message) { Sink("Error: " + message); }
         public static void LogException(Exception ex) { EngineLoop.Report(ex); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
         public static void DrawRay(Vector3 start, Vector3 dir) { }
     }
 
@@ -63,11 +61,9 @@ namespace UnityEngine
         }
 
         public static string dataPath { get { return Environment.CurrentDirectory; } }
-        public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
         public static string version { get { return "1.0"; } }
         public static bool runInBackground { get; set; }
         public static int targetFrameRate { get; set; }
-        public static bool isEditor { get { return false; } }
 
         public static void Quit()
         {
@@ -83,9 +79,6 @@ namespace UnityEngine
         static float sTimeScale = 1f;
         public static float deltaTime { get; private set; }
         public static float time { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
-        public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
         public static float fixedDeltaTime { get { return EngineLoop.Step * sTimeScale; } set { } }
         public static int frameCount { get; private set; }
 
@@ -98,8 +91,6 @@ namespace UnityEngine
         internal static void Advance(float step)
         {
             frameCount++;
-            unscaledDeltaTime = step;
-            unscaledTime += step;
             deltaTime = step * sTimeScale;
             time += deltaTime;
         }
@@ -107,8 +98,8 @@ namespace UnityEngine
         internal static void Reset()
         {
             sTimeScale = 1f;
-            deltaTime = unscaledDeltaTime = 0f;
-            time = unscaledTime = 0f;
+            deltaTime = 0f;
+            time = 0f;
             frameCount = 0;
         }
     }
@@ -138,7 +129,7 @@ namespace UnityEngine
                                 continue;
                             }
                             string v = Encoding.UTF8.GetString(Convert.FromBase64String(p[2]));
-                            sValues[Encoding.UTF8.GetString(Convert.FromBase64String(p[0]))] = p[1] == "i" ? int.Parse(v) : p[1] == "f" ? (object)float.Parse(v, CultureInfo.InvariantCulture) : v;
+                            sValues[Encoding.UTF8.GetString(Convert.FromBase64String(p[0]))] = p[1] == "i" ? (object)int.Parse(v) : v;
                         }
                     }
                 }
@@ -157,7 +148,7 @@ namespace UnityEngine
             StringBuilder sb = new StringBuilder();
             foreach (KeyValuePair<string, object> p in Values)
             {
-                string kind = p.Value is int ? "i" : p.Value is float ? "f" : "s";
+                string kind = p.Value is int ? "i" : "s";
                 string v = Convert.ToString(p.Value, CultureInfo.InvariantCulture);
                 sb.Append(Convert.ToBase64String(Encoding.UTF8.GetBytes(p.Key))).Append('\t').Append(kind).Append('\t')
                     .Append(Convert.ToBase64String(Encoding.UTF8.GetBytes(v))).Append('\n');
@@ -166,25 +157,15 @@ namespace UnityEngine
         }
 
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
         public static void SetInt(string key, int value) { Set(key, value); }
-        public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value); }
         public static int GetInt(string key) { return GetInt(key, 0); }
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
         public static string GetString(string key) { return GetString(key, ""); }
 
         public static int GetInt(string key, int defaultValue)
         {
             object v;
             return Values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue;
-        }
-
-        public static float GetFloat(string key, float defaultValue)
-        {
-            object v;
-            return Values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue;
         }
 
         public static string GetString(string key, string defaultValue)
@@ -231,12 +212,6 @@ namespace UnityEngine
 
         public static void Press(KeyCode key) { sDown.Add(key); }
 
-        public static void Click(Vector3 at)
-        {
-            mousePosition = at;
-            sMouseDown = sMouse = true;
-        }
-
         // Called after each frame: a press lasts one frame.
         internal static void EndFrame()
         {
@@ -247,10 +222,8 @@ namespace UnityEngine
         internal static void Reset() { EndFrame(); }
 
         public static bool GetKeyDown(KeyCode key) { return sDown.Contains(key); }
-        public static bool GetKey(KeyCode key) { return sDown.Contains(key); }
         public static bool GetMouseButtonDown(int button) { return button == 0 && sMouseDown; }
         public static bool GetMouseButton(int button) { return button == 0 && sMouse; }
-        public static bool GetMouseButtonUp(int button) { return false; }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
@@ -297,8 +270,6 @@ namespace UnityEngine
             return i;
         }
 
-        public static string LayerToName(int layer) { return layer >= 0 && layer < sNames.Count ? sNames[layer] : ""; }
-
         public static int GetMask(params string[] layerNames)
         {
             int mask = 0;
@@ -321,7 +292,6 @@ namespace UnityEngine
         public bool orthographic = true;
         [SerializeField]
         Rect mRect = new Rect(0, 0, 1, 1);
-        public Color backgroundColor = Color.black;
 
         public Camera() { sCameras.Add(this); }
 
@@ -363,7 +333,6 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f;
         public bool loop;
-        public bool mute;
         [NonSerialized]
         bool mPlaying;
 
@@ -378,8 +347,6 @@ namespace UnityEngine
     public class Canvas : Behaviour
     {
         public Camera worldCamera;
-        public int sortingOrder;
-
         internal override void Attach(GameObject go)
         {
             base.Attach(go);
@@ -393,14 +360,12 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public Material material;
-        public int sortingOrder;
     }
 
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX;
     }
 
     public class MeshRenderer : Renderer
@@ -409,7 +374,6 @@ namespace UnityEngine
 
     public class TrailRenderer : Renderer
     {
-        public Color startColor = Color.white;
         public Color endColor = Color.white;
         public void Clear() { }
     }

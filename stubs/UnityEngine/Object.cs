@@ -217,12 +217,6 @@ namespace UnityEngine
             }
             return list.ToArray();
         }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            GameObject[] all = FindGameObjectsWithTag(tag);
-            return all.Length > 0 ? all[0] : null;
-        }
     }
 
     public enum SendMessageOptions
@@ -329,9 +323,7 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine) { return EngineLoop.StartCoroutine(this, routine); }
 
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-
-        public Coroutine StartCoroutine(string methodName, object value)
+        public Coroutine StartCoroutine(string methodName)
         {
             var m = EngineLoop.FindMethod(GetType(), methodName);
             if (m == null)
@@ -339,22 +331,11 @@ namespace UnityEngine
                 Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
                 return null;
             }
-            object[] args = m.GetParameters().Length == 0 ? null : new object[] { value };
-            return StartCoroutine((IEnumerator)m.Invoke(this, args));
+            return StartCoroutine((IEnumerator)m.Invoke(this, null));
         }
 
-        public void StopCoroutine(string methodName) { EngineLoop.StopCoroutines(this, methodName); }
-        public void StopCoroutine(IEnumerator routine) { EngineLoop.StopCoroutine(this, routine); }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) EngineLoop.StopCoroutine(this, routine.mRoutine); }
-        public void StopAllCoroutines() { EngineLoop.StopCoroutines(this, null); }
+        public void Invoke(string methodName, float time) { EngineLoop.Invoke(this, methodName, time); }
 
-        public void Invoke(string methodName, float time) { EngineLoop.Invoke(this, methodName, time, -1f); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { EngineLoop.Invoke(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { EngineLoop.CancelInvoke(this, null); }
-        public void CancelInvoke(string methodName) { EngineLoop.CancelInvoke(this, methodName); }
-        public bool IsInvoking(string methodName) { return EngineLoop.IsInvoking(this, methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class YieldInstruction
@@ -377,10 +358,6 @@ namespace UnityEngine
     {
     }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction
-    {
-    }
-
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -394,12 +371,5 @@ namespace UnityEngine
         readonly Func<bool> mPredicate;
         public WaitUntil(Func<bool> predicate) { mPredicate = predicate; }
         public override bool keepWaiting { get { return !mPredicate(); } }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> mPredicate;
-        public WaitWhile(Func<bool> predicate) { mPredicate = predicate; }
-        public override bool keepWaiting { get { return mPredicate(); } }
     }
 }

@@ -27,19 +27,11 @@ namespace UnityEngine
         public RigidbodyType2D bodyType = RigidbodyType2D.Dynamic;
         public float gravityScale = 1f;
         public float mass = 1f;
-        public bool isKinematic;
-        public bool simulated = true;
 
         public float rotation
         {
             get { return transform.eulerAngles.z; }
             set { transform.rotation = Quaternion.Euler(0, 0, value); }
-        }
-
-        public Vector2 position
-        {
-            get { return transform.position; }
-            set { transform.position = new Vector3(value.x, value.y, transform.position.z); }
         }
 
         public void AddForce(Vector2 force) { AddForce(force, ForceMode2D.Force); }
@@ -51,8 +43,6 @@ namespace UnityEngine
         }
 
         public void AddTorque(float torque) { angularVelocity += torque / (mass > 0f ? mass : 1f); }
-
-        public void MovePosition(Vector2 p) { position = p; }
     }
 
     public class Collider2D : Behaviour
@@ -125,7 +115,6 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Vector2 point { get; set; }
-        public Vector2 normal { get; set; }
         public float distance { get; set; }
         public Collider2D collider { get; internal set; }
         public Rigidbody2D rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
@@ -166,7 +155,7 @@ namespace UnityEngine
             foreach (GameObject go in EngineLoop.AllObjects())
             {
                 Rigidbody2D rb = go.activeInHierarchy ? go.Find(typeof(Rigidbody2D)) as Rigidbody2D : null;
-                if (rb != null && rb.simulated && rb.bodyType != RigidbodyType2D.Static)
+                if (rb != null && rb.bodyType != RigidbodyType2D.Static)
                 {
                     if (rb.velocity != Vector2.zero)
                     {
@@ -278,7 +267,7 @@ namespace UnityEngine
                 float t = Hit(origin, d, c.bounds, distance);
                 if (t >= 0f)
                 {
-                    hits.Add(new RaycastHit2D { collider = c, distance = t, point = origin + d * t, normal = -d });
+                    hits.Add(new RaycastHit2D { collider = c, distance = t, point = origin + d * t });
                 }
             }
             hits.Sort((x, y) => x.distance.CompareTo(y.distance));

@@ -33,8 +33,6 @@ namespace UnityEngine
 
     public class Texture : Object
     {
-        public int width { get { return 0; } }
-        public int height { get { return 0; } }
     }
 
     public class Texture2D : Texture
@@ -43,21 +41,14 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Rect rect { get { return new Rect(0, 0, 100, 100); } }
-        public Texture2D texture { get { return null; } }
     }
 
     public class Material : Object
     {
     }
 
-    public class Font : Object
-    {
-    }
-
     public class AudioClip : Object
     {
-        public float length { get { return 1f; } }
     }
 
     public class ScriptableObject : Object
@@ -149,8 +140,6 @@ namespace UnityEngine
             return new ResourceRequest { mAsset = Load<T>(path), mDone = true, mProgress = 1f };
         }
 
-        public static ResourceRequest LoadAsync(string path) { return LoadAsync<Object>(path); }
-
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { mDone = true, mProgress = 1f }; }
 
         public static void UnloadAsset(Object assetToUnload) { }
@@ -169,7 +158,6 @@ namespace UnityEngine.SceneManagement
     {
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
-        public bool isLoaded { get { return true; } }
     }
 
     public static class SceneManager
@@ -186,7 +174,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public static void LoadScene(string sceneName) { EngineLoop.RequestScene(sceneName); }
-        public static void LoadScene(int sceneBuildIndex) { EngineLoop.RequestScene(BuildScenes[sceneBuildIndex]); }
 
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {

@@ -1,11 +1,10 @@
 // Stand-in for the Unity engine (not here; no registry serves it): the Transform hierarchy.
 // Every GameObject gets a RectTransform, so UI casts of transform always hold.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform mParent;
         internal readonly List<Transform> mChildren = new List<Transform>();
@@ -35,8 +34,6 @@ namespace UnityEngine
 
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 lossyScale { get { return mParent == null ? mLocalScale : Vector3.Scale(mParent.lossyScale, mLocalScale); } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -53,9 +50,7 @@ namespace UnityEngine
 
         static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
 
-        public void Translate(Vector3 v) { position += rotation * v; }
         public void Rotate(Vector3 euler) { mLocalRotation = mLocalRotation * Quaternion.Euler(euler); }
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
 
         public Transform parent
         {
@@ -110,46 +105,6 @@ namespace UnityEngine
             }
         }
 
-        public void SetAsFirstSibling()
-        {
-            if (mParent != null)
-            {
-                mParent.mChildren.Remove(this);
-                mParent.mChildren.Insert(0, this);
-            }
-        }
-
-        public void SetSiblingIndex(int index)
-        {
-            if (mParent != null)
-            {
-                mParent.mChildren.Remove(this);
-                mParent.mChildren.Insert(Mathf.Clamp(index, 0, mParent.mChildren.Count), this);
-            }
-        }
-
-        public int GetSiblingIndex() { return mParent == null ? 0 : mParent.mChildren.IndexOf(this); }
-
-        public void DetachChildren()
-        {
-            foreach (Transform t in new List<Transform>(mChildren))
-            {
-                t.SetParent(null, true);
-            }
-        }
-
-        public bool IsChildOf(Transform p)
-        {
-            for (Transform t = this; t != null; t = t.mParent)
-            {
-                if (t == p)
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
         // A path of child names; on a placeholder a missing child is made blank. An empty path is
         // the transform itself, as in Unity.
         public Transform Find(string n)
@@ -182,10 +137,6 @@ namespace UnityEngine
             }
             return t;
         }
-
-        public Transform FindChild(string n) { return Find(n); }
-
-        public IEnumerator GetEnumerator() { return new List<Transform>(mChildren).GetEnumerator(); }
     }
 
     public class RectTransform : Transform
@@ -194,15 +145,9 @@ namespace UnityEngine
         Vector2 mSizeDelta = new Vector2(100, 100);
         [SerializeField]
         Vector2 mPivot = new Vector2(0.5f, 0.5f);
-        [SerializeField]
-        Vector2 mAnchorMin = new Vector2(0.5f, 0.5f);
-        [SerializeField]
-        Vector2 mAnchorMax = new Vector2(0.5f, 0.5f);
 
         public Vector2 sizeDelta { get { return mSizeDelta; } set { mSizeDelta = value; } }
         public Vector2 pivot { get { return mPivot; } set { mPivot = value; } }
-        public Vector2 anchorMin { get { return mAnchorMin; } set { mAnchorMin = value; } }
-        public Vector2 anchorMax { get { return mAnchorMax; } set { mAnchorMax = value; } }
 
         public Vector2 anchoredPosition
         {

@@ -20,9 +20,7 @@ namespace UnityEngine.Events
         readonly List<UnityAction> mCalls = new List<UnityAction>();
 
         public void AddListener(UnityAction call) { mCalls.Add(call); }
-        public void RemoveListener(UnityAction call) { mCalls.Remove(call); }
         public override void RemoveAllListeners() { mCalls.Clear(); }
-        public int ListenerCount { get { return mCalls.Count; } }
 
         public void Invoke()
         {
@@ -38,7 +36,6 @@ namespace UnityEngine.Events
         readonly List<UnityAction<T0>> mCalls = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) { mCalls.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { mCalls.Remove(call); }
         public override void RemoveAllListeners() { mCalls.Clear(); }
 
         public void Invoke(T0 arg0)
@@ -101,7 +98,6 @@ namespace UnityEngine.EventSystems
 
         public Vector2 position { get; set; }
         public Vector2 pressPosition { get; set; }
-        public Vector2 delta { get; set; }
         public Camera pressEventCamera { get; set; }
     }
 }
@@ -120,21 +116,6 @@ namespace UnityEngine.UI
 
         public virtual Color color { get { return mColor; } set { mColor = value; } }
         public RectTransform rectTransform { get { return (RectTransform)transform; } }
-        public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
-
-        T GetComponentInParent<T>() where T : Component
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                T c = t.gameObject.Find(typeof(T)) as T;
-                if (c != null)
-                {
-                    return c;
-                }
-            }
-            return null;
-        }
-
         public virtual void SetNativeSize() { }
         public virtual void SetAllDirty() { }
         protected virtual void OnPopulateMesh(VertexHelper vh) { vh.Clear(); }
@@ -142,14 +123,12 @@ namespace UnityEngine.UI
 
     public class MaskableGraphic : Graphic
     {
-        public bool maskable = true;
     }
 
     public class Image : MaskableGraphic, ICanvasRaycastFilter
     {
         public Sprite sprite;
         public float fillAmount = 1f;
-        public bool preserveAspect;
 
         public virtual bool IsRaycastLocationValid(Vector2 screenPoint, Camera eventCamera) { return true; }
     }
@@ -160,7 +139,6 @@ namespace UnityEngine.UI
         string mText = "";
         public int fontSize = 14;
         public TextAnchor alignment;
-        public Font font;
 
         public virtual string text { get { return mText; } set { mText = value ?? ""; } }
 
@@ -184,15 +162,12 @@ namespace UnityEngine.UI
     public struct ColorBlock
     {
         public Color normalColor { get; set; }
-        public Color highlightedColor { get; set; }
         public Color pressedColor { get; set; }
         public Color disabledColor { get; set; }
-        public float colorMultiplier { get; set; }
     }
 
     public struct SpriteState
     {
-        public Sprite highlightedSprite { get; set; }
         public Sprite pressedSprite { get; set; }
         public Sprite disabledSprite { get; set; }
     }
@@ -203,7 +178,7 @@ namespace UnityEngine.UI
         bool mInteractable = true;
         [SerializeField]
         Graphic mTargetGraphic;
-        public ColorBlock colors = new ColorBlock { normalColor = Color.white, highlightedColor = Color.white, pressedColor = Color.gray, disabledColor = Color.gray, colorMultiplier = 1f };
+        public ColorBlock colors = new ColorBlock { normalColor = Color.white, pressedColor = Color.gray, disabledColor = Color.gray };
         public SpriteState spriteState;
 
         public bool interactable { get { return mInteractable; } set { mInteractable = value; } }
@@ -279,7 +254,6 @@ namespace UnityEngine.UI
         readonly List<Vector3> mVerts = new List<Vector3>();
         readonly List<int> mIndices = new List<int>();
 
-        public int currentVertCount { get { return mVerts.Count; } }
         public void Clear() { mVerts.Clear(); mIndices.Clear(); }
         public void AddVert(Vector3 position, Color32 color, Vector2 uv0) { mVerts.Add(position); }
 
