@@ -159,7 +159,7 @@ namespace GameStart
             { "Prefabs/UI_register", new[] { "ixbeNex.DailyReward" } },
             { "Prefabs/EndingView", new[] { "EndingView" } },
             { "Prefabs/UI_skill", new[] { "ixbeNex.SkillView", "EventSystem: UnityEngine.EventSystems.EventSystem" } },
-            { "Prefabs/UI_Achivement", new[] { "EventSystem: UnityEngine.EventSystems.EventSystem" } },
+            { "Prefabs/UI_Achivement", new[] { "ixbeNex.AchivementView", "Canvas/ListView: UnityEngine.UI.ScrollRect content=Canvas/ListView/Viewport/Content", "Canvas/ListView: ScrollList arrangement=Vertical", "EventSystem: UnityEngine.EventSystems.EventSystem" } },
             { "Prefabs/UI_activeCodeView", new[] { "ixbeNex.activeCodeView" } },
             { "Prefabs/UI_instal", new[] { "SetingView" } },
             { "Prefabs/ui_exitGame", new[] { "exitGame" } },

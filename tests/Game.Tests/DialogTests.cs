@@ -329,18 +329,34 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AchievementsScreenOpensFromTheCityWithItsRedDot()
+        public void AchievementsListTheirProgressAndAReachedOneIsClaimedOnceAndSaved()
         {
-            Launch();
-            PlayerData.setAvhiveValue(0, Global.mAchives[0].Values);
-            Assert.True(Global.hasAchivement);
+            string dir = Launch();
+            AchivementData reached = Global.mAchives[0];
+            PlayerData.setAvhiveValue(0, reached.Values);
+            PlayerData.setAvhiveValue(1, Global.mAchives[1].Values - 1);
             Menu();
             City();
             Assert.True(P.Live("UI_city(Clone)/Canvas/btnachive/Image").activeSelf);
             Assert.True(P.Tap("UI_city(Clone)/Canvas/btnachive"));
             EngineLoop.Run(1.5f);
-            Assert.True(Shown("UI_Achivement"));
             Assert.False(Shown("UI_city"));
+            Transform unreached = P.Live("UI_Achivement(Clone)/Canvas/ListView").GetComponent<ScrollList>().getCellAtIdx(1).transform;
+            Assert.Equal((Global.mAchives[1].Values - 1) + "/" + Global.mAchives[1].Values, unreached.Find("progress").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.True(P.Tap("mCellItem(Clone)/btn_get"));
+            EngineLoop.Frame();
+            Assert.False(P.Tap("mCellItem(Clone)/btn_get"));
+            P.Call("ixbeNex.AchivementView", "keyGet", "0");
+            P.Call("ixbeNex.AchivementView", "keyGet", "1");
+            Assert.Equal(new[] { 1000 + reached.RewadrNum, 0 }, new[] { PlayerData.Gold, PlayerData.Diamond });
+            Assert.True(P.Tap("UI_Achivement(Clone)/Canvas/btn_back"));
+            EngineLoop.Run(1f);
+            Assert.False(Shown("UI_Achivement"));
+            Assert.NotNull(P.Live("UI_city(Clone)/Canvas/btnachive"));
+            Assert.Null(P.Live("UI_city(Clone)/Canvas/btnachive/Image"));
+            Launch(dir);
+            Assert.Equal(-1, PlayerData.getAchiveValues(0));
+            Assert.Equal(1000 + reached.RewadrNum, PlayerData.Gold);
         }
 
         [Fact]
