@@ -40,7 +40,7 @@ public enum GAME_MODE{
 	GAME_MODE_MULITY,
 	GAME_MODE_CHALLENGE,
 	GAME_MODE_TEACH,
-	GAME_MODE_STORY
+	GAME_MODE_STORY = GAME_MODE_NORMAL //the story mode is the main game
 }
 public enum Camera_state{
 	Camera_state_normal, //主游戏场景

@@ -321,6 +321,8 @@ namespace Game.Tests
             EngineLoop.Run(1);
             Assert.Equal(Game_State.Game_State_Pause, Global.mGameState);
             Assert.Equal(0f, Time.timeScale);
+            // The campaign is the story mode, whose pause shows the level's description.
+            Assert.Equal("level 1", GameStart.Program.Live("UI_paused(Clone)/Canvas/txt_target_1").GetComponent<UnityEngine.UI.Text>().text);
             float hp = Hero.HpPecent();
             EngineLoop.Run(10);
             Assert.Equal(hp, Hero.HpPecent());
