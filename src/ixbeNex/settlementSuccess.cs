@@ -679,10 +679,10 @@ namespace ixbeNex
                 objSell.transform.Find("Canvas").Find("img_equipbox_1").Find("rewardtitle").gameObject.SetActive(true);
                 objSell.transform.Find("Canvas").Find("img_equipbox_1").Find("TextDes").gameObject.SetActive(true);
 
-                // The first-clear dialog exits through sellDialogExit. By then mBoxOpenIdx has
-                // reached the count, so this calls resumeTouch again. rewardId is not cleared
-                // here, so the reward path runs again on each pass.
-                dialog.mExitCallback = sellDialogExit;
+                // The first-clear dialog exits back into resumeTouch, which goes on to what follows
+                // it. rewardId is cleared here, so the reward is granted once.
+                rewardId = -1;
+                dialog.mExitCallback = delegate { resumeTouch(); };
                 PlayerData.savtoFile();
             }
             else if (showRate)

@@ -343,6 +343,23 @@ namespace Game.Tests
             Assert.Equal(1, PlayerData.OpenedLevel);
         }
 
+        // Level 1's first clear gives gun 2 in a dialog; its close goes on without another copy.
+        [Fact]
+        public void TheFirstClearRewardIsGrantedOnceAndItsDialogCloses()
+        {
+            Boot();
+            Veteran(1);
+            FightFromCity(1);
+            ClearMap1();
+            Assert.Equal("Settlement", Run.Scene);
+            EngineLoop.Run(4);
+            Assert.Single(PlayerData.mListWeapon.Values, w => w.mWeaponId == 2);
+            Call("ixbeNex.SellDialog", "keyKeep");
+            EngineLoop.Run(2);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<SellDialog>());
+            Assert.Single(PlayerData.mListWeapon.Values, w => w.mWeaponId == 2);
+        }
+
         // Level 0's stars: passed, 50% health kept, within 150 s; all three within 80% of the
         // level's 180 s is grade S.
         [Theory]
