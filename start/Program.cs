@@ -49,7 +49,7 @@ namespace GameStart
                 new SceneObject("EventSystem", null, "UnityEngine.EventSystems.EventSystem"),
                 // the chests the box dialog opens (boxes 0-5, one table each, plainest data)
                 new SceneObject("BoxData", null, "BoxData " + string.Join(" ", Enumerable.Range(0, 6).Select(i =>
-                    $"df.{i}.m_DropTypeRdmA=50 df.{i}.m_DropTypeRdmB=50 " +
+                    $"df.{i}.m_DropTypeRdmA=50 df.{i}.m_DropTypeRdmB=50 df.{i}.m_DropTypeRdmC=30 " +
                     $"df.{i}.m_DropWeaponIdxA=1,2,3 df.{i}.m_DropWeaponRdmA=40,30,30 df.{i}.m_DropEquipIdxA=0,3,6 df.{i}.m_DropEquipRdmA=40,30,30 " +
                     $"df.{i}.m_DropWeaponIdxB=5,6,7 df.{i}.m_DropWeaponRdmB=40,30,30 df.{i}.m_DropEquipIdxB=9,12,1 df.{i}.m_DropEquipRdmB=40,30,30 " +
                     $"df.{i}.m_DropWeaponIdxC=12,13,14 df.{i}.m_DropWeaponRdmC=40,30,30 df.{i}.m_DropEquipIdxC=15,16,17 df.{i}.m_DropEquipRdmC=40,30,30")))),

@@ -304,8 +304,7 @@ public class OpenBoxDialog : BaseUI {
             {
                 getEquipireward = true;
                 int dropgpTypetdm = UnityEngine.Random.Range(1, 100);
-                // The weapon/equip split in group C reads the B type table, not a C one.
-                if (df.m_DropTypeRdmB[0] >= dropgpTypetdm)
+                if (df.m_DropTypeRdmC[0] >= dropgpTypetdm)
                 {
                     //掉武器
                     if (df.m_DropWeaponIdxC.Length != df.m_DropWeaponRdmC.Length)

@@ -156,21 +156,22 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void BoxRollPicksFromTheWeightedGroupAndTheLastOfFiveBoxTwoIsFromGroupC()
+        public void BoxRollPicksFromTheWeightedGroupAndTheLastOfFiveBoxTwoIsFromGroupCByItsSplit()
         {
             Boot();
             BoxData.DataInfo box = BoxData.s_Instance.df[2];
             box.m_DropGroupRdm = new[] { 99, 0, 0 };
+            box.m_DropTypeRdmB = new[] { 99 };
+            box.m_DropTypeRdmC = new[] { 0 };
             OpenBoxDialog dialog = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/ui_openBoxDialog")).GetComponent<OpenBoxDialog>();
             dialog.m_BoxIdx = 2;
             dialog.m_BoxNum = 5;
             EngineLoop.Run(1);
             int[] got = PlayerData.mListWeapon.Values.Skip(1).Select(w => 100 + w.mWeaponId).Concat(PlayerData.mListEquip.Values.Select(e => e.mEquipId)).ToArray();
             int[] a = box.m_DropWeaponIdxA.Select(w => 100 + w).Concat(box.m_DropEquipIdxA).ToArray();
-            int[] c = box.m_DropWeaponIdxC.Select(w => 100 + w).Concat(box.m_DropEquipIdxC).ToArray();
             Assert.Equal(5, got.Length);
             Assert.Equal(4, got.Count(a.Contains));
-            Assert.Equal(1, got.Count(c.Contains));
+            Assert.Equal(1, got.Count(box.m_DropEquipIdxC.Contains));
         }
 
         [Fact]
