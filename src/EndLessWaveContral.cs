@@ -148,9 +148,8 @@ public class EndLessWaveContral: MonoBehaviour
                 List<string> nameList = new List<string>();
                 for (int i = 0; i < num; i++)
                 {
-                    // The integer upper bound is exclusive, so with three enabled monsters only
-                    // indices 0 and 1 can be picked and the last entry is never chosen.
-                    int monsterIdx = UnityEngine.Random.Range(0, waves[mCurWaveIdx].enabledMonster.Count-1);
+                    // The integer upper bound is exclusive, so every enabled monster can be picked.
+                    int monsterIdx = UnityEngine.Random.Range(0, waves[mCurWaveIdx].enabledMonster.Count);
                     nameList.Add(waves[mCurWaveIdx].enabledMonster[monsterIdx]);
                 }
                 mMonsterTiming.Add(waves[mCurWaveIdx].mMonsterDelta);

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Reflection;
 using ixbeNex;
 using lormeRel;
@@ -127,6 +128,30 @@ namespace Game.Tests
             Assert.Equal(gold - Global.mWujinBuffer[0].Price + 300, PlayerData.Gold);
             Assert.Equal(score, PlayerData.WujinScore);
             Assert.Equal(0, PlayerPrefs.GetInt("wujinbuf"));
+        }
+
+        // The waves list a second monster kind (the first wave has drawn its picks by then): the
+        // second wave sends both.
+        [Fact]
+        public void EveryMonsterKindOfAWaveIsSent()
+        {
+            Boot();
+            Call("ixbeNex.MianView", "keyFaceBook");
+            EngineLoop.Run(1);
+            StartRun();
+            foreach (EndLessWaveContral gate in EngineLoop.AllObjects().SelectMany(g => g.GetComponents<EndLessWaveContral>()))
+            {
+                gate.waves.ForEach(w => w.enabledMonster.Add("Prefabs/monster_animation_1"));
+            }
+            Call("EndlessAimTeach", "keyExit");
+            Hero.AvoidInjureTime = 1000;
+            Shoot(true);
+            for (int i = 0; i < 60 && Global.mKillNum < 10; i++)
+            {
+                EngineLoop.Run(1);
+            }
+            Shoot(false);
+            Assert.Equal(2, EngineLoop.AllObjects().Select(g => g.GetComponent<MonsterData>()).Where(d => d != null).Select(d => d.mPrefableName).Distinct().Count());
         }
 
         [Fact]
