@@ -275,7 +275,9 @@ namespace Game.Tests
             string dir = Boot();
             PlayerData.Diamond = 20;
             Open("ui_view_shop");
-            Press("ixbeNex.ShopView", "keyBuy", "0");
+            // The cash tab's first cell is cash pack 0, bought through its button.
+            Program.Tap("UI_shop2_0(Clone)/Canvas/btn_cash");
+            Program.Tap("UI_shop2_0(Clone)/Canvas/ListView/Viewport/Content/mCellItem(Clone)/Button");
             Press("ixbeNex.ShopView", "keyBuy", "9");
             Reload(dir);
             Assert.Equal(10, PlayerData.Diamond);
