@@ -238,6 +238,10 @@ public class Global{
 		PlayerData.mCurYear = y;
 		PlayerData.mCurMonth = m;
 		PlayerData.mCurDay = d;
+		// A reward still due from an earlier day stays due; it is set aside while the dates are
+		// compared, so the flag below is set only on the call that finds a new day.
+		bool rewardDue = PlayerData.mCanGetDailyReward;
+		PlayerData.mCanGetDailyReward = false;
 		// A stored year of 0 means no date has been saved yet, so the first call takes the
 		// same-year path.
 		if (PlayerData.mCurYear == PlayerData.mLastYear || PlayerData.mLastYear == 0) 
@@ -272,8 +276,8 @@ public class Global{
 			PlayerData.mLastYear = PlayerData.mCurYear;
 		}
 		
-		// The flag is only ever set to true here. Clearing it after the reward is claimed happens
-		// elsewhere, so this block also runs again on each call until then.
+		// The daily counters are reset once, on the call that finds a new day. Clearing the flag
+		// after the reward is claimed happens elsewhere.
 		if (PlayerData.mCanGetDailyReward == true)
 		{
             AdsScript.clearAdsWightNum();
@@ -312,6 +316,7 @@ public class Global{
 			mCurSaleItemTime.Clear();
 			AddSaleItem(lastitem) ;
 		}
+		PlayerData.mCanGetDailyReward |= rewardDue;
 		// The -1 entry keeps mCurSaleItemTime non-empty. Since the current time minus -1 is far
 		// beyond mSaleItemDelta, it always reads as expired.
 		if (mCurSaleItem.Count == 0)

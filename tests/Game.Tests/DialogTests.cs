@@ -231,10 +231,9 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void OnlineTimeGiftOpensAtFiveMinutesAndIsClaimedOnce()
+        public void OnlineTimeGiftOpensAtFiveMinutesAndStaysClaimedThatDayWhileTheDailyRewardWaits()
         {
             string dir = Launch();
-            PlayerData.mCanGetDailyReward = false;
             Global.m_onLineTimeAllDay = 290;
             Menu();
             City();
@@ -251,6 +250,7 @@ namespace Game.Tests
             Assert.Equal(1500, PlayerData.Gold);
             Assert.Equal(1, Global.m_curGetGiftIdx);
             Assert.True(Global.m_onLineTimeAllDay >= 300);
+            Assert.True(PlayerData.mCanGetDailyReward);
         }
 
         [Fact]
