@@ -321,6 +321,8 @@ namespace Game.Tests
             EngineLoop.Run(1);
             Assert.Equal(Game_State.Game_State_Pause, Global.mGameState);
             Assert.Equal(0f, Time.timeScale);
+            // The campaign is the story mode, whose pause shows the level's description.
+            Assert.Equal("level 1", GameStart.Program.Live("UI_paused(Clone)/Canvas/txt_target_1").GetComponent<UnityEngine.UI.Text>().text);
             float hp = Hero.HpPecent();
             EngineLoop.Run(10);
             Assert.Equal(hp, Hero.HpPecent());
@@ -339,6 +341,23 @@ namespace Game.Tests
             Assert.Equal("UIScene", Run.Scene);
             Assert.Equal("user quit", Global.faildType);
             Assert.Equal(1, PlayerData.OpenedLevel);
+        }
+
+        // Level 1's first clear gives gun 2 in a dialog; its close goes on without another copy.
+        [Fact]
+        public void TheFirstClearRewardIsGrantedOnceAndItsDialogCloses()
+        {
+            Boot();
+            Veteran(1);
+            FightFromCity(1);
+            ClearMap1();
+            Assert.Equal("Settlement", Run.Scene);
+            EngineLoop.Run(4);
+            Assert.Single(PlayerData.mListWeapon.Values, w => w.mWeaponId == 2);
+            Call("ixbeNex.SellDialog", "keyKeep");
+            EngineLoop.Run(2);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<SellDialog>());
+            Assert.Single(PlayerData.mListWeapon.Values, w => w.mWeaponId == 2);
         }
 
         // Level 0's stars: passed, 50% health kept, within 150 s; all three within 80% of the
