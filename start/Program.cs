@@ -1,9 +1,10 @@
 // The start: the Unity player's part and no more. It holds the table of which root scripts each
 // scene holds and the table of which scripts each prefab named in the code holds at its root, loads
 // the Logo scene and runs frames. Typed lines are the player's input:
-//   tap <path>                 clicks the Button at that path of the live objects
-//   call <Type>.<method> [args] runs that handler on the live component (an argument "null"
-//                              for no object)
+//   tap <path>                 clicks the Button at that path of the live objects, as the
+//                              EventSystem would (not one whose graphic is no raycast target)
+//   call <Type>.<method> [args] runs that public handler on the live component (an argument
+//                              "null" for no object); not the host's answers (billing, ads)
 //   down|drag|up <path> [x,y]  a finger on the object at the path (a joystick), at a screen point
 //   key <KeyCode>              presses a key for one frame (Escape)
 //   wait <seconds>             advances game time
@@ -46,7 +47,6 @@ namespace GameStart
                 new SceneObject("Canvas/Logo", null, "UnityEngine.UI.Image", "LogoView")),
             Scene("UIScene",
                 new SceneObject("Main Camera", "MainCamera", "UnityEngine.Camera", "UnityEngine.AudioSource", "MianCamera", "ixbeNex.UIManager"),
-                new SceneObject("EventSystem", null, "UnityEngine.EventSystems.EventSystem"),
                 // the chests the box dialog opens (boxes 0-5, one table each, plainest data)
                 new SceneObject("BoxData", null, "BoxData " + string.Join(" ", Enumerable.Range(0, 6).Select(i =>
                     $"df.{i}.m_DropTypeRdmA=50 df.{i}.m_DropTypeRdmB=50 " +
@@ -117,11 +117,12 @@ namespace GameStart
         // [field=value ...]"; other prefabs are not here (Resources.Load answers null).
         public static readonly Dictionary<string, string[]> Prefabs = new Dictionary<string, string[]>
         {
+            // Each screen that UIManager loads holds its own EventSystem, which it turns off as it
+            // leaves (GameObject.Find("EventSystem")); the UIScene holds none of its own.
             // main menu
-            { "Prefabs/UI_MianView", new[] { "ixbeNex.MianView" } },
+            { "Prefabs/UI_MianView", new[] { "ixbeNex.MianView", "EventSystem: UnityEngine.EventSystems.EventSystem" } },
 
             // menu screens: city, equip, upgrade, arsenal, shop, boxes, purchases, sell
-            // (each screen holds its own EventSystem, which it turns off as it leaves)
             { "Prefabs/UI_city", new[] { "ixbeNex.CityView m_timePecent=Canvas/timebarbg/box1/bar,Canvas/timebarbg/box2/bar,Canvas/timebarbg/box3/bar,Canvas/timebarbg/box4/bar,Canvas/timebarbg/box5/bar m_boxAnimations=Canvas/timebarbg/box1,Canvas/timebarbg/box2,Canvas/timebarbg/box3,Canvas/timebarbg/box4,Canvas/timebarbg/box5",
                 "Canvas/ListView: UnityEngine.UI.ScrollRect content=Canvas/ListView/Viewport/Content", "Canvas/ListView: ScrollList", "EventSystem: UnityEngine.EventSystems.EventSystem" } },
             { "Prefabs/UI_equip2", new[] { "ixbeNex.EquipView2", "Canvas/ListView: UnityEngine.UI.ScrollRect content=Canvas/ListView/Viewport/Content", "Canvas/ListView: ScrollList", "EventSystem: UnityEngine.EventSystems.EventSystem",
@@ -148,7 +149,7 @@ namespace GameStart
             { "Prefabs/ui_upgradeSuccess", new[] { "Spine.Unity.SkeletonGraphic" } },
 
             // dialogs: cinema, guides, name, video, Facebook, rate, daily reward, gifts, ending, skills, achievements, code, settings, exit
-            { "Prefabs/UI_StartCinema", new[] { "StartCinema" } },
+            { "Prefabs/UI_StartCinema", new[] { "StartCinema", "EventSystem: UnityEngine.EventSystems.EventSystem" } },
             { "Prefabs/SelectedHeadIcon", new[] { "InputName" } },
             { "Prefabs/UI_watchad", new[] { "DialogGet" } },
             { "Prefabs/UI_showReward", new[] { "DialogGet2" } },
@@ -160,12 +161,15 @@ namespace GameStart
             { "Prefabs/EndingView", new[] { "EndingView" } },
             { "Prefabs/UI_skill", new[] { "ixbeNex.SkillView", "EventSystem: UnityEngine.EventSystems.EventSystem" } },
             { "Prefabs/UI_Achivement", new[] { "EventSystem: UnityEngine.EventSystems.EventSystem" } },
-            { "Prefabs/UI_activeCodeView", new[] { "ixbeNex.activeCodeView" } },
+            { "Prefabs/UI_activeCodeView", new[] { "ixbeNex.activeCodeView", "Canvas/InputField: UnityEngine.UI.InputField" } },
             { "Prefabs/UI_instal", new[] { "SetingView" } },
             { "Prefabs/ui_exitGame", new[] { "exitGame" } },
 
             // campaign levels
-            { "Prefabs/UI_mission", new[] { "ixbeNex.MissionDialog" } },
+            // The power warning starts hidden (keyFight shows it). Its fight button is wired in
+            // the inspector (no code adds a listener; the code does not name it), so here too.
+            { "Prefabs/UI_mission", new[] { "ixbeNex.MissionDialog", "m_waringPanel: UnityEngine.GameObject mActiveSelf=False",
+                "m_waringPanel/btn_missionfight: UnityEngine.UI.Button mOnClick.mPersistentCalls=[{m_Target=.,m_MethodName=keyFight}]" } },
             { "Prefabs/map_0", new[] { "UnityEngine.EdgeCollider2D", "MapScript mapfile=map_0.txt scenefile=level0.scn mChangeMapFlag=null",
                 "target: LevelTarget tasks=[{mType=LevelTarget_killNum,mIntValue=3,mDescrib=Kill_3_zombies},{mType=LevelTarget_passLevelTime,mFloatValue=180,mDescrib=Hold_out}]",
                 "talk: nearToRoleLogic mLogicType=NearToRoleType_addCinema mIntValue=0 mDistance=100 mEventEndDestroy=True",
@@ -237,7 +241,7 @@ namespace GameStart
 
             // multiplayer
             { "Prefabs/UI_MulityLaucher", new[] {
-                "Launcher controlPanel=control progressLabel=lobby lobbyPanel=lobby m_List=list m_teachObject=teach",
+                "Launcher controlPanel=control progressLabel=lobby lobbyPanel=lobby m_List=list m_teachObject=teach", "EventSystem: UnityEngine.EventSystems.EventSystem",
                 "LobbyView mProgress=lobby/progress mRoomPanel=lobby/room",
                 "list: UnityEngine.UI.ScrollRect content=list/content", "list: ScrollList",
                 "teach: UnityEngine.GameObject mActiveSelf=False", "teach: teachInMulitiMode m_mask=teach/mask",
@@ -258,7 +262,7 @@ namespace GameStart
                     + "{m_EquipId=22,m_Defense=2,m_Hp=8,m_MoveSpdMole=0,mJunJie=0,m_price=0},{m_EquipId=9,m_Defense=2,m_Hp=10,m_MoveSpdMole=0,mJunJie=0,m_price=0},"
                     + "{m_EquipId=11,m_Defense=3,m_Hp=12,m_MoveSpdMole=0,mJunJie=0,m_price=0},{m_EquipId=12,m_Defense=1,m_Hp=5,m_MoveSpdMole=0.05,mJunJie=0,m_price=0},"
                     + "{m_EquipId=13,m_Defense=2,m_Hp=8,m_MoveSpdMole=0.1,mJunJie=0,m_price=200}]" } },
-            { "Prefabs/UI_MulityEquip", new[] { "ixbeNex.MulityEquip", "Canvas/ListView: UnityEngine.UI.ScrollRect content=Canvas/ListView/content", "Canvas/ListView: ScrollList" } },
+            { "Prefabs/UI_MulityEquip", new[] { "ixbeNex.MulityEquip", "EventSystem: UnityEngine.EventSystems.EventSystem", "Canvas/ListView: UnityEngine.UI.ScrollRect content=Canvas/ListView/content", "Canvas/ListView: ScrollList" } },
             { "Prefabs/ContralModeDialog", new[] { "ContralSelectedDialog" } },
             { "PlayerStateInRoom", new[] { "PhotonView", "PlayerRoomState" } },
             { "NetPlayer", new[] { "UnityEngine.GameObject tag=Player", "PhotonView", "UnityEngine.Rigidbody2D", "UnityEngine.CircleCollider2D radius=0.3",
@@ -548,19 +552,22 @@ namespace GameStart
         }
 
         // The live object at a path of names, its first part any live object of that name (the
-        // newest first, so a dialog on top wins).
+        // newest first, so a dialog on top wins). Only objects that are there: unlike
+        // Transform.Find on a placeholder, it makes no blank child.
         public static GameObject Live(string path)
         {
-            string[] parts = path.Split(new[] { '/' }, 2);
+            string[] parts = path.Split('/');
             foreach (GameObject go in EngineLoop.AllObjects().Reverse())
             {
-                if (go.name == parts[0] && go.activeInHierarchy)
+                Transform t = go.name == parts[0] ? go.transform : null;
+                foreach (string part in parts.Skip(1))
                 {
-                    Transform t = parts.Length > 1 ? go.transform.Find(parts[1]) : go.transform;
-                    if (t != null && t.gameObject.activeInHierarchy)
-                    {
-                        return t.gameObject;
-                    }
+                    t = t == null ? null : Enumerable.Range(0, t.childCount).Select(t.GetChild)
+                        .FirstOrDefault(c => c.name == part && c.gameObject.activeInHierarchy);
+                }
+                if (t != null && t.gameObject.activeInHierarchy)
+                {
+                    return t.gameObject;
                 }
             }
             return null;
@@ -577,10 +584,19 @@ namespace GameStart
                 return false;
             }
             GameObject go = Live(path);
-            Button b = go == null || !go.activeInHierarchy ? null : go.GetComponent<Button>();
+            Button b = go == null ? null : go.GetComponents<Button>().FirstOrDefault();
             if (b == null)
             {
                 Console.WriteLine("nothing to tap at " + path);
+                return false;
+            }
+            // The EventSystem's raycast passes over a graphic that is not a raycast target (as
+            // MissionDialog.keyFight makes its buttons, against a second press).
+            Graphic g = b.targetGraphic ?? go.GetComponents<Graphic>().FirstOrDefault();
+            string ignored = g != null && !g.raycastTarget ? "is not a raycast target" : !b.IsActive() || !b.interactable ? "is turned off" : null;
+            if (ignored != null)
+            {
+                Console.WriteLine("tap ignored: " + path + " " + ignored);
                 return false;
             }
             b.OnPointerClick(null);
@@ -625,10 +641,34 @@ namespace GameStart
             return true;
         }
 
-        // Runs a handler of the first live component of the type, as a button wired to it does.
+        // The host's answers, not the player's input: the native side's UnitySendMessage targets
+        // (the billing's PauchesComplete, the signature, the quit, the ad SDK's events; no C#
+        // calls them). The ad and Facebook result handlers are private, so the rule that a button
+        // reaches only public handlers keeps them out too. A test may call them in C# itself.
+        static readonly string[] HostAnswers = { "MianCamera.PauchesComplete", "MianCamera.Signaturestr", "MianCamera.QuitGame",
+            "MianCamera.AdsComplete", "MianCamera.showInsitlAds", "AdsScript.onRewardedVideo" };
+
+        // Runs a handler of the first live component of the type, as a button wired to it in the
+        // inspector does: a public method of the script, not one of the engine's own members
+        // (SendMessage, Invoke or StartCoroutine would reach any method by name), nor the host's
+        // answers. It says why it refuses.
         public static object Call(string typeName, string method, params string[] args)
         {
             Type t = Script(typeName);
+            string name = typeName + "." + method;
+            if (HostAnswers.Any(h => name == h || h.StartsWith("AdsScript.") && name.StartsWith(h)))
+            {
+                Console.WriteLine("call refused: " + name + " is the host's answer (billing, ads or the native side), not a player's input");
+                return null;
+            }
+            MethodInfo[] named = t == null ? new MethodInfo[0] : t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                .Where(x => x.Name == method).ToArray();
+            MethodInfo[] handlers = named.Where(x => x.IsPublic && !x.DeclaringType.IsAssignableFrom(typeof(MonoBehaviour))).ToArray();
+            if (named.Length > 0 && handlers.Length == 0)
+            {
+                Console.WriteLine("call refused: " + name + " is no public handler of the script, and a button reaches only those");
+                return null;
+            }
             Component target = t == null ? null : EngineLoop.AllObjects().Where(g => g.activeInHierarchy)
                 .Select(g => g.GetComponents<Component>().FirstOrDefault(c => t.IsInstanceOfType(c))).FirstOrDefault(c => c != null);
             if (target == null)
@@ -639,8 +679,7 @@ namespace GameStart
             // Of the handlers of that name, the first whose parameters the typed words make.
             MethodInfo m = null;
             object[] values = null;
-            foreach (MethodInfo x in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                .Where(x => x.Name == method && x.GetParameters().Length == args.Length))
+            foreach (MethodInfo x in handlers.Where(x => x.GetParameters().Length == args.Length))
             {
                 values = x.GetParameters().Select((p, i) => Argument(args[i], p.ParameterType)).ToArray();
                 if (!values.Contains(NoValue))

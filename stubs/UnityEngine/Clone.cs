@@ -144,7 +144,9 @@ namespace UnityEngine
             }
             if (v is Events.UnityEventBase)
             {
+                // The inspector's calls are kept; listeners added in code are not serialized.
                 result = Activator.CreateInstance(v.GetType(), true);
+                CopyFields(v, result, map, depth + 1);
                 return true;
             }
             if (depth > 7)

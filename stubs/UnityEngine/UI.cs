@@ -10,9 +10,30 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
+    // A call set in the inspector: a public method of a script, by name. Instantiate points the
+    // target at the copy's script.
+    [Serializable]
+    internal class PersistentCall
+    {
+        public MonoBehaviour m_Target;
+        public string m_MethodName;
+    }
+
     public abstract class UnityEventBase
     {
+        // The inspector's list (the start's table sets it); RemoveAllListeners leaves it, as in Unity.
+        [SerializeField]
+        internal List<PersistentCall> mPersistentCalls = new List<PersistentCall>();
+
         public abstract void RemoveAllListeners();
+
+        internal void InvokePersistent()
+        {
+            foreach (PersistentCall c in mPersistentCalls)
+            {
+                c.m_Target.GetType().GetMethod(c.m_MethodName, Type.EmptyTypes).Invoke(c.m_Target, null);
+            }
+        }
     }
 
     public class UnityEvent : UnityEventBase
@@ -24,6 +45,7 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
+            InvokePersistent();
             foreach (UnityAction a in mCalls.ToArray())
             {
                 a();

@@ -85,7 +85,7 @@ namespace Game.Tests
             string dir = Boot();
             Call("ixbeNex.MianView", "keyStart");
             EngineLoop.Run(0.1f);
-            Call("StartCinema", "keySkip");
+            Assert.True(GameStart.Program.Tap("UI_StartCinema(Clone)/mSkip"));
             EngineLoop.Run(6);
             Assert.Equal("GameScene", Run.Scene);
             EngineLoop.Run(3);
@@ -241,10 +241,10 @@ namespace Game.Tests
             Call("ixbeNex.BattleUi", "ThrowBomb");
             Assert.Equal(Game_State.Game_State_BuyDialog, Global.mGameState);
             EngineLoop.Run(1);
-            Call("ixbeNex.BuyDialog", "keyBuy");
+            Run.Own<BuyDialog>("keyBuy");
             Assert.Equal(3, PlayerData.Bomb1);
             Assert.Equal(0, PlayerData.Diamond);
-            Call("ixbeNex.BuyDialog", "keyExit");
+            Run.Own<BuyDialog>("keyExit");
             EngineLoop.Run(1);
             Assert.Equal(Game_State.Game_State_Runing, Global.mGameState);
 

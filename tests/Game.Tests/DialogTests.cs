@@ -153,7 +153,7 @@ namespace Game.Tests
             Assert.Equal(2, P.Live("UI_watchad(Clone)").GetComponent<DialogGet>().num);
             Assert.Equal("False", PlayerPrefs.GetString("fbWeb"));
             City();
-            P.Call("ixbeNex.CityView", "keyFaceBook");
+            Run.Own<CityView>("keyFaceBook");
             EngineLoop.Run(0.1f);
             P.Call("ixbeNex.FaceBookDialog", "toFacebookWeb");
             Assert.Equal(2, PlayerData.Diamond);

@@ -45,6 +45,14 @@ namespace Game.Tests
             EngineLoop.Run(1);
         }
 
+        // A handler that the screen wires in code (private, out of a typed call's reach), run by
+        // the test itself.
+        static void Press<T>(string method, params object[] args) where T : Component
+        {
+            Run.Own<T>(method, args);
+            EngineLoop.Run(1);
+        }
+
         static T Live<T>() where T : Component
         {
             return EngineLoop.AllObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<T>()).FirstOrDefault(c => c != null);
@@ -59,9 +67,9 @@ namespace Game.Tests
         // the slots of the blank layout sit.
         static void Drag(int idx)
         {
-            Press("ixbeNex.EquipView2", "ListCellStartTouch", "640,100", "0,0", Path(Cell(idx)), idx.ToString());
-            Press("ixbeNex.EquipView2", "ListCellDrag", "640,200");
-            Press("ixbeNex.EquipView2", "ListCellTouchEnd", "640,360", "0,0", Path(Cell(idx)));
+            Press<EquipView2>("ListCellStartTouch", new Vector2(640, 100), Vector2.zero, Cell(idx), idx);
+            Press<EquipView2>("ListCellDrag", new Vector2(640, 200));
+            Press<EquipView2>("ListCellTouchEnd", new Vector2(640, 360), Vector2.zero, Cell(idx));
         }
 
         static string Path(GameObject go)
@@ -78,14 +86,14 @@ namespace Game.Tests
             foreach ((string key, Type screen) in new[] { ("keyEquip", typeof(EquipView2)), ("keyUpgrade", typeof(UpgradeView)),
                 ("keySkillView", typeof(ArsenalView)), ("keyShop", typeof(ShopView)) })
             {
-                Press("ixbeNex.CityView", key);
+                Press<CityView>(key);
                 EngineLoop.Run(2);
                 Assert.NotNull(EngineLoop.AllObjects().FirstOrDefault(g => g.activeInHierarchy && g.GetComponent(screen) != null));
-                Press(screen.FullName, "keyBack");
-                EngineLoop.Run(2);
+                Run.Own(screen, "keyBack");
+                EngineLoop.Run(3);
                 Assert.NotNull(Live<CityView>());
             }
-            Press("ixbeNex.CityView", "keyInfo");
+            Press<CityView>("keyInfo");
             Assert.NotNull(Live<CharacterInfo>());
         }
 
@@ -96,7 +104,7 @@ namespace Game.Tests
             int gun = PlayerData.addWeapon(4).mId;
             int vest = PlayerData.addEquip(0).mId;
             Open("ui_view_equip");
-            Press("ixbeNex.EquipView2", "keyWeapon", "1");
+            Press<EquipView2>("keyWeapon", 1);
             Drag(0);
             Press("ixbeNex.EquipView2", "keyEquip", "1");
             Drag(0);
@@ -147,7 +155,7 @@ namespace Game.Tests
         {
             string dir = Boot();
             Open("ui_view_shop");
-            Press("ixbeNex.ShopView", "keyBuy", "15");
+            Press<ShopView>("keyBuy", 15);
             Assert.Equal(5, Live<OpenBoxDialog>().m_BoxNum);
             Press("ixbeNex.OpenBoxDialog", "keyOpenAll");
             Reload(dir);
@@ -178,14 +186,17 @@ namespace Game.Tests
         {
             string dir = Boot();
             Open("ui_view_city");
-            Press("ixbeNex.CityView", "keyShopDialog");
-            Press("ixbeNex.ShopDialog", "keyBuy", "4");
-            Press("ixbeNex.CityView", "keyPackage");
+            Press<CityView>("keyShopDialog");
+            Press<ShopDialog>("keyBuy", 4);
+            Press<CityView>("keyPackage");
             Press("ixbeNex.GiftDialog", "keyBuy");
             Assert.Equal(0, PlayerData.Diamond);
-            Press("MianCamera", "PauchesComplete", "4,0");
+            // The store's answer is the host's: the test sends it itself (a typed call may not).
+            MianCamera store = Camera.main.GetComponent<MianCamera>();
+            store.PauchesComplete("4,0");
             Assert.Equal(0, PlayerData.Diamond);
-            Press("MianCamera", "PauchesComplete", "4,1");
+            store.PauchesComplete("4,1");
+            EngineLoop.Run(1);
             Assert.False(Global.mupdateBuy);
             Reload(dir);
             Assert.Equal(100, PlayerData.Diamond);
@@ -200,7 +211,7 @@ namespace Game.Tests
             playerWeapon gun = PlayerData.addWeapon(4);
             gun.setLevel(0, 2);
             Open("ui_view_equip");
-            Press("ixbeNex.EquipView2", "keyWeapon", "1");
+            Press<EquipView2>("keyWeapon", 1);
             Program.Call("ixbeNex.EquipView2", "cellTouched", Path(Cell(0)), "0");
             Press("ixbeNex.EquipView2", "keySell");
             Press("ixbeNex.SellDialog", "keySell");
@@ -239,7 +250,7 @@ namespace Game.Tests
             Assert.True(Program.Tap("mCellItem(Clone)/item2"));
             Press("ixbeNex.ArsenalView", "keyCraft");
             Press("ixbeNex.ArsenalView", "keyPages", "upgrade_page_equip");
-            Press("ixbeNex.ArsenalView", "keyBuy");
+            Press<ArsenalView>("keyBuy");
             Press("ixbeNex.ArsenalView", "keyPages", "upgrade_page_items");
             Press("ixbeNex.ArsenalView", "keyAddBuySuiPian");
             Press("ixbeNex.ArsenalView", "keyBuySuipian");
@@ -274,8 +285,8 @@ namespace Game.Tests
             string dir = Boot();
             PlayerData.Diamond = 20;
             Open("ui_view_shop");
-            Press("ixbeNex.ShopView", "keyBuy", "0");
-            Press("ixbeNex.ShopView", "keyBuy", "9");
+            Press<ShopView>("keyBuy", 0);
+            Press<ShopView>("keyBuy", 9);
             Reload(dir);
             Assert.Equal(10, PlayerData.Diamond);
             Assert.Equal(1000 + 10000, PlayerData.Gold);
@@ -290,12 +301,12 @@ namespace Game.Tests
             PlayerData.Phy = 0;
             PlayerData.Diamond = 15;
             Press("ixbeNex.CityView", "keyBuyPhy");
-            Press("ixbeNex.BuyPowerDialog", "keyBuy");
+            Press<BuyPowerDialog>("keyBuy");
             BuyDialog dialog = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/ui_BuyDialog")).GetComponent<BuyDialog>();
             dialog.mBuyType = buyType.buyType_phy;
             EngineLoop.Run(1);
-            Press("ixbeNex.BuyDialog", "keyBuy");
-            Press("ixbeNex.BuyDialog", "keyBuy");
+            Press<BuyDialog>("keyBuy");
+            Press<BuyDialog>("keyBuy");
             Assert.NotNull(Live<ShopDialog>());
             Reload(dir);
             Assert.Equal(15, PlayerData.Phy);

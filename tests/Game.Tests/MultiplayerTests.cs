@@ -4,7 +4,6 @@ using Evdanor.RoleControllers;
 using ExitGames.Client.Photon;
 using lormeRel;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -60,11 +59,6 @@ namespace Game.Tests
             Assert.Equal(gold + cash[rank], PlayerData.Gold);
             Assert.Equal(1, PlayerData.m_MulityPlayNum);
             return rank;
-        }
-
-        static void Press(JoyStick stick, float x, float y)
-        {
-            stick.OnPointerDown(new PointerEventData(null) { pressPosition = new Vector2(Screen.width / 2f + x, Screen.height / 2f + y) });
         }
 
         [Fact]
@@ -228,12 +222,13 @@ namespace Game.Tests
             EngineLoop.Run(1f);
             RoleManager me = RoleManager.s_LocalInstance;
             Vector3 start = me.transform.position;
-            Press(BattleView.s_instance.m_moveStick, 50f, 0f);
+            // The sticks by their typed paths (the roles' health bars hold canvases too).
+            Assert.True(GameStart.Program.Touch("down", "Canvas/moveStick", "690,360"));
             EngineLoop.Run(1f);
             Assert.InRange(me.transform.position.x - start.x, 1.3f, 1.7f);
             Assert.Equal(270f, me.transform.eulerAngles.z, 1f);
             Global.mAutoContral = false;
-            Press(BattleView.s_instance.m_shootStick, 0f, 50f);
+            Assert.True(GameStart.Program.Touch("down", "Canvas/shootStick", "640,410"));
             EngineLoop.Run(0.5f);
             Assert.Equal(0f, me.transform.eulerAngles.z, 1f);
         }

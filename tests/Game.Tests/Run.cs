@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.IO;
 using System.Reflection;
 using System.Reflection.Emit;
@@ -27,6 +28,21 @@ namespace Game.Tests
         }
 
         public static string Scene { get { return SceneManager.GetActiveScene().name; } }
+
+        // A test's own call of a handler on the first live component of the type, a private one
+        // too (a typed `call` reaches only the public handlers that a player's button reaches).
+        public static object Own<T>(string method, params object[] args) where T : Component
+        {
+            return Own(typeof(T), method, args);
+        }
+
+        public static object Own(Type type, string method, params object[] args)
+        {
+            MethodInfo m = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                .Single(x => x.Name == method && x.GetParameters().Length == args.Length
+                    && x.GetParameters().Zip(args, (p, a) => a == null || p.ParameterType.IsInstanceOfType(a)).All(ok => ok));
+            return m.Invoke(EngineLoop.AllObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent(type)).First(c => c != null), args);
+        }
 
         // Resets the static fields of the game's own classes and runs their initializers again.
         static void NewProcess()
