@@ -645,6 +645,7 @@ namespace GameStart
         // (the billing's PauchesComplete, the signature, the quit, the ad SDK's events; no C#
         // calls them). The ad and Facebook result handlers are private, so the rule that a button
         // reaches only public handlers keeps them out too. A test may call them in C# itself.
+        // Each is the start of a name (AdsScript.onRewardedVideo* are all the ad SDK's events).
         static readonly string[] HostAnswers = { "MianCamera.PauchesComplete", "MianCamera.Signaturestr", "MianCamera.QuitGame",
             "MianCamera.AdsComplete", "MianCamera.showInsitlAds", "AdsScript.onRewardedVideo" };
 
@@ -656,7 +657,7 @@ namespace GameStart
         {
             Type t = Script(typeName);
             string name = typeName + "." + method;
-            if (HostAnswers.Any(h => name == h || h.StartsWith("AdsScript.") && name.StartsWith(h)))
+            if (HostAnswers.Any(name.StartsWith))
             {
                 Console.WriteLine("call refused: " + name + " is the host's answer (billing, ads or the native side), not a player's input");
                 return null;
