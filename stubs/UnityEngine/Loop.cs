@@ -24,6 +24,7 @@ namespace UnityEngine
         static readonly List<Behaviour> sBehaviours = new List<Behaviour>();
         static readonly List<Routine> sRoutines = new List<Routine>();
         static readonly List<Invocation> sInvokes = new List<Invocation>();
+        static readonly HashSet<Type> sResumed = new HashSet<Type>();
         static readonly List<KeyValuePair<Object, float>> sDestroy = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<Type, Dictionary<string, MethodInfo>> sMethods = new Dictionary<Type, Dictionary<string, MethodInfo>>();
         static string sPendingScene;
@@ -61,6 +62,7 @@ namespace UnityEngine
             sBehaviours.Clear();
             sRoutines.Clear();
             sInvokes.Clear();
+            sResumed.Clear();
             sDestroy.Clear();
             Updaters.Clear();
             Errors.Clear();
@@ -220,6 +222,12 @@ namespace UnityEngine
             b.mAwoken = true;
             sBehaviours.Add(b);
             Call(b, "Awake", null);
+            // As the app starts, a script hears OnApplicationPause(false) after its Awake, as in
+            // Unity: once a run, the first of its kind (a later scene's copy was not there then).
+            if (sResumed.Add(b.GetType()))
+            {
+                Call(b, "OnApplicationPause", new object[] { false });
+            }
         }
 
         static void Enable(Behaviour b)

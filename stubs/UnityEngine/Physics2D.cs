@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (not here; no registry serves it): 2D physics, plainly. Bodies move
-// by their velocity (no gravity: the game is seen from above), nothing is pushed apart, and trigger
+// by their velocity, slowed by their drag (no gravity: the game is seen from above), nothing is pushed apart, and trigger
 // and collision messages come from an overlap test of the colliders' bounds, where one of the two
 // has a Rigidbody2D. Rays are cast against the same bounds.
 using System;
@@ -27,6 +27,7 @@ namespace UnityEngine
         public RigidbodyType2D bodyType = RigidbodyType2D.Dynamic;
         public float gravityScale = 1f;
         public float mass = 1f;
+        public float drag;
 
         public float rotation
         {
@@ -157,6 +158,8 @@ namespace UnityEngine
                 Rigidbody2D rb = go.activeInHierarchy ? go.Find(typeof(Rigidbody2D)) as Rigidbody2D : null;
                 if (rb != null && rb.bodyType != RigidbodyType2D.Static)
                 {
+                    // Linear drag slows the body each step, as Box2D's damping does.
+                    rb.velocity *= 1f / (1f + dt * rb.drag);
                     if (rb.velocity != Vector2.zero)
                     {
                         rb.transform.position += (Vector3)(rb.velocity * dt);

@@ -259,6 +259,46 @@ namespace Game.Tests
             Assert.Equal(0.9f, Hero.HpPecent(), 3);
         }
 
+        // The loot a zombie drops comes to rest near it; the hero walks over the cash and keeps it.
+        [Fact]
+        public void DroppedCashComesToRestAndTheHeroWalkingOverItGetsItsAmount()
+        {
+            Boot();
+            Veteran(1);
+            FightFromCity(1);
+            Hero.AvoidInjureTime = 1000;
+            Press("img_battlebg_2", Vector2.right);
+            EngineLoop.Run(6);
+            Press("img_battlebg_1", Vector2.right);
+            EngineLoop.Run(7);
+            Release("img_battlebg_1");
+            DropItem cash = EngineLoop.AllObjects().Select(g => g.GetComponent<DropItem>()).FirstOrDefault(d => d != null && d.mPropType == PROP_ITEM.PROP_ITEM_MONEY);
+            Vector3 fell = cash.transform.position;
+            EngineLoop.Run(1);
+            Assert.InRange(Vector3.Distance(fell, cash.transform.position), 0f, 0.01f);
+            int gold = PlayerData.Gold;
+            Press("img_battlebg_1", ((Vector2)(fell - Hero.transform.position)).normalized);
+            EngineLoop.Run(2);
+            Assert.Equal(gold + cash.mNum, PlayerData.Gold);
+        }
+
+        // A grenade thrown the way the hero faces lands two units off and bursts on the zombie there.
+        [Fact]
+        public void AGrenadeThrownAtANearZombieBurstsOnItAndTheKillCounts()
+        {
+            Boot();
+            Veteran(1);
+            FightFromCity(1);
+            Hero.AvoidInjureTime = 1000;
+            Press("img_battlebg_1", new Vector2(-1, 0));
+            EngineLoop.Frame();
+            Release("img_battlebg_1");
+            Call("ixbeNex.BattleUi", "ThrowBomb");
+            EngineLoop.Run(1.5f);
+            Assert.Equal(1, Global.mKillNum);
+            Assert.Equal(1, PlayerData.Bomb1);
+        }
+
         [Fact]
         public void TheDeadHeroIsRevivedForDiamondsUntilThePlayerGivesUp()
         {
@@ -341,6 +381,26 @@ namespace Game.Tests
             Assert.Equal(1, PlayerData.OpenedLevel);
         }
 
+        [Fact]
+        public void ThePauseViewsControlDialogSetsTheModeOnOkAndKeepsItOnCancel()
+        {
+            Boot();
+            Veteran(1);
+            FightFromCity(1);
+            Call("ixbeNex.BattleUi", "keyPause");
+            EngineLoop.Run(1);
+            Call("ixbeNex.PauseView", "keySetAutoAim", "False");
+            Call("ixbeNex.PauseView", "setAutoContral", "null");
+            Assert.True(GameStart.Program.Tap("UI_ContralDialog(Clone)/Canvas/img_missionbg_1/btncalcel"));
+            EngineLoop.Frame();
+            Assert.Null(GameObject.Find("UI_ContralDialog(Clone)"));
+            Assert.False(Global.mAutoContral);
+            Call("ixbeNex.PauseView", "setAutoContral", "null");
+            Assert.True(GameStart.Program.Tap("UI_ContralDialog(Clone)/Canvas/img_missionbg_1/btnok"));
+            Assert.True(Global.mAutoContral);
+            Assert.Equal("True", PlayerPrefs.GetString("contral"));
+        }
+
         // Level 0's stars: passed, 50% health kept, within 150 s; all three within 80% of the
         // level's 180 s is grade S.
         [Theory]
@@ -366,7 +426,7 @@ namespace Game.Tests
             Boot();
             Veteran(1);
             FightFromCity(0);
-            EngineLoop.Run(2);
+            EngineLoop.Run(3);
             Assert.InRange(Hero.HpPecent(), 0.01f, 0.99f);
             EngineLoop.Run(20);
             Assert.Equal(Game_State.Game_State_HeroDie, Global.mGameState);

@@ -282,6 +282,22 @@ namespace Game.Tests
             Assert.Equal(1, PlayerData.HpNum);
         }
 
+        // Quit with 1 stamina and started again 400 s later (the saved exit time set back): one
+        // more for each 360 s away.
+        [Fact]
+        public void StaminaRegrowsForTheTimeAwayWhenTheGameStartsAgain()
+        {
+            string dir = Boot();
+            PlayerData.Phy = 1;
+            Program.Leave();
+            string save = System.IO.Path.Combine(dir, "pdata.assets");
+            byte[] data = System.IO.File.ReadAllBytes(save);
+            BitConverter.GetBytes(BitConverter.ToDouble(data, 0) - 400).CopyTo(data, 0);
+            System.IO.File.WriteAllBytes(save, data);
+            Reload(dir);
+            Assert.Equal(2, PlayerData.Phy);
+        }
+
         [Fact]
         public void StaminaBuysFiveForFiveDiamondsTenForTenAndRegrowsOneEach360sUpToTen()
         {
