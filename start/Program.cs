@@ -121,18 +121,23 @@ namespace GameStart
             { "Prefabs/UI_MianView", new[] { "ixbeNex.MianView" } },
 
             // menu screens: city, equip, upgrade, arsenal, shop, boxes, purchases, sell
-            // (each screen holds its own EventSystem, which it turns off as it leaves)
+            // (each screen holds its own EventSystem, which it turns off as it leaves; each list its
+            // cell and view sizes, on the screen; the arsenal's view holds all its rows)
             { "Prefabs/UI_city", new[] { "ixbeNex.CityView m_timePecent=Canvas/timebarbg/box1/bar,Canvas/timebarbg/box2/bar,Canvas/timebarbg/box3/bar,Canvas/timebarbg/box4/bar,Canvas/timebarbg/box5/bar m_boxAnimations=Canvas/timebarbg/box1,Canvas/timebarbg/box2,Canvas/timebarbg/box3,Canvas/timebarbg/box4,Canvas/timebarbg/box5",
-                "Canvas/ListView: UnityEngine.UI.ScrollRect content=Canvas/ListView/Viewport/Content", "Canvas/ListView: ScrollList", "EventSystem: UnityEngine.EventSystems.EventSystem" } },
-            { "Prefabs/UI_equip2", new[] { "ixbeNex.EquipView2", "Canvas/ListView: UnityEngine.UI.ScrollRect content=Canvas/ListView/Viewport/Content", "Canvas/ListView: ScrollList", "EventSystem: UnityEngine.EventSystems.EventSystem",
+                "Canvas/ListView: UnityEngine.UI.ScrollRect content=Canvas/ListView/Viewport/Content vertical=False", "Canvas/ListView: ScrollList mCellItemSize=280,300",
+                "Canvas/ListView: UnityEngine.RectTransform sizeDelta=1280,300 localPosition=-640,0", "EventSystem: UnityEngine.EventSystems.EventSystem" } },
+            { "Prefabs/UI_equip2", new[] { "ixbeNex.EquipView2", "Canvas/ListView: UnityEngine.UI.ScrollRect content=Canvas/ListView/Viewport/Content vertical=False", "Canvas/ListView: ScrollList mCellItemSize=120,120",
+                "Canvas/ListView: UnityEngine.RectTransform sizeDelta=600,120", "Canvas/DragImg: UnityEngine.GameObject mActiveSelf=False", "EventSystem: UnityEngine.EventSystems.EventSystem",
                 "Canvas/equip_btn_1: UIDragTools mUserData=0", "Canvas/equip_btn_2: UIDragTools mUserData=1", "Canvas/equip_btn_3: UIDragTools mUserData=2", "Canvas/body/cap: UIDragTools mUserData=3",
                 "Canvas/body/vest/Image: UIDragTools mUserData=4", "Canvas/body/gloves/Image: UIDragTools mUserData=5", "Canvas/body/pants/Image: UIDragTools mUserData=6", "Canvas/body/shoes/Image: UIDragTools mUserData=7" } },
             { "Prefabs/UI_upgrade", new[] { "ixbeNex.UpgradeView", "Canvas/list_bg: ixbeNex.CircleList mRadius=400 mDeltaAngle=15 mObjectItem=Canvas/cellitem", "EventSystem: UnityEngine.EventSystems.EventSystem" } },
             { "Prefabs/UI_arsenal", new[] { "ixbeNex.ArsenalView mbuySlider=Canvas/img_arsenalbg_1/suipian/Slider",
                 "Canvas/img_arsenalbg_1/suipian/Slider: UnityEngine.UI.Slider minValue=1 maxValue=100 handleRect=Canvas/img_arsenalbg_1/suipian/Slider/Handle",
-                "Canvas/ListView: UnityEngine.UI.ScrollRect content=Canvas/ListView/Viewport/Content", "Canvas/ListView: ScrollList arrangement=Vertical mCellItemSize=0,100",
+                "Canvas/ListView: UnityEngine.UI.ScrollRect content=Canvas/ListView/Viewport/Content horizontal=False", "Canvas/ListView: ScrollList arrangement=Vertical mCellItemSize=400,100",
+                "Canvas/ListView: UnityEngine.RectTransform sizeDelta=400,2200",
                 "EventSystem: UnityEngine.EventSystems.EventSystem" } },
-            { "Prefabs/UI_shop2_0", new[] { "ixbeNex.ShopView", "Canvas/ListView: UnityEngine.UI.ScrollRect content=Canvas/ListView/Viewport/Content", "Canvas/ListView: ScrollList", "EventSystem: UnityEngine.EventSystems.EventSystem" } },
+            { "Prefabs/UI_shop2_0", new[] { "ixbeNex.ShopView", "Canvas/ListView: UnityEngine.UI.ScrollRect content=Canvas/ListView/Viewport/Content vertical=False", "Canvas/ListView: ScrollList mCellItemSize=250,400",
+                "Canvas/ListView: UnityEngine.RectTransform sizeDelta=1280,400 localPosition=-640,0", "EventSystem: UnityEngine.EventSystems.EventSystem" } },
             { "Prefabs/UI_shop1", new[] { "ixbeNex.ShopDialog" } },
             { "Prefabs/UI_shopgift", new[] { "ixbeNex.GiftDialog" } },
             { "Prefabs/UI_M16gift", new[] { "ixbeNex.GiftDialog m_isM16Gun=True" } },
@@ -241,7 +246,8 @@ namespace GameStart
             { "Prefabs/UI_MulityLaucher", new[] {
                 "Launcher controlPanel=control progressLabel=lobby lobbyPanel=lobby m_List=list m_teachObject=teach",
                 "LobbyView mProgress=lobby/progress mRoomPanel=lobby/room",
-                "list: UnityEngine.UI.ScrollRect content=list/content", "list: ScrollList",
+                "list: UnityEngine.UI.ScrollRect content=list/content vertical=False", "list: ScrollList mCellItemSize=180,300",
+                "list: UnityEngine.RectTransform sizeDelta=1280,300 localPosition=-640,0",
                 "teach: UnityEngine.GameObject mActiveSelf=False", "teach: teachInMulitiMode m_mask=teach/mask",
                 // The rental prices and the ranks (junjie) that open each weapon and armour piece.
                 "netdata: NetWeaponData mWeapons=["
@@ -260,7 +266,8 @@ namespace GameStart
                     + "{m_EquipId=22,m_Defense=2,m_Hp=8,m_MoveSpdMole=0,mJunJie=0,m_price=0},{m_EquipId=9,m_Defense=2,m_Hp=10,m_MoveSpdMole=0,mJunJie=0,m_price=0},"
                     + "{m_EquipId=11,m_Defense=3,m_Hp=12,m_MoveSpdMole=0,mJunJie=0,m_price=0},{m_EquipId=12,m_Defense=1,m_Hp=5,m_MoveSpdMole=0.05,mJunJie=0,m_price=0},"
                     + "{m_EquipId=13,m_Defense=2,m_Hp=8,m_MoveSpdMole=0.1,mJunJie=0,m_price=200}]" } },
-            { "Prefabs/UI_MulityEquip", new[] { "ixbeNex.MulityEquip", "Canvas/ListView: UnityEngine.UI.ScrollRect content=Canvas/ListView/content", "Canvas/ListView: ScrollList" } },
+            { "Prefabs/UI_MulityEquip", new[] { "ixbeNex.MulityEquip", "Canvas/ListView: UnityEngine.UI.ScrollRect content=Canvas/ListView/content vertical=False", "Canvas/ListView: ScrollList mCellItemSize=120,120",
+                "Canvas/ListView: UnityEngine.RectTransform sizeDelta=600,120" } },
             { "Prefabs/ContralModeDialog", new[] { "ContralSelectedDialog" } },
             { "PlayerStateInRoom", new[] { "PhotonView", "PlayerRoomState" } },
             { "NetPlayer", new[] { "UnityEngine.GameObject tag=Player", "PhotonView", "UnityEngine.Rigidbody2D", "UnityEngine.CircleCollider2D radius=0.3",

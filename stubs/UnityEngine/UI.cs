@@ -230,7 +230,9 @@ namespace UnityEngine.UI
         public string text { get { return mText; } set { mText = value ?? ""; } }
     }
 
-    public class ScrollRect : UIBehaviour
+    // A finger dragged on the view moves the content with it along the axes the view scrolls, and
+    // onValueChanged tells the list (the press is the drag's start: the start sends no begin-drag).
+    public class ScrollRect : UIBehaviour, IPointerDownHandler, IDragHandler
     {
         public class ScrollRectEvent : UnityEvent<Vector2>
         {
@@ -241,8 +243,23 @@ namespace UnityEngine.UI
         public bool vertical = true;
         [SerializeField]
         ScrollRectEvent mOnValueChanged = new ScrollRectEvent();
+        Vector2 mFinger;
 
         public ScrollRectEvent onValueChanged { get { return mOnValueChanged; } set { mOnValueChanged = value; } }
+
+        public void OnPointerDown(PointerEventData eventData) { mFinger = eventData.position; }
+
+        public void OnDrag(PointerEventData eventData)
+        {
+            Vector2 d = eventData.position - mFinger;
+            mFinger = eventData.position;
+            d = new Vector2(horizontal ? d.x : 0f, vertical ? d.y : 0f);
+            if (d != Vector2.zero)
+            {
+                content.anchoredPosition += d;
+                onValueChanged.Invoke(content.anchoredPosition);
+            }
+        }
     }
 
     public class LayoutGroup : UIBehaviour

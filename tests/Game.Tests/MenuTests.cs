@@ -64,6 +64,13 @@ namespace Game.Tests
             Press("ixbeNex.EquipView2", "ListCellTouchEnd", "640,360", "0,0", Path(Cell(idx)));
         }
 
+        // A finger on the screen's list at this point of the world (the screen's centre is its origin).
+        static void Touch(string screen, string phase, Vector3 at)
+        {
+            Program.Touch(phase, screen + "(Clone)/Canvas/ListView", (at.x + Screen.width / 2f) + "," + (at.y + Screen.height / 2f));
+            EngineLoop.Frame();
+        }
+
         static string Path(GameObject go)
         {
             return go.transform.parent.name + "/" + go.name;
@@ -105,6 +112,23 @@ namespace Game.Tests
             Assert.Equal(gun, role.mCurUsedWeapon[1]);
             Assert.Equal(vest, role.mCurUsedVest);
             Assert.True(PlayerData.getWeaponByGetIdx(gun).mIsUsed && PlayerData.getEquipByGetIdx(vest).mIsUsed);
+        }
+
+        [Fact]
+        public void APlainTapOnAnEquipCellPutsNothingOnWhileADragDoes()
+        {
+            Boot();
+            int gun = PlayerData.addWeapon(4).mId;
+            Open("ui_view_equip");
+            Assert.True(Program.Tap("UI_equip2(Clone)/Canvas/equip_btn_2"));
+            Vector3 cell = Cell(0).transform.position;
+            Touch("UI_equip2", "down", cell);
+            Touch("UI_equip2", "up", cell);
+            Assert.NotEqual(gun, PlayerData.mListRole[PlayerData.mCurUsedPlayIdx].mCurUsedWeapon[1]);
+            Touch("UI_equip2", "down", cell);
+            Touch("UI_equip2", "drag", cell + new Vector3(0, 100));
+            Touch("UI_equip2", "up", Vector3.zero);
+            Assert.Equal(gun, PlayerData.mListRole[PlayerData.mCurUsedPlayIdx].mCurUsedWeapon[1]);
         }
 
         [Fact]
@@ -236,7 +260,8 @@ namespace Game.Tests
             string dir = Boot(false);
             PlayerData.mIsTeachGame0 = true;
             Open("ui_view_arsenal");
-            Assert.True(Program.Tap("mCellItem(Clone)/item2"));
+            // The second gun of the second row, where the guide points.
+            Cell(1).transform.Find("item2").GetComponent<UnityEngine.UI.Button>().OnPointerClick(null);
             Press("ixbeNex.ArsenalView", "keyCraft");
             Press("ixbeNex.ArsenalView", "keyPages", "upgrade_page_equip");
             Press("ixbeNex.ArsenalView", "keyBuy");
@@ -248,6 +273,50 @@ namespace Game.Tests
             Assert.Contains(PlayerData.mListEquip.Values, e => e.mEquipId == 0);
             Assert.Equal(new[] { 2, 0, 0, 0 }, new[] { 0, 4, 5, 6 }.Select(PlayerData.getSuiPianNum));
             Assert.Equal(1000 - 800 - 2 * 50, PlayerData.Gold);
+        }
+
+        [Fact]
+        public void TheLastGunOfTheArsenalListIsReachedAndBought()
+        {
+            Boot();
+            PlayerData.Gold = PlayerData.Diamond = 1000000;
+            structWeapon[] guns = Global.mWeapons.Values.Where(w => w.BuyType >= 0).ToArray();
+            Open("ui_view_arsenal");
+            Assert.True(Program.Tap("mCellItem(Clone)/item" + (2 - guns.Length % 2)));
+            Assert.True(Program.Tap("UI_arsenal(Clone)/Canvas/img_arsenalbg_1/txt_equipmentdata/bnt_bagbuy_1"));
+            Assert.True(PlayerData.isGetWeapon(guns.Last().mId));
+        }
+
+        // The city scrolls its list to the newest level; each cell there reads its own mission and
+        // opens it, and a drag brings the first back.
+        [Fact]
+        public void EachCityCellOpensItsOwnLevelAndADragReachesTheFirst()
+        {
+            Boot();
+            PlayerData.OpenedLevel = 5;
+            Press("ixbeNex.MianView", "keyStart");
+            ScrollList list = Live<ScrollList>();
+            Assert.Null(list.getCellAtIdx(0));
+            foreach (int level in new[] { 4, 5 })
+            {
+                GameObject cell = list.getCellAtIdx(level);
+                Assert.Equal("MISSION-" + (level + 1), cell.transform.Find("mission").GetComponent<UnityEngine.UI.Text>().text);
+                Touch("UI_city", "down", cell.transform.position);
+                Touch("UI_city", "up", cell.transform.position);
+                Assert.Equal(level, PlayerData.mCurFightLevel);
+                Press("ixbeNex.MissionDialog", "keyExit");
+            }
+            Touch("UI_city", "down", Vector3.zero);
+            for (int x = 280; x <= 1120; x += 280)
+            {
+                Touch("UI_city", "drag", new Vector3(x, 0));
+            }
+            Touch("UI_city", "up", new Vector3(1120, 0));
+            GameObject first = list.getCellAtIdx(0);
+            Assert.Equal("MISSION-1", first.transform.Find("mission").GetComponent<UnityEngine.UI.Text>().text);
+            Touch("UI_city", "down", first.transform.position);
+            Touch("UI_city", "up", first.transform.position);
+            Assert.Equal(0, PlayerData.mCurFightLevel);
         }
 
         [Fact]
