@@ -122,8 +122,8 @@ namespace Game.Tests
         }
 
         // Map 1: the nearest zombies and the turret are shot down, then the hero walks east into
-        // the second trigger and shoots its two zombies.
-        static void ClearMap1()
+        // the second trigger and shoots its two zombies (for that many seconds).
+        static void ClearMap1(float shooting = 10)
         {
             Hero.AvoidInjureTime = 1000;
             Press("img_battlebg_2", Vector2.right);
@@ -131,7 +131,7 @@ namespace Game.Tests
             Press("img_battlebg_1", Vector2.right);
             EngineLoop.Run(7);
             Release("img_battlebg_1");
-            EngineLoop.Run(10);
+            EngineLoop.Run(shooting);
         }
 
         [Fact]
@@ -266,12 +266,7 @@ namespace Game.Tests
             Boot();
             Veteran(1);
             FightFromCity(1);
-            Hero.AvoidInjureTime = 1000;
-            Press("img_battlebg_2", Vector2.right);
-            EngineLoop.Run(6);
-            Press("img_battlebg_1", Vector2.right);
-            EngineLoop.Run(7);
-            Release("img_battlebg_1");
+            ClearMap1(0);
             DropItem cash = EngineLoop.AllObjects().Select(g => g.GetComponent<DropItem>()).FirstOrDefault(d => d != null && d.mPropType == PROP_ITEM.PROP_ITEM_MONEY);
             Vector3 fell = cash.transform.position;
             EngineLoop.Run(1);
