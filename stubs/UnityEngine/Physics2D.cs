@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (not here; no registry serves it): 2D physics, plainly. Bodies move
-// by their velocity, slowed by their drag (no gravity: the game is seen from above), nothing is pushed apart, and trigger
-// and collision messages come from an overlap test of the colliders' bounds, where one of the two
-// has a Rigidbody2D. Rays are cast against the same bounds.
+// by their velocity, slowed by their drag (no gravity: the game is seen from above), nothing is
+// pushed apart, and trigger and collision messages come from an overlap test of the colliders'
+// bounds, where one of the two has a Rigidbody2D. Rays are cast against the same bounds.
 using System;
 using System.Collections.Generic;
 
