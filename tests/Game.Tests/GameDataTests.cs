@@ -91,17 +91,18 @@ namespace Game.Tests
         {
             Run.Boot();
             ToMainMenu();
-            Global.CmpDate(2026, 11, 13);
+            // Days after the real date, which the start has already stored.
+            Global.CmpDate(2030, 11, 13);
             PlayerData.mCanGetDailyReward = false;
-            Global.CmpDate(2026, 11, 13);
+            Global.CmpDate(2030, 11, 13);
             Assert.False(PlayerData.mCanGetDailyReward);
-            Global.CmpDate(2026, 11, 14);
+            Global.CmpDate(2030, 11, 14);
             Assert.True(PlayerData.mCanGetDailyReward);
             PlayerData.mCanGetDailyReward = false;
-            Global.CmpDate(2026, 11, 20);
+            Global.CmpDate(2030, 11, 20);
             Assert.True(PlayerData.mCanGetDailyReward);
             PlayerData.mCanGetDailyReward = false;
-            Global.CmpDate(2027, 0, 1);
+            Global.CmpDate(2031, 0, 1);
             Assert.True(PlayerData.mCanGetDailyReward);
             Assert.Equal(0f, Global.m_onLineTimeAllDay);
         }
