@@ -227,4 +227,8 @@ public class AdsScript : MonoBehaviour {
 			mVideoCallback (false, "ironsource");
 		}
 	}
+
+	public  void onRewardedVideoAdShowFailedEvent(string platom) {
+		onRewardedVideoAdShowFailedEvent (platom, "");
+	}
 }
