@@ -230,6 +230,7 @@ public class BombLogic : BaseScript
 
                     //炸弹装置对炮台的伤害比怪小
                     float demage = 700f * (1.5f - distance) / 1.5f;
+                    monsterAi.excuteDamage(demage);
                 }
                     
 
