@@ -36,6 +36,7 @@ public class Boss6Shoot : MonoBehaviour {
 
     void completeAction()
     {
+        mBomb = true;
         m_spineAnimation.state.ClearTracks();
         m_spineAnimation.state.SetAnimation(0, m_endActionName, false);
         Destroy(GetComponent<Rigidbody2D>());
