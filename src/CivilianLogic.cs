@@ -204,9 +204,8 @@ public class CivilianLogic : MonoBehaviour
         StEvdanorPoint p1 = new StEvdanorPoint();
         p1.mVec2.x = end.x;
         p1.mVec2.y = end.y;
-        // The id is taken from the current point count, so it relies on ids being dense and unused
-        // at that count.
-        p1.mId = mGraph.mPoints.Count;
+        // The id starts at the current point count and moves up past any id already in use.
+        p1.mId = mGraph.nextFreeId();
         mGraph.addPoint(p1);
         addLine(mPoint);
         addLine(p1);
@@ -292,7 +291,7 @@ public class CivilianLogic : MonoBehaviour
         }
         mPoint.mVec2.x = curPos.x;
         mPoint.mVec2.y = curPos.y;
-        mPoint.mId = mGraph.mPoints.Count;
+        mPoint.mId = mGraph.nextFreeId();
         mGraph.addPoint(mPoint);
         return mPoint;
     }

@@ -74,6 +74,17 @@ namespace lormeRel
         // The id the next line made by cheackPointCanLink gets.
         private int mNextLineId;
 
+        // The first id from the point count up that no point holds.
+        public int nextFreeId()
+        {
+            int id = mPoints.Count;
+            while (mPoints.ContainsKey(id))
+            {
+                id++;
+            }
+            return id;
+        }
+
         public void addPoint(StEvdanorPoint p)
         {
             mPoints[p.mId] = p;
