@@ -185,7 +185,7 @@ public class DoorLogic : MonoBehaviour
     }
 
     public void excuteDamage(float damage,bool needfire = false){
-        if(mState == DOOR_STATE.DOOR_STATE_DESTORY){
+        if(mState == DOOR_STATE.DOOR_STATE_DESTORY || info.mAllHp <= 0){
             return;
         }
 
