@@ -172,7 +172,8 @@ namespace Evdanor.RoleControllers
 						m_curHandGunIdx = (byte)NetWeaponData.s_Instance.getAIHnadGun();
 						m_curScendGunIdx = (byte)NetWeaponData.s_Instance.getAIOtherGun();
 						for(int i=0;i<5;++i){
-							m_srcClothes[i] = NetEquipData.s_Instance.getAiEquip(i);
+							m_clothes [i] = NetEquipData.s_Instance.getAiEquip(i);
+							m_srcClothes[i] = m_clothes[i];
 						}
 					}
 				}else{
