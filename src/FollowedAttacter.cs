@@ -162,7 +162,7 @@ public class FollowedAttacter : MonoBehaviour {
         // During camera move actions the companion freezes and idles, and neither moves nor fires.
         if (Global.mCameraState == Camera_state.Camera_state_moveAction) {
             mRigidbody.velocity = Vector2.zero;
-            if (AnimaIdx != 0) {
+            if (AnimaIdx != 0 && AnimaIdx != 2) {
                 AnimaIdx = 0;
                 mSpineAnimation.state.SetAnimation(0, "standby2", loop: true);
             }
@@ -176,7 +176,7 @@ public class FollowedAttacter : MonoBehaviour {
             }
             else {
                 mRigidbody.velocity = Vector2.zero;
-                if (AnimaIdx != 0) {
+                if (AnimaIdx != 0 && AnimaIdx != 2) {
                     AnimaIdx = 0;
                     mSpineAnimation.state.SetAnimation(0, "standby2", loop: true);
                 }
