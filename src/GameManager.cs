@@ -116,14 +116,14 @@ public class GameManager : Photon.PunBehaviour
             List<int> usedPostion = new List<int>();
             for (int i = 0; i < PhotonNetwork.playerList.Length; i++)
             {
-                usedPostion.Add(s_CurPlayerId - 1);
+                usedPostion.Add(s_CurPlayerId);
             }
             // Offline, seven computer opponents are added. Each takes the smallest slot number
-            // from 2 to 8 not yet in usedPostion, then spawns at index newIdx - 1.
+            // from 1 to 8 not yet in usedPostion, then spawns at index newIdx - 1.
             for (int i = 0; i < 7; i++)
             {
                 int newIdx = 0;
-                for (int j = 1; j <= 7; j++)
+                for (int j = 0; j <= 7; j++)
                 {
                     if (!usedPostion.Contains(j + 1))
                     {
