@@ -31,7 +31,8 @@ public class GuidView : MonoBehaviour {
 		mTarget = obj;
 		RectTransform clip = (RectTransform)mClip.transform;
 		bool hasit = DOTween.IsTweening (obj.transform);
-		// Touches stay blocked until the clip tween completes in clipScaleEnd.
+		// Touches stay blocked until the clip tween completes in clipScaleEnd; a caller that passes
+		// hastweener runs that tween later through updateClip.
 		mMaskPanel.disTouch = true;
         // If the target is already animating, or the caller says it will be, the clip is set
         // without the shrink-in animation.
@@ -59,7 +60,7 @@ public class GuidView : MonoBehaviour {
             Vector2 pos;
             // Clip world position converted to canvas local space so the arrow's local move lands
             // on it.
-            if (RectTransformUtility.ScreenPointToLocalPointInRectangle(mcanvas.transform as RectTransform, clip.position, mcanvas.worldCamera, out pos))
+            if (RectTransformUtility.ScreenPointToLocalPointInRectangle(mcanvas.transform as RectTransform, RectTransformUtility.WorldToScreenPoint(mcanvas.worldCamera, clip.position), mcanvas.worldCamera, out pos))
             {
                 Vector3 targetPos = new Vector3(pos.x, pos.y, 0);
                 RectTransform arrowTransform = (RectTransform)mArrow.transform;
@@ -69,6 +70,9 @@ public class GuidView : MonoBehaviour {
 		}else{
 			
 			maskPanel.setClip (clip,false);
+			if (!hastweener) {
+				mMaskPanel.disTouch = false;
+			}
 		}
 	}
 
@@ -107,7 +111,7 @@ public class GuidView : MonoBehaviour {
 		mMaskPanel.SetAllDirty();
 
 		Vector2 pos;
-		if( RectTransformUtility.ScreenPointToLocalPointInRectangle(m_Canvas.transform as RectTransform, clip.position, m_Canvas.worldCamera, out pos)){
+		if( RectTransformUtility.ScreenPointToLocalPointInRectangle(m_Canvas.transform as RectTransform, RectTransformUtility.WorldToScreenPoint(m_Canvas.worldCamera, clip.position), m_Canvas.worldCamera, out pos)){
 			
 			Vector3 targetPos = new Vector3(pos.x,pos.y,0);
 			RectTransform arrowTransform = (RectTransform)mArrow.transform;

@@ -353,6 +353,16 @@ namespace UnityEngine
             return true;
         }
 
+        // With no camera (an overlay canvas) a UI world position is a screen point about the centre.
+        public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint)
+        {
+            if (cam != null)
+            {
+                return cam.WorldToScreenPoint(worldPoint);
+            }
+            return new Vector2(worldPoint.x + Screen.width / 2f, worldPoint.y + Screen.height / 2f);
+        }
+
         public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
         {
             Vector2 local;
