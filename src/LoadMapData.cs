@@ -172,7 +172,7 @@ public class LoadMapData : MonoBehaviour {
                 // again writes to the same file.
                 saveFileName = key1.Substring(0, key1.LastIndexOf("."));
                 string str = FileUtils.GetTxtFileContent(kvp.Value);
-                string[] points = str.Split(';');
+                string[] points = str.Split(new[] { ';' }, System.StringSplitOptions.RemoveEmptyEntries);
                 lineidx = 0;
                 pointIdx = 0;
                 // All current points and links are dropped and the indices reset before the file
