@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.IO;
+using System.Globalization;
 using UnityEngine;
 using lormeRel;
 
@@ -85,10 +86,9 @@ public class MapScript : MonoBehaviour {
         Vector3 max = collider.bounds.max;
         Vector3 min = collider.bounds.min;
 
-        // Width is |max|+|min|, which equals max-min only when the bounds straddle zero; e.g. min
-        // -10, max 30 gives 40.
-        Global.mMapWidth = Mathf.Abs(max.x) + Mathf.Abs(min.x);
-        Global.mMApHight = Mathf.Abs(max.y) + Mathf.Abs(min.y);
+        // Width is max-min; e.g. min -10, max 30 gives 40.
+        Global.mMapWidth = max.x - min.x;
+        Global.mMApHight = max.y - min.y;
         
         
 
@@ -319,8 +319,8 @@ public class MapScript : MonoBehaviour {
             for (int j = 0; j < 2; j++)
             {
                 String[] xy = points[j].Split(',');
-                float x = float.Parse(xy[0]);
-                float y = float.Parse(xy[1]);
+                float x = float.Parse(xy[0], CultureInfo.InvariantCulture);
+                float y = float.Parse(xy[1], CultureInfo.InvariantCulture);
                 // Shared endpoints reuse the same point, so segments join into a connected graph.
                 StEvdanorPoint tempP = mGraph.cheakRepeatPoint(x, y);
                 if (tempP != null)
