@@ -1243,6 +1243,7 @@ public class MonsterAi : BaseScript
                 }
             }
             // pMin is null when fewer than five other nodes are eligible.
+            if (pMin == null) break;
             usedId[j] = pMin.mId;
             mGraph.cheackPointCanLink(point, pMin, mMapObject);
         }
