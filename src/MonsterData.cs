@@ -355,6 +355,10 @@ public class MonsterData : MonoBehaviour
                                                         if (monster.mAnimaIdx == MONSTER_ANIMA_STATE.MONSTER_ANIMA_STATE_IDLE)
                                                         {
                                                                 mTimecount = mEventDelta;
+                                                                if (!mLoop)
+                                                                {
+                                                                        mLoopNum += 1;
+                                                                }
                                                         }
                                                         else
                                                         {
