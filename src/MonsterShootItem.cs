@@ -127,7 +127,7 @@ public class MonsterShootItem : MonoBehaviour
                                 return;
                         }
                 }
-                else if (canBomb == false)
+                if (canBomb == false)
                 {
                         GameObject.Destroy(gameObject);
                         return;
