@@ -151,6 +151,10 @@ public class NetDropItem : Photon.MonoBehaviour, IPunObservable
                             photonView.RPC("PunPickup", PhotonTargets.All);
                             r.photonView.RPC("ColletItem", PhotonTargets.All, (byte)mPropType, (byte) 0);
                             break;
+                        case PROP_ITEM.PROP_ITEM_SUIPIAN:
+                            photonView.RPC("PunPickup", PhotonTargets.All);
+                            r.photonView.RPC("ColletItem", PhotonTargets.All, (byte)mPropType, (byte) mIdx);
+                            break;
                     }
                     mAnimaIdx = 1;
 
