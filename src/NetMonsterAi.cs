@@ -69,6 +69,19 @@ public class NetMonsterAi : Photon.PunBehaviour,IPunObservable
 		if (other.gameObject.CompareTag("map"))
 		{
 			m_isMoveBack = true;
+			m_TargetRoleManager = null;
+			if (m_AnimaState != 1)
+			{
+				setAnimationState(1);
+			}
+			Vector2 moveDir = (Vector2)m_srcPosistion - (Vector2)transform.position;
+			float handle = Vector2.Angle(Vector2.right, moveDir);
+			if (moveDir.y < 0)
+			{
+				handle = -handle;
+			}
+			transform.rotation = Quaternion.Euler(0, 0, handle - 90);
+			rb2d.velocity = moveDir.normalized * m_MoveSpeed;
 		}
 	}
 
