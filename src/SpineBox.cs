@@ -8,12 +8,20 @@ public class SpineBox : MonoBehaviour
     [HideInInspector]
     public List<GameObject> collderRole = new List<GameObject>();
 
+    private Dictionary<GameObject, int> colliderCount = new Dictionary<GameObject, int>();
+
     public void OnTriggerEnter2D(Collider2D other)
     {
         // The Contains check stops a player with several colliders from being added twice.
-        if (other.gameObject.CompareTag("Player") && !collderRole.Contains(other.gameObject))
+        if (other.gameObject.CompareTag("Player"))
         {
-            collderRole.Add(other.gameObject);
+            int n;
+            colliderCount.TryGetValue(other.gameObject, out n);
+            colliderCount[other.gameObject] = n + 1;
+            if (!collderRole.Contains(other.gameObject))
+            {
+                collderRole.Add(other.gameObject);
+            }
         }
 
     }
@@ -22,7 +30,16 @@ public class SpineBox : MonoBehaviour
     {
         if (other.gameObject.CompareTag("Player"))
         {
-            collderRole.Remove(other.gameObject);
+            int n;
+            if (colliderCount.TryGetValue(other.gameObject, out n) && n > 1)
+            {
+                colliderCount[other.gameObject] = n - 1;
+            }
+            else
+            {
+                colliderCount.Remove(other.gameObject);
+                collderRole.Remove(other.gameObject);
+            }
         }
     }
 }
