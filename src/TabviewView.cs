@@ -198,7 +198,7 @@ public class TabviewView : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
     public void setOffSet(float oft)
     {
         Vector2 off = this.mScrollRect.content.anchoredPosition;
-        if (this.arrangement == Arrangement.Horizontal)
+        if (this.arrangement == Arrangement.Horizontal || this.arrangement == Arrangement.Horizontal_Circle)
         {
             off.x = oft;
         }
@@ -312,12 +312,16 @@ public class TabviewView : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
                 curindex = i;
             }
 
-            if (curindex > 0)
+            if (curindex >= 0)
             {
-                // fsize becomes the end edge of cell curindex, e.g. widths 100 and 120 with
-                // curindex 1 give 220; when curindex is 0 it stays 0.
+                // fsize becomes the end edge of cell curindex while it is live, else its start
+                // edge, e.g. widths 100 and 120 with curindex 1 live give 220.
                 for (int i = 0; i <= curindex; ++i)
                 {
+                    if (i == curindex && !mCellList.ContainsKey(i))
+                    {
+                        break;
+                    }
                     Vector2 size = fCellSize(i);
                     if (arrangement == Arrangement.Horizontal || this.arrangement == Arrangement.Horizontal_Circle)
                     {
