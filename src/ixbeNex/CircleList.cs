@@ -85,10 +85,11 @@ namespace ixbeNex
             {
                 mCenterPoint = new Vector2(0, -mRadius);
             }
-            // Half the visible angle is the arc angle whose sine equals half the panel height over
-            // the radius; for example height 400 and radius 400 give asin(0.5) = 30 degrees. The
-            // extra mDeltaAngle on each side keeps items alive just past the edges.
-            float mMinShowAngle = Mathf.Asin(mSize.y / 2 / mRadius);
+            // Half the visible angle is the arc angle whose sine equals half the panel height (width
+            // when horizontal) over the radius; for example height 400 and radius 400 give
+            // asin(0.5) = 30 degrees. The extra mDeltaAngle on each side keeps items alive just
+            // past the edges.
+            float mMinShowAngle = Mathf.Asin((arrangement == Circle_Arrangement.Vertical ? mSize.y : mSize.x) / 2 / mRadius);
             float mShowAngle = Mathf.Rad2Deg * mMinShowAngle;
             this.mMinShowAngle = -mShowAngle - mDeltaAngle;
             this.mMaxShowAngle = mShowAngle + mDeltaAngle;
