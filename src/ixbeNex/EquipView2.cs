@@ -2389,10 +2389,9 @@ namespace ixbeNex
 					return;
 					}
 					playerWeapon pw =lormeRel.PlayerData.getWeaponByGetIdx (lormeRel.PlayerData.mListRole [lormeRel.PlayerData.mCurUsedPlayIdx].mCurUsedWeapon [1]);
-					// When the selected list gun is not the one in slot 1, slot 2 is cleared
-					// instead, without looking up the weapon held there. The gunother1 case
-					// mirrors this toward slot 1.
-					if (pw != mUnUsedOtherGun[mcurSelectedIdx]) {
+					// When the selected list gun is the one held in slot 2, slot 2 is cleared
+					// instead. The gunother1 case mirrors this toward slot 1.
+					if (pw != mUnUsedOtherGun[mcurSelectedIdx] && mUnUsedOtherGun[mcurSelectedIdx] == lormeRel.PlayerData.getWeaponByGetIdx (lormeRel.PlayerData.mListRole [lormeRel.PlayerData.mCurUsedPlayIdx].mCurUsedWeapon [2])) {
 						mUnUsedOtherGun[mcurSelectedIdx].mIsUsed = false;
 						lormeRel.PlayerData.mListRole [lormeRel.PlayerData.mCurUsedPlayIdx].mCurUsedWeapon [2] = -1;
 					} else {
@@ -2426,7 +2425,7 @@ namespace ixbeNex
 					return;
 					}
 					playerWeapon pw =lormeRel.PlayerData.getWeaponByGetIdx (lormeRel.PlayerData.mListRole [lormeRel.PlayerData.mCurUsedPlayIdx].mCurUsedWeapon [2]);
-					if (pw != mUnUsedOtherGun[mcurSelectedIdx]) {
+					if (pw != mUnUsedOtherGun[mcurSelectedIdx] && mUnUsedOtherGun[mcurSelectedIdx] == lormeRel.PlayerData.getWeaponByGetIdx (lormeRel.PlayerData.mListRole [lormeRel.PlayerData.mCurUsedPlayIdx].mCurUsedWeapon [1])) {
 						mUnUsedOtherGun[mcurSelectedIdx].mIsUsed = false;
 						lormeRel.PlayerData.mListRole [lormeRel.PlayerData.mCurUsedPlayIdx].mCurUsedWeapon [1] = -1;
 					} else {

@@ -120,6 +120,22 @@ namespace Game.Tests
             Assert.Equal(gun, role.mCurUsedWeapon[1]);
             Assert.Equal(vest, role.mCurUsedVest);
             Assert.True(PlayerData.getWeaponByGetIdx(gun).mIsUsed && PlayerData.getEquipByGetIdx(vest).mIsUsed);
+
+            // Slot 1 dragged off while an unworn gun is picked on its tab: slot 2 keeps its gun.
+            int second = PlayerData.addWeapon(2).mId;
+            PlayerData.addWeapon(3);
+            role.mCurUsedWeapon[2] = second;
+            PlayerData.getWeaponByGetIdx(second).mIsUsed = true;
+            Open("ui_view_equip");
+            Press<EquipView2>("keyWeapon", 1);
+            Touch("UI_equip2", "down", Cell(2).transform.position);
+            Touch("UI_equip2", "up", Cell(2).transform.position);
+            foreach ((string phase, string at) in new[] { ("down", "640,360"), ("drag", "640,500"), ("up", "640,500") })
+            {
+                Program.Touch(phase, "UI_equip2(Clone)/Canvas/equip_btn_2", at);
+            }
+            Assert.Equal(new[] { -1, second }, new[] { role.mCurUsedWeapon[1], role.mCurUsedWeapon[2] });
+            Assert.True(PlayerData.getWeaponByGetIdx(second).mIsUsed);
         }
 
         [Fact]
