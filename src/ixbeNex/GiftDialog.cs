@@ -424,12 +424,19 @@ namespace ixbeNex
             }else
             {
                 // hassale makes this reset run once when a sale expires while the dialog is open;
-                // it uses img_shopgift1 only, which is hidden for items 8, 10 and 11.
+                // it uses the panel shown for this item, as Start and keyExit do.
                 if (hassale)
                 {
                     hassale = false;
                     shopData shopdata = Global.mShopDatas[Shpoidx];
                     RectTransform content = (RectTransform)mCanvas.transform.Find("img_shopgift1").transform;
+                    if (Shpoidx == 11)
+                    {
+                        content = (RectTransform)mCanvas.Find("img_shopgift3");
+                    }else if (Shpoidx == 8 || Shpoidx == 10)
+                    {
+                        content = (RectTransform)mCanvas.Find("img_shopgift2");
+                    }
                     Button mBtnClose = content.Find("btn_shopgift_1").GetComponent<Button>();
                     content.Find("salemsg").gameObject.SetActive(false);
                     content.Find("Text").gameObject.SetActive(false);
@@ -437,14 +444,21 @@ namespace ixbeNex
                     mPriceWas.gameObject.SetActive(false);
                     mPriceNow.gameObject.SetActive(false);
                     hassale = false;
-                    mBtnClose.image.sprite = Resources.Load<Sprite>(shopdata.mPriceIcon);
-                    RectTransform rttra = (RectTransform)content.Find("light");
-                    Vector3 pos = rttra.localPosition;
-                    Vector3 imgps = mIcon.transform.localPosition;
-                    pos.x = 0;
-                    imgps.x = 0;
-                    mIcon.transform.localPosition = imgps;
-                    rttra.localPosition = pos;
+                    if (Shpoidx == 11)
+                    {
+                        mBtnClose.image.sprite = Resources.Load<Sprite>(shopdata.mPriceIcon2);
+                    }else
+                        mBtnClose.image.sprite = Resources.Load<Sprite>(shopdata.mPriceIcon);
+                    if (Shpoidx != 11 && Shpoidx != 8 && Shpoidx != 10)
+                    {
+                        RectTransform rttra = (RectTransform)content.Find("light");
+                        Vector3 pos = rttra.localPosition;
+                        Vector3 imgps = mIcon.transform.localPosition;
+                        pos.x = 0;
+                        imgps.x = 0;
+                        mIcon.transform.localPosition = imgps;
+                        rttra.localPosition = pos;
+                    }
                 }
             }
             
