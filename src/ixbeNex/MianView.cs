@@ -425,9 +425,9 @@ namespace ixbeNex
                     d.num = 2;
                 }
 
-                // This looks up btnfb, the endless button, not btn_fb, the contact button shown in
-                // touchStart.
-                var fbreward = mCanves.transform.Find("Panel").Find("btnfb");
+                // This looks up btn_fb, the contact button shown in touchStart, not btnfb, the
+                // endless button.
+                var fbreward = mCanves.transform.Find("Panel").Find("btn_fb");
                 if(FaceBookUtils.FaceBookInstance.isLogin)
                     fbreward.gameObject.SetActive(false);
             }
@@ -660,12 +660,12 @@ namespace ixbeNex
 
         public void keyPrivacy()
         {
-            Application.OpenURL("www.joynowgame.com/CalletiaStudio-PrivacyPolicy.htm");
+            Application.OpenURL("http://www.joynowgame.com/CalletiaStudio-PrivacyPolicy.htm");
         }
 
         public void keyTerms()
         {
-            Application.OpenURL("www.joynowgame.com/CalletiaStudio-PrivacyPolicy.htm");
+            Application.OpenURL("http://www.joynowgame.com/CalletiaStudio-PrivacyPolicy.htm");
         }
 
         public void keyAgree()
