@@ -1724,7 +1724,7 @@ namespace ixbeNex
                 if (mListType <= EquipView2.List_Cell.List_Cell_gunother1 && (PlayerData.mListRendItem[i].m_Type == 0))
                 {
                     if ((mListType <= EquipView2.List_Cell.List_Cell_handgun && PlayerData.mListRendItem[i].m_ItemId == mUnUsedHandGun[mcurSelectedIdx].mId) ||
-                        (mListType <= EquipView2.List_Cell.List_Cell_gunother0 && mUnUsedOtherGun.Count > 0 && PlayerData.mListRendItem[i].m_ItemId == mUnUsedOtherGun[mcurSelectedIdx].mId))
+                        (mListType >= EquipView2.List_Cell.List_Cell_gunother0 && mUnUsedOtherGun.Count > 0 && PlayerData.mListRendItem[i].m_ItemId == mUnUsedOtherGun[mcurSelectedIdx].mId))
                     {
                         if (NetWeaponData.s_Instance.getWeaponData(PlayerData.mListRendItem[i].m_ItemId).Price <= 0)
                         {
