@@ -39,8 +39,8 @@ namespace ixbeNex
         double mShopStartTime;
 
         /// <summary>
-        /// Mixed meaning: keyBuy(int) and cellTouched store a shop id here, while showGiftPanel1/2
-        /// use it as an index into mlistShopdata1. -1 means no selection.
+        /// The shop id that keyBuy(int) and cellTouched store for the confirmation panel. -1 means
+        /// no selection.
         /// </summary>
         int mcurSelectedIdx = -1;
 
@@ -83,7 +83,7 @@ namespace ixbeNex
             Vector3 gold1 = gold.localPosition;
             gold1.y += 100;
             gold.localPosition = gold1;
-            gold.DOLocalMoveY(tempPos.y - 100, 0.5f);
+            gold.DOLocalMoveY(gold1.y - 100, 0.5f);
 
              RectTransform shop = mCanvas.Find("img_shopbg_1").Find("img_shop").GetComponent<RectTransform>();
             Vector3 shop1 = shop.localPosition;
@@ -339,7 +339,7 @@ namespace ixbeNex
         {
             mGiftPanel1.SetActive(true);
             Transform bg = mGiftPanel1.transform.Find("bg");
-            shopData shopD = mlistShopdata1[mcurSelectedIdx];
+            shopData shopD = Global.mShopDatas[(int)shopItem.shopItem_8];
             Image btnbuy = bg.Find("btnbuy").GetComponent<Image>();
             // Sale items show the second price icon.
             if (Global.isSaleItem(shopD.mId))
@@ -389,7 +389,7 @@ namespace ixbeNex
         {
             mGiftPanel2.SetActive(true);
             Transform bg = mGiftPanel2.transform.Find("bg");
-            shopData shopD = mlistShopdata1[mcurSelectedIdx];
+            shopData shopD = Global.mShopDatas[(int)shopItem.shopItem_11];
             Image btnbuy = bg.Find("btnbuy").GetComponent<Image>();
             if (Global.isSaleItem(shopD.mId))
             {
@@ -545,7 +545,6 @@ namespace ixbeNex
             {
                 price = shopD.Price2;
             }
-            mcurSelectedIdx = idx;
             if (shopD.mPayType == payType.payType_diamond)
             {
                 if (PlayerData.Diamond < price)

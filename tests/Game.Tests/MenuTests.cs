@@ -196,6 +196,8 @@ namespace Game.Tests
             string dir = Boot();
             Open("ui_view_shop");
             Press<ShopView>("keyBuy", 15);
+            Assert.Null(Live<OpenBoxDialog>());
+            Press("ixbeNex.ShopView", "keyBuy2");
             Assert.Equal(5, Live<OpenBoxDialog>().m_BoxNum);
             Press("ixbeNex.OpenBoxDialog", "keyOpenAll");
             Reload(dir);
@@ -371,9 +373,12 @@ namespace Game.Tests
             string dir = Boot();
             PlayerData.Diamond = 20;
             Open("ui_view_shop");
-            // The cash tab's first cell is cash pack 0, bought through its button.
+            // The cash tab's first cell is cash pack 0, bought through its button and the
+            // confirmation panel.
             Program.Tap("UI_shop2_0(Clone)/Canvas/btn_cash");
             Program.Tap("UI_shop2_0(Clone)/Canvas/ListView/Viewport/Content/mCellItem(Clone)/Button");
+            Assert.Equal(20, PlayerData.Diamond);
+            Press("ixbeNex.ShopView", "keyBuy2");
             Press<ShopView>("keyBuy", 9);
             Reload(dir);
             Assert.Equal(10, PlayerData.Diamond);
