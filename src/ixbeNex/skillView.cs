@@ -393,7 +393,7 @@ namespace ixbeNex
                     {
                         // Entries below 0 and entries naming this skill itself are skipped, so a
                         // requirement list can hold those without blocking the unlock. The assault
-                        // branch below has no such filter.
+                        // branch below applies the same filter.
                         if (skill.mlockList[i] >= 0 && skill.mlockList[i] != skill.mId) //= -1
                         {
                             // Both checks must pass for every requirement. Example: a requirement
@@ -439,13 +439,13 @@ namespace ixbeNex
 
                 //cheach lock
                 bool isCanOpen = true;
-                // Every entry in mlockList is checked here, including negative ones, unlike the
-                // general tree.
+                // As in the general tree, negative entries and entries naming this skill itself
+                // are skipped.
                 if (mRole.getSpecialSkillLevel(mCurSelectedIdx) == 0)
                 {
                     for (int i = 0; i < skill.mlockList.Count; i++)
                     {
-                        if (!mRole.cheachSkillIsOpen(skill.mlockList[i]) || mRole.getSkillLevel(skill.mlockList[i]) < skill.mlockListLevel[i])
+                        if (skill.mlockList[i] >= 0 && skill.mlockList[i] != skill.mId && (!mRole.cheachSkillIsOpen(skill.mlockList[i]) || mRole.getSkillLevel(skill.mlockList[i]) < skill.mlockListLevel[i]))
                         {
                             isCanOpen = false;
                             break;
