@@ -227,9 +227,9 @@ namespace lormeRel
             _list.Clear();
             mPrefabPools.Remove(prefab);
 
-            Resources.UnloadAsset(mPrefabs[prefab]);
             mPrefabs.Remove(prefab);
             mPoolSizePerPrafab.Remove(prefab);
+            Resources.UnloadUnusedAssets();
         }
 
         public void ClearAll()
