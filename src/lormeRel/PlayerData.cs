@@ -689,6 +689,10 @@ namespace lormeRel
             m_MulityHighestScore = br.ReadInt32();
             m_MulityKillNum = br.ReadInt32();
             m_MulityPlayNum = br.ReadInt32();
+            if (isClode)
+            {
+                mListRendItem.Clear();
+            }
             templen2 = br.ReadInt32();
             for (int i = 0; i < templen2; i++)
             {
