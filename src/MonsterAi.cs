@@ -1069,9 +1069,9 @@ public class MonsterAi : BaseScript
             mLastPoint.mVec2.x = myPos.x;
             mLastPoint.mVec2.y = myPos.y;
         }
-        // The temporary node takes the next id after the existing points and is removed at the end
-        // of searchPath. The graph's point count is therefore unchanged between searches.
-        mLastPoint.mId = mGraph.mPoints.Count;
+        // The temporary node takes the first free id from the point count up and is removed at the
+        // end of searchPath. The graph's point count is therefore unchanged between searches.
+        mLastPoint.mId = mGraph.nextFreeId();
         mGraph.addPoint(mLastPoint);
         float fRoleDis = 2.7f;
         CivilianLogic Civilian = null;

@@ -648,7 +648,7 @@ public class playerContral : MonoBehaviour
             mPoint.reset();
         }
         mPoint.mVec2 = map.transform.InverseTransformPoint(transform.position);
-        mPoint.mId = graph.mPoints.Count;
+        mPoint.mId = graph.nextFreeId();
         mPoint.mGraph = graph;
         graph.addPoint(mPoint);
         return mPoint;
