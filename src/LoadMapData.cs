@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 #pragma warning disable 0618
 
@@ -137,13 +138,13 @@ public class LoadMapData : MonoBehaviour {
                 Vector3 pos1 = kvp.Value.mObj0.transform.localPosition;
                 Vector3 pos2 = kvp.Value.mObj1.transform.localPosition;
 
-                str += pos1.x;
+                str += pos1.x.ToString(CultureInfo.InvariantCulture);
                 str += ",";
-                str += pos1.y;
+                str += pos1.y.ToString(CultureInfo.InvariantCulture);
                 str += ":";
-                str += pos2.x;
+                str += pos2.x.ToString(CultureInfo.InvariantCulture);
                 str += ",";
-                str += pos2.y;
+                str += pos2.y.ToString(CultureInfo.InvariantCulture);
                 str += ";";
             }
             if (str.Length > 0) {
@@ -190,7 +191,7 @@ public class LoadMapData : MonoBehaviour {
                         // Loaded points sit at local z -2. Any endpoint within 0.1 of a point
                         // already created is merged into it, so links that share an end produce
                         // only one point.
-                        Vector3 pos1 = new Vector3(float.Parse(xys[0]), float.Parse(xys[1]), -2f);
+                        Vector3 pos1 = new Vector3(float.Parse(xys[0], CultureInfo.InvariantCulture), float.Parse(xys[1], CultureInfo.InvariantCulture), -2f);
 
                         //不画已经存在的位置
                         bool isExist = false;
