@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Xml;
+using System.Globalization;
 namespace lormeRel {
     /// <summary>
     /// Builds all static game tables in Global from XML text assets at startup, then loads or
@@ -53,23 +54,23 @@ namespace lormeRel {
                     structWeapon weapon = new structWeapon();
                     weapon.mId = Convert.ToInt32(node.Attributes["id"].Value);
                     weapon.mName = node.Attributes["name"].Value;
-                    weapon.Atk = (float)Convert.ToDouble(node.Attributes["atk"].Value);
-                    weapon.Penetration = (float)Convert.ToDouble(node.Attributes["penetration"].Value);
-                    weapon.FireRate = (float)Convert.ToDouble(node.Attributes["FireRate"].Value);
+                    weapon.Atk = (float)Convert.ToDouble(node.Attributes["atk"].Value, CultureInfo.InvariantCulture);
+                    weapon.Penetration = (float)Convert.ToDouble(node.Attributes["penetration"].Value, CultureInfo.InvariantCulture);
+                    weapon.FireRate = (float)Convert.ToDouble(node.Attributes["FireRate"].Value, CultureInfo.InvariantCulture);
                     weapon.BulletNUm = Convert.ToInt32(node.Attributes["bulletNumber"].Value);
-                    weapon.BulletTime = (float)Convert.ToDouble(node.Attributes["bulletTime"].Value);
-                    weapon.MoveMole = (float)Convert.ToDouble(node.Attributes["moveMole"].Value);
+                    weapon.BulletTime = (float)Convert.ToDouble(node.Attributes["bulletTime"].Value, CultureInfo.InvariantCulture);
+                    weapon.MoveMole = (float)Convert.ToDouble(node.Attributes["moveMole"].Value, CultureInfo.InvariantCulture);
                     weapon.mGunType = (GUN_TYPE)Convert.ToInt16(node.Attributes["gunType"].Value);
-                    weapon.mCrit = (float)Convert.ToDouble(node.Attributes["crit"].Value);
-                    weapon.mContinueDamage = (float)Convert.ToDouble(node.Attributes["damageForTime"].Value);
-                    weapon.DisDefense = (float)Convert.ToDouble(node.Attributes["disDefense"].Value);
-                    weapon.mAtkDistance = (float)Convert.ToDouble(node.Attributes["atkRange"].Value);
+                    weapon.mCrit = (float)Convert.ToDouble(node.Attributes["crit"].Value, CultureInfo.InvariantCulture);
+                    weapon.mContinueDamage = (float)Convert.ToDouble(node.Attributes["damageForTime"].Value, CultureInfo.InvariantCulture);
+                    weapon.DisDefense = (float)Convert.ToDouble(node.Attributes["disDefense"].Value, CultureInfo.InvariantCulture);
+                    weapon.mAtkDistance = (float)Convert.ToDouble(node.Attributes["atkRange"].Value, CultureInfo.InvariantCulture);
                     weapon.mDescrib = node.Attributes["describ"].Value;
                     weapon.mSpineTexture = node.Attributes["spinTexture"].Value;
                     weapon.mIcon = node.Attributes["icon"].Value;
-                    weapon.AtkCoe = (float)Convert.ToDouble(node.Attributes["atkmole"].Value);
-                    weapon.BulletTimeCoe = (float)Convert.ToDouble(node.Attributes["btmole"].Value);
-                    weapon.FireRateCoe = (float)Convert.ToDouble(node.Attributes["rpsmole"].Value);
+                    weapon.AtkCoe = (float)Convert.ToDouble(node.Attributes["atkmole"].Value, CultureInfo.InvariantCulture);
+                    weapon.BulletTimeCoe = (float)Convert.ToDouble(node.Attributes["btmole"].Value, CultureInfo.InvariantCulture);
+                    weapon.FireRateCoe = (float)Convert.ToDouble(node.Attributes["rpsmole"].Value, CultureInfo.InvariantCulture);
                     weapon.BulletNUmCoe = Convert.ToInt32(node.Attributes["btnmole"].Value);
                     weapon.AtkGold = Convert.ToInt32(node.Attributes["atkgold"].Value);
                     weapon.BuyType = Convert.ToInt32(node.Attributes["buyType"].Value);
@@ -175,15 +176,15 @@ namespace lormeRel {
                     structEquip equip = new structEquip();
                     equip.mId = Convert.ToInt32(node.Attributes["id"].Value);
                     equip.mName = node.Attributes["name"].Value;
-                    equip.Defense = (float)Convert.ToDouble(node.Attributes["defense"].Value);
-                    equip.MoveMole = (float)Convert.ToDouble(node.Attributes["moveMole"].Value);
-                    equip.AddHp = (float)Convert.ToDouble(node.Attributes["addHp"].Value);
+                    equip.Defense = (float)Convert.ToDouble(node.Attributes["defense"].Value, CultureInfo.InvariantCulture);
+                    equip.MoveMole = (float)Convert.ToDouble(node.Attributes["moveMole"].Value, CultureInfo.InvariantCulture);
+                    equip.AddHp = (float)Convert.ToDouble(node.Attributes["addHp"].Value, CultureInfo.InvariantCulture);
                     equip.mEquipTpe = (EQUIP_TYPE)Convert.ToInt16(node.Attributes["equipType"].Value);
                     equip.mDescrib = node.Attributes["describ"].Value;
                     equip.mSpineTexture = node.Attributes["spinetexture"].Value;
                     equip.mIcon = node.Attributes["icon"].Value;
-                    equip.DefenseCoe = (float)Convert.ToDouble(node.Attributes["defmole"].Value);
-                    equip.HpCoe = (float)Convert.ToDouble(node.Attributes["hpmole"].Value);
+                    equip.DefenseCoe = (float)Convert.ToDouble(node.Attributes["defmole"].Value, CultureInfo.InvariantCulture);
+                    equip.HpCoe = (float)Convert.ToDouble(node.Attributes["hpmole"].Value, CultureInfo.InvariantCulture);
                     equip.HpGold = Convert.ToInt32(node.Attributes["hpGold"].Value);
                     equip.Price = Convert.ToInt32(node.Attributes["Price"].Value);
                     equip.SellGold = Convert.ToInt32(node.Attributes["sellGold"].Value);
@@ -218,7 +219,7 @@ namespace lormeRel {
                     string[] arrbuffer = node.Attributes["buffer"].Value.Split(',');
                     equip.mBufferData = new float[arrbuffer.Length];
                     for (int i = 0; i < arrbuffer.Length; i++) {
-                        equip.mBufferData[i] = Convert.ToSingle(arrbuffer[i]);
+                        equip.mBufferData[i] = Convert.ToSingle(arrbuffer[i], CultureInfo.InvariantCulture);
                     }
                     equip.mBufferStr = node.Attributes["bufferDes"].Value;
 
@@ -351,12 +352,12 @@ namespace lormeRel {
                     skill.mId = Convert.ToInt32(node.Attributes["id"].Value);
                     skill.mDescrib = node.Attributes["describ"].Value;
                     skill.mDescrib2 = node.Attributes["describ2"].Value;
-                    skill.Values1 = (float)Convert.ToDouble(node.Attributes["values1"].Value);
-                    skill.Values1coe = (float)Convert.ToDouble(node.Attributes["values1coe"].Value);
-                    skill.Values2 = (float)Convert.ToDouble(node.Attributes["values2"].Value);
-                    skill.Values2coe = (float)Convert.ToDouble(node.Attributes["values2coe"].Value);
-                    skill.Values3 = (float)Convert.ToDouble(node.Attributes["values3"].Value);
-                    skill.Values3coe = (float)Convert.ToDouble(node.Attributes["values3coe"].Value);
+                    skill.Values1 = (float)Convert.ToDouble(node.Attributes["values1"].Value, CultureInfo.InvariantCulture);
+                    skill.Values1coe = (float)Convert.ToDouble(node.Attributes["values1coe"].Value, CultureInfo.InvariantCulture);
+                    skill.Values2 = (float)Convert.ToDouble(node.Attributes["values2"].Value, CultureInfo.InvariantCulture);
+                    skill.Values2coe = (float)Convert.ToDouble(node.Attributes["values2coe"].Value, CultureInfo.InvariantCulture);
+                    skill.Values3 = (float)Convert.ToDouble(node.Attributes["values3"].Value, CultureInfo.InvariantCulture);
+                    skill.Values3coe = (float)Convert.ToDouble(node.Attributes["values3coe"].Value, CultureInfo.InvariantCulture);
                     skill.mMaxLevel = Convert.ToInt32(node.Attributes["maxLevel"].Value);
                     // lockList and lockListLevel pair up: skill lockList[i] must reach level
                     // lockListLevel[i] first; -1 locks nothing.
@@ -416,7 +417,7 @@ namespace lormeRel {
                     level.mId = Convert.ToInt32(node.Attributes["id"].Value);
                     level.mName = node.Attributes["name"].Value;
                     level.ExpNum = Convert.ToInt32(node.Attributes["expnum"].Value);
-                    level.ExpNumCoe = Convert.ToSingle(node.Attributes["expcoe"].Value);
+                    level.ExpNumCoe = Convert.ToSingle(node.Attributes["expcoe"].Value, CultureInfo.InvariantCulture);
                     level.Gold = Convert.ToInt32(node.Attributes["gold"].Value);
                     level.GoldCoe = Convert.ToInt32(node.Attributes["goldcoe"].Value);
                     level.mPower = Convert.ToInt32(node.Attributes["diamond"].Value);
@@ -433,7 +434,7 @@ namespace lormeRel {
                     level.mIcon = node.Attributes["icon"].Value;
                     level.mDescrib = node.Attributes["describ"].Value;
                     level.mPrefab = node.Attributes["prefab"].Value;
-                    level.mTimeLimit = Convert.ToSingle(node.Attributes["levelTime"].Value);
+                    level.mTimeLimit = Convert.ToSingle(node.Attributes["levelTime"].Value, CultureInfo.InvariantCulture);
                     level.mMusic = node.Attributes["bgmusic"].Value;
                     arr = node.Attributes["suipian"].Value.Split(',');
                     level.suipianIdx = new int[arr.Length];

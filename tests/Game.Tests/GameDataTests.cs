@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using ixbeNex;
@@ -46,8 +47,14 @@ namespace Game.Tests
         [Fact]
         public void EveryTableIsReadIntoGlobal()
         {
+            // On a device whose culture writes a half as 0,5, the tables' dotted numbers read the
+            // same.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
             Run.Boot();
             ToMainMenu();
+            CultureInfo.CurrentCulture = culture;
+            Assert.Equal(0.5f, Global.mWeapons[0].FireRate);
             Assert.Equal(GUN_TYPE.GUN_TYPE_HANDGUN, Global.mWeapons[0].mGunType);
             Assert.Equal(new[] { 3, 2 }, new[] { Global.mWeapons[0].GetSuiPianeNum(0), Global.mWeapons[0].GetSuiPianeNum(1) });
             Assert.Equal(EQUIP_TYPE.EQUIP_TYPE_TOUKUI, Global.mEquips[3].mEquipTpe);
