@@ -256,8 +256,8 @@ public class CivilianLogic : MonoBehaviour
                     }
                 }
             }
-            // If the graph has no original points other than p, minPoint stays null and this
-            // throws.
+            // minPoint is null when fewer than five original points are left to pick.
+            if(minPoint == null) break;
             idxs[i] = minPoint.mId;
             mGraph.cheackPointCanLink(p,minPoint,mMap);
         }
