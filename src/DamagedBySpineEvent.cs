@@ -12,6 +12,8 @@ public class DamagedBySpineEvent : MonoBehaviour
     /// one event can hit several times across the list.
     /// </summary>
     private List<GameObject> collderRole = new List<GameObject>();
+    // How many of each player's colliders are inside, so the player leaves the list with its last.
+    private Dictionary<GameObject, int> colliderCount = new Dictionary<GameObject, int>();
 
     [Tooltip("动画完毕后是否销毁")]
     public bool mCompleteDestory;
@@ -33,6 +35,7 @@ public class DamagedBySpineEvent : MonoBehaviour
         // Re-enabling clears the list, because trigger exits that happened while disabled were
         // never recorded.
         collderRole.Clear();
+        colliderCount.Clear();
     }
 
     public void setAnimation(string anima) {
@@ -85,13 +88,24 @@ public class DamagedBySpineEvent : MonoBehaviour
 
     public void OnTriggerEnter2D(Collider2D other) {
         // Contains keeps one entry per player, even if it has several colliders.
-        if(attackRole && other.gameObject.CompareTag("Player") && !collderRole.Contains(other.gameObject)){
-            collderRole.Add(other.gameObject);
+        if(attackRole && other.gameObject.CompareTag("Player")){
+            int n;
+            colliderCount.TryGetValue(other.gameObject, out n);
+            colliderCount[other.gameObject] = n + 1;
+            if(!collderRole.Contains(other.gameObject)){
+                collderRole.Add(other.gameObject);
+            }
         }
     }
     public void OnTriggerExit2D(Collider2D other){
         if(attackRole && other.gameObject.CompareTag("Player")){
-            collderRole.Remove(other.gameObject);
+            int n;
+            if(colliderCount.TryGetValue(other.gameObject, out n) && n > 1){
+                colliderCount[other.gameObject] = n - 1;
+            }else{
+                colliderCount.Remove(other.gameObject);
+                collderRole.Remove(other.gameObject);
+            }
         }
     }
 }
