@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Campaign levels (J5-J13): into a level through the scenes as the start joins them, played
+    // Campaign levels: into a level through the scenes as the start joins them, played
     // with the hero's own sticks, out through the settlement.
     public class BattleTests
     {

@@ -10,7 +10,7 @@ using Program = GameStart.Program;
 
 namespace Game.Tests
 {
-    // Endless mode (J14): from the main menu's endless button into the endless view, a run of
+    // Endless mode: from the main menu's endless button into the endless view, a run of
     // waves on the endless map, out through its settlement and back to the view.
     public class EndlessTests
     {

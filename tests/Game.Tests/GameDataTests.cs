@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // J1: the game data and the player profile behind the main menu.
+    // The game data and the player profile behind the main menu.
     public class GameDataTests
     {
         static void ToMainMenu()

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // J15-J17: multiplayer on the Photon stand-in: a room match, practice against AI, rented gear.
+    // Multiplayer on the Photon stand-in: a room match, practice against AI, rented gear.
     public class MultiplayerTests
     {
         static readonly int[] RoomCash = { 2500, 2000, 1400, 1200, 1000, 1000, 800, 800 };
@@ -62,7 +62,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J15_ARoomFillsWithComputerPlayersAndItsMatchPaysByRank()
+        public void ARoomFillsWithComputerPlayersAndItsMatchPaysByRank()
         {
             string dir = ToLauncher();
             GameStart.Program.Call("Launcher", "Connect");
@@ -90,7 +90,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J16_PracticeIsAnOfflineMatchAgainstSevenComputerPlayersWithSmallerRewards()
+        public void PracticeIsAnOfflineMatchAgainstSevenComputerPlayersWithSmallerRewards()
         {
             ToLauncher();
             GameStart.Program.Call("Launcher", "AiMode");
@@ -111,7 +111,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J17_RentedGearCostsGoldGoesOnTheLoadoutAndIsSaved()
+        public void RentedGearCostsGoldGoesOnTheLoadoutAndIsSaved()
         {
             string dir = ToLauncher();
             // The newest cell of the launcher's list: boots 13, 200 Gold for a day.
