@@ -64,7 +64,7 @@ namespace ixbeNex
 
             mCanvas = transform.Find("Canvas").GetComponent<RectTransform>();
             RectTransform content = (RectTransform)transform.Find("Canvas/img_shopgift1").transform;
-            Button mBtnClose = content.Find("btn_shopgift_1").GetComponent<Button>();
+            Button mBtnBuy = content.Find("btn_shopgift_1").GetComponent<Button>();
             if (m_isM16Gun)
             {
                 Vector3 pos = content.localPosition;
@@ -77,7 +77,7 @@ namespace ixbeNex
                     mIcon.transform.Find("Image").gameObject.SetActive(false);
                 }
                 mIcon.sprite = Resources.Load<Sprite>(shopdata.mIcon2);
-                mBtnClose.image.sprite = Resources.Load<Sprite>(shopdata.mPriceIcon);
+                mBtnBuy.image.sprite = Resources.Load<Sprite>(shopdata.mPriceIcon);
                 return;
             }
             
@@ -116,13 +116,13 @@ namespace ixbeNex
             {
                 mIcon.transform.parent.Find("Imageads").gameObject.SetActive(false);
             }
-            // The buttons are looked up again because content may now be another panel; the close
+            // The buttons are looked up again because content may now be another panel; the buy
             // button found earlier belongs to img_shopgift1.
-            mBtnClose = content.Find("btn_shopgift_1").GetComponent<Button>();
-            Button mBtnClose2 = content.Find("img_shopclose1").GetComponent<Button>();
+            mBtnBuy = content.Find("btn_shopgift_1").GetComponent<Button>();
+            Button mBtnClose = content.Find("img_shopclose1").GetComponent<Button>();
 
-            mBtnClose.onClick.AddListener(keyBuy);
-            mBtnClose2.onClick.AddListener(keyExit);
+            mBtnBuy.onClick.AddListener(keyBuy);
+            mBtnClose.onClick.AddListener(keyExit);
             
             mIcon.sprite = Resources.Load<Sprite>(shopdata.mIcon2);
             mIcon.SetNativeSize();
@@ -145,7 +145,7 @@ namespace ixbeNex
             if (Global.isSaleItem(Shpoidx))
             {
                 hassale = true;
-                mBtnClose.image.sprite = Resources.Load<Sprite>(shopdata.mPriceIcon2);
+                mBtnBuy.image.sprite = Resources.Load<Sprite>(shopdata.mPriceIcon2);
                 // Pay type 0 shows raw currency amounts, and the other types are in cents, so a
                 // price of 499 displays as "$4.99".
                 if ((int)shopdata.mPayType == 0)
@@ -176,9 +176,9 @@ namespace ixbeNex
                 hassale = false;
                 if (Shpoidx == 11)
                 {
-                    mBtnClose.image.sprite = Resources.Load<Sprite>(shopdata.mPriceIcon2);
+                    mBtnBuy.image.sprite = Resources.Load<Sprite>(shopdata.mPriceIcon2);
                 }else
-                    mBtnClose.image.sprite = Resources.Load<Sprite>(shopdata.mPriceIcon);
+                    mBtnBuy.image.sprite = Resources.Load<Sprite>(shopdata.mPriceIcon);
 
                 // Without the sale labels, the default panel shifts its icon and light to x = 160;
                 // Update moves them to x = 0 when a sale ends while the dialog is open.
@@ -437,7 +437,7 @@ namespace ixbeNex
                     {
                         content = (RectTransform)mCanvas.Find("img_shopgift2");
                     }
-                    Button mBtnClose = content.Find("btn_shopgift_1").GetComponent<Button>();
+                    Button mBtnBuy = content.Find("btn_shopgift_1").GetComponent<Button>();
                     content.Find("salemsg").gameObject.SetActive(false);
                     content.Find("Text").gameObject.SetActive(false);
                     mTimes.gameObject.SetActive(false);
@@ -446,9 +446,9 @@ namespace ixbeNex
                     hassale = false;
                     if (Shpoidx == 11)
                     {
-                        mBtnClose.image.sprite = Resources.Load<Sprite>(shopdata.mPriceIcon2);
+                        mBtnBuy.image.sprite = Resources.Load<Sprite>(shopdata.mPriceIcon2);
                     }else
-                        mBtnClose.image.sprite = Resources.Load<Sprite>(shopdata.mPriceIcon);
+                        mBtnBuy.image.sprite = Resources.Load<Sprite>(shopdata.mPriceIcon);
                     if (Shpoidx != 11 && Shpoidx != 8 && Shpoidx != 10)
                     {
                         RectTransform rttra = (RectTransform)content.Find("light");
