@@ -66,7 +66,7 @@ public class Launcher : Photon.PunBehaviour
     public ScrollList m_List;
 
     private List<structWeapon> mWeapons = new List<structWeapon>();
-    private Dictionary<int, structEquip> mEquips = new Dictionary<int, structEquip>();// key=mEquipType  value=structEquip
+    private SortedList<int, structEquip> mEquips = new SortedList<int, structEquip>();// key=mEquipType  value=structEquip
 
     void Awake()
     {
@@ -637,8 +637,8 @@ public class Launcher : Photon.PunBehaviour
         }
         flag2.mIdx = idx;
 
-        // Indices at or after the weapon count are equip cells. The equip is looked up at idx - 2,
-        // which assumes there are exactly two weapon cells.
+        // Indices at or after the weapon count are equip cells. The equip is the one at position
+        // idx - 2 in type order, which assumes there are exactly two weapon cells.
         if (idx >= mWeapons.Count)
         {//装备
             tabCell.transform.Find("img_hit2").gameObject.SetActive(false);
@@ -653,10 +653,10 @@ public class Launcher : Photon.PunBehaviour
             img_health.gameObject.SetActive(true);
             img_movement.gameObject.SetActive(true);
 
-            NetEquipData.EquipDataInNet eqip = NetEquipData.s_Instance.getEquipData(mEquips[idx - 2].mId);
+            NetEquipData.EquipDataInNet eqip = NetEquipData.s_Instance.getEquipData(mEquips.Values[idx - 2].mId);
 
-            mIcon.sprite = Resources.Load<Sprite>(mEquips[idx - 2].mIcon);
-            mName.text = mEquips[idx - 2].mName;
+            mIcon.sprite = Resources.Load<Sprite>(mEquips.Values[idx - 2].mIcon);
+            mName.text = mEquips.Values[idx - 2].mName;
             mPrice.text = eqip.Price.ToString();
             mIcon.transform.rotation = Quaternion.identity;
 
@@ -671,10 +671,10 @@ public class Launcher : Photon.PunBehaviour
             mTimeLimit.gameObject.SetActive(false);
             // Owned items never show rent or price. Put on is hidden when the item is already
             // equipped in its slot.
-            if (PlayerData.isGetEquip(mEquips[idx - 2].mId))
+            if (PlayerData.isGetEquip(mEquips.Values[idx - 2].mId))
             {
                 btnrent.gameObject.SetActive(false);
-                if (PlayerData.m_curMulityUsedEquip[(int)mEquips[idx - 2].mEquipTpe] == mEquips[idx - 2].mId)
+                if (PlayerData.m_curMulityUsedEquip[(int)mEquips.Values[idx - 2].mEquipTpe] == mEquips.Values[idx - 2].mId)
                 {
                     btnon.gameObject.SetActive(false);
                 }
@@ -689,9 +689,9 @@ public class Launcher : Photon.PunBehaviour
             {
                 // A rented item shows its remaining time through TimeLimit, which is given the
                 // item id and type each time the cell is filled.
-                if (PlayerData.isItemRended(mEquips[idx - 2].mId, (int)eItemRendType.ItemRentType_Equip))
+                if (PlayerData.isItemRended(mEquips.Values[idx - 2].mId, (int)eItemRendType.ItemRentType_Equip))
                 {//已经租用
-                    if (PlayerData.m_curMulityUsedEquip[(int)mEquips[idx - 2].mEquipTpe] == mEquips[idx - 2].mId)
+                    if (PlayerData.m_curMulityUsedEquip[(int)mEquips.Values[idx - 2].mEquipTpe] == mEquips.Values[idx - 2].mId)
                     {
                         btnon.gameObject.SetActive(false);
                         btnrent.gameObject.SetActive(false);
@@ -712,7 +712,7 @@ public class Launcher : Photon.PunBehaviour
                     }
                     mComponent.mType = (int)eItemRendType.ItemRentType_Equip;
                     mComponent.mText = mTimeLimit;
-                    mComponent.mIdx = mEquips[idx - 2].mId;
+                    mComponent.mIdx = mEquips.Values[idx - 2].mId;
                 }
                 else
                 {
@@ -1133,7 +1133,7 @@ public class Launcher : Photon.PunBehaviour
         // Index 2 and above are equip cells. The same split is used in keyPutOn.
         if (idx >= 2)
         {
-            int mEquipId = mEquips[idx - 2].mId;
+            int mEquipId = mEquips.Values[idx - 2].mId;
 
             int price = NetEquipData.s_Instance.getEquipData(mEquipId).Price;
             // A price above the player's gold opens the shop with a message and charges nothing.
@@ -1145,7 +1145,7 @@ public class Launcher : Photon.PunBehaviour
             PlayerData.Gold -= price;
             PlayerData.addRendItem(mEquipId, (int)eItemRendType.ItemRentType_Equip);
 
-            androidMethd.onEvent("rent_Equipment", "param," + mEquips[idx - 2].mName);
+            androidMethd.onEvent("rent_Equipment", "param," + mEquips.Values[idx - 2].mName);
         }
         else
         {
@@ -1175,8 +1175,8 @@ public class Launcher : Photon.PunBehaviour
         int idx = obj.GetComponent<ButtonFlag>().mIdx;
         if (idx >= 2)
         {
-            int mEquipId = mEquips[idx - 2].mId;
-            PlayerData.m_curMulityUsedEquip[(int)mEquips[idx - 2].mEquipTpe] = mEquipId;
+            int mEquipId = mEquips.Values[idx - 2].mId;
+            PlayerData.m_curMulityUsedEquip[(int)mEquips.Values[idx - 2].mEquipTpe] = mEquipId;
         }
         else
         {

@@ -162,6 +162,24 @@ namespace Game.Tests
             Assert.True(PlayerData.isItemRended(12, 1));
         }
 
+        // No helmet is open to the role's rank: the list shows the other four types, in type order.
+        [Fact]
+        public void TheLauncherListsTheEquipTypesThatTheRolesRankReaches()
+        {
+            ToLauncher();
+            foreach (NetEquipData.EquipDataInNet e in NetEquipData.s_Instance.m_Equips.Where(e => Global.mEquips[e.m_EquipId].mEquipTpe == EQUIP_TYPE.EQUIP_TYPE_TOUKUI))
+            {
+                e.Junjie = 9;
+            }
+            GameStart.Program.Call("Launcher", "keyBack");
+            EngineLoop.Run(1f);
+            GameStart.Program.Call("ixbeNex.MianView", "keyMulity");
+            EngineLoop.Run(1f);
+            Assert.Empty(EngineLoop.Errors);
+            string[] names = EngineLoop.AllObjects().Where(g => g.name == "TextName").Select(g => g.GetComponent<Text>().text).Where(n => n.StartsWith("equip")).ToArray();
+            Assert.Equal(new[] { "equip2", "equip6", "equip9", "equip13" }, names);
+        }
+
         [Fact]
         public void PracticeRewardsGoByTheLocalPlayersRank()
         {
