@@ -1996,7 +1996,7 @@ namespace ixbeNex
 
         public void enableTouch(bool param)
         {
-            GameObject.Find("EventSystem").SetActive(param);
+            mEventSystem.SetActive(param);
         }
 
         /// <summary>

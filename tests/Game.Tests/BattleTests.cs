@@ -368,6 +368,10 @@ namespace Game.Tests
             EngineLoop.Run(0.1f);
             Assert.Equal(Game_State.Game_State_Runing, Global.mGameState);
             Assert.Equal(1f, Time.timeScale);
+            // Touch switched off and on again reaches the battle's event system.
+            Call("ixbeNex.BattleUi", "enableTouch", "False");
+            Call("ixbeNex.BattleUi", "enableTouch", "True");
+            Assert.True(Global.mbattleui.mEventSystem.activeSelf);
 
             Call("ixbeNex.BattleUi", "keyPause");
             EngineLoop.Run(1);
