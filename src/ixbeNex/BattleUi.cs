@@ -146,7 +146,7 @@ namespace ixbeNex
 
         int m_numOfPause = 0;
 
-        Text m_activityItemText;
+        public Text m_activityItemText;
         #endregion
 
         void Awake()
