@@ -291,11 +291,13 @@ public class FollowedAttacter : MonoBehaviour {
 
             mRigidbody.velocity = Vector2.zero;
             float velocityMag2d = mRoleRigidbody.velocity.magnitude;
-            // In the stop band it keeps the target heading only on the frame it switches to idle.
-            // Otherwise it turns only while the hero is moving.
-            if (AnimaIdx != 0 && velocityMag2d == 0) {
-                AnimaIdx = 0;
-                mSpineAnimation.state.SetAnimation(0, "standby2", loop: true);
+            // In the stop band it idles while the hero stands and keeps facing the nearest
+            // monster. While the hero moves it turns with him.
+            if (velocityMag2d == 0) {
+                if (AnimaIdx != 0) {
+                    AnimaIdx = 0;
+                    mSpineAnimation.state.SetAnimation(0, "standby2", loop: true);
+                }
 
                 if (mNearestMonster != null) {
                     Vector2 forward = (Vector2)mNearestMonster.transform.position - (Vector2)curPos;
